@@ -1,0 +1,79 @@
+using System;
+using System.Windows.Forms;
+using System.Drawing;
+using FantasyMaps.MapClasses;
+
+namespace FantasyMaps
+{
+    /// <summary>
+    /// Toolbox page for drawing terrain lines and areas; shown only while a Terrain canvas is in
+    /// object edit mode.
+    /// </summary>
+    class PanelToolBoxTerrainObjects : PanelToolBoxGeneric
+    {
+        MyToolButton btnTerrainLine;
+        MyToolButton btnTerrainPoly;
+
+        public PanelToolBoxTerrainObjects(PanelToolBox parentPanel)
+            : base(parentPanel)
+        {
+            CreateControls();
+            Resize += PanelToolBoxTerrainObjects_Resize;
+        }
+
+        /// <summary>
+        /// Buttons are placed at fixed offsets, so resizing only re-applies the same positions.
+        /// </summary>
+        void PanelToolBoxTerrainObjects_Resize(object sender, EventArgs e)
+        {
+            Control_Positioning();
+        }
+
+        private void CreateControls()
+        {
+            btnTerrainLine = new MyToolButton();
+            btnTerrainLine.AddState(MainForm.GetImage(16), PanelToolBox.GuiMode.LINE);
+            // One button cycles through two modes; the order of AddState calls sets the order of
+            // its states.
+            btnTerrainLine.AddState(MainForm.GetImage(52), PanelToolBox.GuiMode.BRANCHES);
+            btnTerrainLine.StateChanged += new MyToolButton.EventHandler(ButtonStateChanged);
+            Controls.Add(btnTerrainLine);
+
+
+            btnTerrainPoly = new MyToolButton();
+            btnTerrainPoly.AddState(MainForm.GetImage(18), PanelToolBox.GuiMode.REMOVE_OBJECT );
+            btnTerrainPoly.AddState(MainForm.GetImage(19), PanelToolBox.GuiMode.SELECT_OBJECT);
+            btnTerrainPoly.AddState(MainForm.GetImage(20), PanelToolBox.GuiMode.FILL);
+            btnTerrainPoly.AddState(MainForm.GetImage(21), PanelToolBox.GuiMode.POLY);
+            btnTerrainPoly.StateChanged += new MyToolButton.EventHandler(ButtonStateChanged);
+            Controls.Add(btnTerrainPoly);
+
+
+            // Positions are applied once here because Resize may not fire before the panel is
+            // first shown.
+            Control_Positioning();
+        }
+        void Control_Positioning()
+        {
+            int topspace = 10;
+            int midspace = 5;
+
+            int x = 60;
+
+            btnTerrainLine.Location = new Point(midspace, topspace);
+            btnTerrainPoly.Location = new Point(x, topspace);
+        }
+
+        public override void UpdatePanelsVisibility()
+        {
+            Visible = (m_oCurrentCanvas is Terrain) && m_oCurrentCanvas.GetEditMode() == Canvas.EDIT_MODE.OBJECTS;
+        }
+
+        public override void NotifyGuiMode(PanelToolBox.GuiMode Mode)
+        {
+            // The line button stays checked for either of its two modes so it reflects whichever
+            // state is active.
+            btnTerrainLine.Checked = (Mode == PanelToolBox.GuiMode.LINE) || (Mode == PanelToolBox.GuiMode.BRANCHES);
+        }
+    }
+}
