@@ -1,7 +1,7 @@
 using System.Drawing;
 using System.Windows.Forms;
 
-namespace FantasyMaps
+namespace FantasyMaps.DrawingClasses
 {
     /// <summary>
     /// Brush settings handed to stroke painting; ForeColor may be overwritten by the object that

@@ -364,7 +364,7 @@ namespace FantasyMaps
         {
             if (m_oPreviewBitmap != null)
             {
-                e.Graphics.DrawImage(MainForm.GetImage(MainForm.EnumImages.Transparent), new Point(0, 0));
+                e.Graphics.DrawImage(MainForm.GetImage(MainForm.ExeIcons.ICON_TRANSPARENT), new Point(0, 0));
                 if (m_oPreviewBitmap.Height == this.Height)
                 {
                     e.Graphics.DrawImage(m_oPreviewBitmap, (this.Width - m_oPreviewBitmap.Width) / 2, 0);

@@ -366,6 +366,30 @@ namespace FantasyMaps
       return null;
     }
 
+    /// <summary>
+    /// Indexes of Program.AIL, in the order Program.LoadProgramIcons loads the icon files; each
+    /// name is its file's name.
+    /// </summary>
+    public enum ExeIcons
+    {
+      ICON_FOLDER, ICON_COPYF, ICON_PASTEF, ICON_TRANSPARENT, ICON_FORECOLOR, ICON_BACKCOLOR,
+      ICON_BRUSHSIZE, ICON_BRUSHFADE, ICON_ZOOMMODE, ICON_SELECTMODE, ICON_PANMODE, ICON_LOCKED,
+      ICON_EDIT, ICON_PAINT, ICON_RULER, ICON_LIGHT, ICON_LINE, ICON_RECTANGLE, ICON_POLY,
+      ICON_POLY_ADD, ICON_POLY_DEL, ICON_POLY_CONT, ICON_IMAGE, ICON_IMAGE_GRID, ICON_TEXT,
+      ICON_ELLIPSE, ICON_PIE, ICON_PAINTMODE, ICON_ERASEMODE, ICON_WALLMODE, ICON_CONFIG_OFF,
+      ICON_CONFIG, ICON_ARROW_UP, ICON_ARROW_DOWN, ICON_ARROW_LEFT, ICON_ARROW_RIGHT, ICON_NEW,
+      ICON_TRASH, ICON_LINE_FILLED, ICON_DOUBLEMOUSEBUTTON, ICON_BRUSHINTENSITY, ICON_CIRCLE,
+      ICON_PAINTRENDERMODE, ICON_BRUSHCIRCLE, ICON_BRUSHSQUARE, ICON_SELECTRECTMODE, ICON_ADD,
+      ICON_IMAGE_ICON, ICON_CHECK_OFF_ICON, ICON_CHECK_ON_ICON, ICON_SLIDE_ON, ICON_SLIDE_OFF,
+      ICON_BRANCHES, ICON_DEAD_ICON, ICON_SLEEPING_ICON, ICON_INVISIBLE_ICON, ICON_BLOCKED_ICON,
+      ICON_FLIP, ICON_GRID, ICON_BRANCHES_FILLED, ICON_POLY_FILLED
+    }
+
+    static public Bitmap GetImage(ExeIcons icon)
+    {
+      return GetImage((int)icon);
+    }
+
     public void SetCanvasCursor(Cursor newCursor)
     {
       MainPanel.Cursor = newCursor;
@@ -828,7 +852,7 @@ namespace FantasyMaps
         {
           D_Brush brush = pnlToolBox.GetBrushStyle();
           if (brush != null)
-            currentCanvas.SetCursor(brush.Circular ? Canvas.CursorStyle.Circle : Canvas.CursorStyle.Square, brush.Size, Color.BlueViolet);
+            currentCanvas.SetCursor(brush.Circular ? Canvas.CursorStyle.Round : Canvas.CursorStyle.Square, brush.Size, Color.BlueViolet);
         }
         else
         {
@@ -1142,7 +1166,7 @@ namespace FantasyMaps
           // places it.
           D_Rectangle r = new D_Rectangle(0, 0, width, heigth);
           INS_SingleClick s = new INS_SingleClick(r);
-          s.OnAddPoint(0, 0);
+          s.OnAddPoint(0, 0, false);
           r.SetGME(s);
           r.LineStyle = DrawingObject.LINE_STYLE.None;
           r.FillStyle = DrawingObject.FILL_STYLE.Texture;
@@ -1161,7 +1185,7 @@ namespace FantasyMaps
 
           text.SetText(Clipboard.GetText());
           INS_SingleClick s = new INS_SingleClick(text);
-          s.OnAddPoint(0, 0);
+          s.OnAddPoint(0, 0, false);
           text.SetGME(s);
           currentCanvas.AddTempObject(text);
           pnlToolBox.SetGM(PanelToolBox.GuiMode.TEXT);

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using FantasyMaps.Lights;
 using FantasyMaps.DrawingClasses;
-using FantasyMaps.EffectClasses;
 
 namespace FantasyMaps 
 {

@@ -5,7 +5,6 @@ using System.Drawing;
 
 using FantasyMaps.DrawingClasses;
 using FantasyMaps.MapClasses;
-using FantasyMaps.MathGeometry;
 
 namespace FantasyMaps
 {

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Drawing;
 //
 using FantasyMaps.MapClasses;
-using FantasyMaps.GUI;
 using FantasyMaps.GameSession;
 
 namespace FantasyMaps

@@ -3,10 +3,8 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Drawing.Text;
 
-using FantasyMaps.Resources;
 
 using FantasyMaps.DrawingClasses;
-using FantasyMaps.SaveLoadClasses;
 
 namespace FantasyMaps
 {

@@ -44,7 +44,10 @@ namespace FantasyMaps
             FOG_ERASE = 30,
             FOG_ERASE_RECT = 31,
             FOG_ERASE_POLY = 32,
-            GRID = 33
+            GRID = 33,
+            REMOVE_OBJECT = 34,
+            SELECT_OBJECT = 35,
+            FILL = 36
         }
         private enum TAB_SEL
         {

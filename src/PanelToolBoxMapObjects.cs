@@ -101,7 +101,7 @@ namespace FantasyMaps
 
             btnBrancheButton = new MyToolButton();
             btnBrancheButton.AddState(MainForm.GetImage(52), (int)PanelToolBox.GuiMode.BRANCHES);
-            btnBrancheButton.AddState(MainForm.GetImage(59), (int)PanelToolBox.GuiMode.BRANCHESWALLS);
+            btnBrancheButton.AddState(MainForm.GetImage(59), (int)PanelToolBox.GuiMode.BRANCHES_FILLED);
             btnBrancheButton.StateChanged += new MyToolButton.EventHandler(ButtonStateChanged);
             this.Controls.Add(btnBrancheButton);
 
@@ -356,7 +356,7 @@ namespace FantasyMaps
         {
             // Objects
             btnLineButton.Checked = Mode == PanelToolBox.GuiMode.LINE || Mode == PanelToolBox.GuiMode.LINE_FILLED;
-            btnBrancheButton.Checked = Mode == PanelToolBox.GuiMode.BRANCHES || Mode == PanelToolBox.GuiMode.BRANCHESWALLS;
+            btnBrancheButton.Checked = Mode == PanelToolBox.GuiMode.BRANCHES || Mode == PanelToolBox.GuiMode.BRANCHES_FILLED;
             btnRectButton.Checked = (Mode == PanelToolBox.GuiMode.RECT);
             btnPolyButton.Checked = Mode == PanelToolBox.GuiMode.POLY || Mode == PanelToolBox.GuiMode.POLY_FILLED;
             btnPolyModifyButton.Checked = Mode == PanelToolBox.GuiMode.POLY_ADD || Mode == PanelToolBox.GuiMode.POLY_DEL || Mode == PanelToolBox.GuiMode.POLY_CONT;

@@ -1,9 +1,7 @@
 using System.Windows.Forms;
 using System.Drawing;
 using FantasyMaps;
-using FantasyMaps.Resources;
 using FantasyMaps.Lights;
-using FantasyMaps.JSONStuff;
 using FantasyMaps.GameSession;
 
 namespace FantasyMaps

@@ -6,7 +6,6 @@ using System.IO;
 using System.Reflection;
 using System.Diagnostics;
 using System.Drawing;
-using FantasyMaps.Campaign;
 using FantasyMaps.Network;
 using FantasyMaps.Utility;
 using FantasyMaps.ContextMenus;
@@ -216,7 +215,7 @@ namespace FantasyMaps
         public static void OnNetworkConnectionStatusChanged()
         {
             if (FMP_Client != null)
-                if (FMP_Client.GetClientState() == CLIENT_STATE.CLIENT_STATE_DOWN)
+                if (FMP_Client.GetClientState() == FantasyMapProtocol_L1.CLIENT_STATE.DISCONNECTED)
                     FMP_Client = null;
 
             ProtocolDelegator.OnNetworkConnectionStatusChanged();

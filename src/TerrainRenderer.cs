@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Xml;
 
 using FantasyMaps.Filters;
-using FantasyMaps.Services;
 
 
 namespace FantasyMaps

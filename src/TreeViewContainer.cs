@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using System.Drawing;
 
 using FantasyMaps.MapClasses;
+using FantasyMaps.GameSession;
 
 
 namespace FantasyMaps

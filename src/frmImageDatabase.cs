@@ -173,7 +173,7 @@ namespace FantasyMaps
 
             // Image index 0 is the folder icon, which tree nodes use by default.
             trvFolderView.ImageList = new ImageList();
-            trvFolderView.ImageList.Images.Add(MainForm.GetImage(MainForm.IMAGES.IMAGE_FOLDER));
+            trvFolderView.ImageList.Images.Add(MainForm.GetImage(MainForm.ExeIcons.ICON_FOLDER));
 
             //add the textbox
             this.txtTransparencyTolerance = new NumericTextBox();
@@ -359,7 +359,7 @@ namespace FantasyMaps
 
         private void UpdatePreviewBitmap()
         {
-            this.m_bmpBackground = F_GenericFilter.CreateTexture(MainForm.GetImage(MainForm.IMAGES.IMAGE_CELL_1), this.pnlPreview.Size);
+            this.m_bmpBackground = F_GenericFilter.CreateTexture(MainForm.GetImage(MainForm.ExeIcons.ICON_TRANSPARENT), this.pnlPreview.Size);
 
             FileBitmap fb = this.GetSelectedBitmapFile();
 

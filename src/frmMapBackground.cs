@@ -65,8 +65,8 @@ namespace FantasyMaps
             cmbTextureRender.SetTextureAlignType(m_eTextureAlign);
             grpBackground.Controls.Add(cmbTextureRender);
 
-            // Setting Checked runs the CheckedChanged handlers, which store eBackgroundStyle
-            // values. The literals 0, 1 and 2 here must match Transparent, Solid and Texture, and
+            // Setting Checked runs the CheckedChanged handlers, which store Canvas.BackgroundStyle
+            // values. The literals 0, 1 and 2 here must match Transparent, Color and Texture, and
             // a style outside 0 to 2 checks no button.
             radTransparent.Checked = (m_iBackgroundStyle == 0);
             radSolid.Checked = (m_iBackgroundStyle == 1);
@@ -155,7 +155,7 @@ namespace FantasyMaps
         {
             if (radTransparent.Checked)
             {
-                m_iBackgroundStyle = (int)DrawingObject.eBackgroundStyle.Transparent;
+                m_iBackgroundStyle = (int)MapClasses.Canvas.BackgroundStyle.Transparent;
             }
             UpdateEnables();
         }
@@ -164,7 +164,7 @@ namespace FantasyMaps
         {
             if (radSolid.Checked)
             {
-                m_iBackgroundStyle = (int)DrawingObject.eBackgroundStyle.Solid;
+                m_iBackgroundStyle = (int)MapClasses.Canvas.BackgroundStyle.Color;
             }
             UpdateEnables();
         }
@@ -173,7 +173,7 @@ namespace FantasyMaps
         {
             if (radTexture.Checked)
             {
-                m_iBackgroundStyle = (int)DrawingObject.eBackgroundStyle.Texture;
+                m_iBackgroundStyle = (int)MapClasses.Canvas.BackgroundStyle.Texture;
             }
             UpdateEnables();
         }
@@ -182,7 +182,7 @@ namespace FantasyMaps
         {
             if (radNone.Checked)
             {
-                m_iBorderStyle = (int)MapCanvas.eMapBorderStyle.None;
+                m_iBorderStyle = (int)MapClasses.Canvas.BorderStyle.None;
             }
             UpdateEnables();
         }
@@ -191,7 +191,7 @@ namespace FantasyMaps
         {
             if (radSolidBorder.Checked)
             {
-                m_iBorderStyle = (int)MapCanvas.eMapBorderStyle.Solid;
+                m_iBorderStyle = (int)MapClasses.Canvas.BorderStyle.Color;
             }
             UpdateEnables();
         }

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 
 using FantasyMaps.MapClasses;
 using FantasyMaps.GameSession;
-using FantasyMaps.Dialogs;
 
 namespace FantasyMaps.ContextMenus
 {

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using FantasyMaps.MapClasses;
-using FantasyMaps.MergedMapClasses;
 using FantasyMaps.GameSession;
 
 

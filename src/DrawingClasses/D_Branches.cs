@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Xml;
-using FantasyMaps.RandMapEngine;
-using FantasyMaps.Utils;
 using FantasyMaps.MapClasses;
 using FantasyMaps.DragManagementEngine;
 

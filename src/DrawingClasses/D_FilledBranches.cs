@@ -86,7 +86,7 @@ namespace FantasyMaps.DrawingClasses
             // Draw border
             Brush brushBorderv = new SolidBrush(GetBorderColorStart());
 
-            if ((m_iBorderThickness != 0) && (m_eBorderLineStyle != DashStyle.None) && (m_pFirstPoint != null))
+            if ((m_iBorderThickness != 0) && (m_eBorderLineStyle != LINE_STYLE.None) && (m_pFirstPoint != null))
             {
                 m_pFirstPoint.DrawExterior_R(GraphObj, brushBorderv, left, top, m_iFillSize, m_iBorderThickness, flatLinesv, flatLinesv);
             }

@@ -1,8 +1,6 @@
 using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
-using FantasyMaps.RandMapEngine;
-using FantasyMaps.Utils;
 using FantasyMaps.MapClasses;
 
 namespace FantasyMaps.DrawingClasses
@@ -147,7 +145,7 @@ namespace FantasyMaps.DrawingClasses
 
             // The border is drawn as a wider band and its inside is erased, leaving a ring of
             // border thickness; the fill then goes into the erased area.
-            if (m_iBorderThickness != 0 && m_eBorderLineStyle != LINE_STYLE.Invisible)
+            if (m_iBorderThickness != 0 && m_eBorderLineStyle != LINE_STYLE.None)
             {
                 Brush borderBrush = new SolidBrush(GetBorderColorStart());
 

@@ -1,8 +1,6 @@
 using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
-using FantasyMaps.RandMapEngine;
-using FantasyMaps.Utils;
 using FantasyMaps.MapClasses;
 using FantasyMaps.DragManagementEngine;
 

@@ -6,9 +6,7 @@ using System.Windows.Forms;
 
 using FantasyMaps;
 using FantasyMaps.DragManagementEngine;
-using FantasyMaps.GeneratorClasses;
 using FantasyMaps.MapClasses;
-using BitmapFilterEffects;
 
 
 

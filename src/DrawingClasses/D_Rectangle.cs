@@ -109,7 +109,7 @@ namespace FantasyMaps.DrawingClasses
 
             // The border is drawn only when it has a style and a thickness. The fill stays either
             // way.
-            if (m_eBorderLineStyle != LINE_TYPE.None && m_iBorderThickness != 0)
+            if (m_eBorderLineStyle != LINE_STYLE.None && m_iBorderThickness != 0)
             {
                 Rectangle rt = GetContainingRectangle();
                 DrawTrasformation DT = new DrawTrasformation();

@@ -68,7 +68,7 @@ namespace FantasyMaps.DrawingClasses
             Point fp = m_DO.GetFirstPoint();
             // Clicking within the selection square of the first point closes the shape, and the
             // point snaps exactly onto the first one.
-            if (DrawClasses.DrawTrasformation.HitTestSelectionSquare(p, fp))
+            if (DrawTrasformation.HitTestSelectionSquare(p, fp))
             {
                 p = fp;
                 finish = true;
@@ -114,7 +114,7 @@ namespace FantasyMaps.DrawingClasses
                 Point lp = m_DO.GetLastPoint();
                 // With the left button held, dragging adds a point only after moving more than 5
                 // map units, so one drag does not add a point at every mouse event.
-                if (DrawClasses.DrawTrasformation.P2P_Distance(lp, p) > 5.0)
+                if (DrawTrasformation.P2P_Distance(lp, p) > 5.0)
                 {
                     MPO.AttachPoint(p);
                     m_bCanDraw = true;

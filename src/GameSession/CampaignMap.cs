@@ -12,9 +12,7 @@ using FantasyMaps.MapClasses;
 using FantasyMaps.GameSession;
 using FantasyMaps.DrawingClasses;
 using FantasyMaps.Animations;
-using FantasyMaps.SubForms;
 using FantasyMaps.Filters;
-using SpaceExplorers;
 
 
 namespace FantasyMaps.GameSession

@@ -385,7 +385,7 @@ namespace FantasyMaps.GameSession
             if (CM.MovementType == CampaignMap.MOVEMENT_TYPE.FREE)
                 return true;
 
-            if (CM.MovementType == CampaignMap.MOVEMENT_TYPE.LOCKED)
+            if (CM.MovementType == CampaignMap.MOVEMENT_TYPE.BLOCKED)
                 return false;
 
             if (!m_bMovementActive)
@@ -516,7 +516,7 @@ namespace FantasyMaps.GameSession
 
             return false;
         }
-        public override void Draw(DrawTrasformation DT, Graphics graphicsObj, bool bDrawEmbeddedObject)
+        public override void Draw(DrawTrasformation DT, Graphics graphicsObj, bool bDrawEmbeddedObject = false)
         {
             if (m_bInvisible == true)
                 return;

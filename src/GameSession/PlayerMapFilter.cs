@@ -185,7 +185,7 @@ namespace FantasyMaps.GameSession
         {
             // In FOW mode the bitmap marks hidden areas in opaque black, which is the reverse of
             // the sight brush used for the ray and distance modes.
-            if (vt == CampaignMap.VISION_TYPE.NON)
+            if (vt == CampaignMap.VISION_TYPE.OPEN)
                 return true;
 
             if (vt == CampaignMap.VISION_TYPE.FOW)
@@ -226,7 +226,7 @@ namespace FantasyMaps.GameSession
         /// </summary>
         protected void PrepareFinalPlayerbitmap(CampaignMap.VISION_TYPE vt, Bitmap bmpFOW)
         {
-            if (vt == CampaignMap.VISION_TYPE.NON)
+            if (vt == CampaignMap.VISION_TYPE.OPEN)
             {
                 //mostro tutto .. non uso sightbrush
                 m_bmpPlayerSight = new Bitmap(m_bmpMapBitmap);

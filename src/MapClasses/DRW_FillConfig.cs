@@ -18,7 +18,7 @@ namespace FantasyMaps.MapClasses
             if (renderImg == null) return ;
 
             DrawingObject.FILL_STYLE m_eFillStyle = o.FillStyle;
-            if (m_eFillStyle == DrawingObject.FILL_STYLE.NONE) return ;
+            if (m_eFillStyle == DrawingObject.FILL_STYLE.None) return ;
 
             // The brush is built for the target rectangle's size, so textures and gradients fit
             // the shape rather than the bitmap.
@@ -43,7 +43,7 @@ namespace FantasyMaps.MapClasses
         {
             if (o == null) return ;
              DrawingObject.FILL_STYLE m_eFillStyle = o.FillStyle;
-            if (m_eFillStyle == DrawingObject.FILL_STYLE.NONE) return;
+            if (m_eFillStyle == DrawingObject.FILL_STYLE.None) return;
 
              Size m_oSize = rect.Size;
              // Unlike FillEllipse, renderImg is not null-checked here.
@@ -63,7 +63,7 @@ namespace FantasyMaps.MapClasses
         {
             if (o == null) return null;
             DrawingObject.FILL_STYLE m_eFillStyle = o.FillStyle;
-            if (m_eFillStyle == DrawingObject.FILL_STYLE.NONE) return null;
+            if (m_eFillStyle == DrawingObject.FILL_STYLE.None) return null;
 
             // Filling a bitmap of the same size with the same brush reproduces what the fill
             // methods draw.
@@ -80,7 +80,7 @@ namespace FantasyMaps.MapClasses
         {
             if (o == null) return null;
             DrawingObject.FILL_STYLE m_eFillStyle = o.FillStyle;
-            if (m_eFillStyle == DrawingObject.FILL_STYLE.NONE) return null ;
+            if (m_eFillStyle == DrawingObject.FILL_STYLE.None) return null ;
 
             if (m_eFillStyle == DrawingObject.FILL_STYLE.Solid)
             {

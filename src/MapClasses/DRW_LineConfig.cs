@@ -14,7 +14,7 @@ namespace FantasyMaps.MapClasses
     public static Pen GetPen(D_Generic o, Size bitmapSize)
         {
            DrawingObject.LINE_STYLE m_eLineStyle=o.LineStyle;
-         if (m_eLineStyle == DrawingObject.LINE_STYLE.NONE) return null ; 
+         if (m_eLineStyle == DrawingObject.LINE_STYLE.None) return null ; 
             
         if (m_eLineStyle == DrawingObject.LINE_STYLE.Solid)
             {

@@ -9,10 +9,7 @@ using System.Collections.Generic;
 using FantasyMaps.Animations;
 using FantasyMaps.DragManagementEngine;
 using FantasyMaps.DrawingClasses;
-using FantasyMaps.DataCollection;
-using FantasyMaps.FormUI;
 using FantasyMaps.GameSession;
-using FantasyMaps.ImageEditor;
 
 using FantasyMaps.MapClasses;
 using FantasyMaps.Utility;
