@@ -137,7 +137,7 @@ namespace FantasyMaps
         protected void CreatePaintControls()
         {
             btnPolyButtonPaint = new MyToolButton();
-            btnPolyButtonPaint.AddState(MainForm.GetImage(27), (int)FantasyMaps.PanelToolBox.GuiMode.POLY);
+            btnPolyButtonPaint.AddState(MainForm.GetImage(27), (int)FantasyMaps.PanelToolBox.GuiMode.PAINT);
             btnPolyButtonPaint.StateChanged += new MyToolButton.EventHandler(ButtonStateChanged);
 
             pctBrushsizePaint = new PictureBox();
@@ -231,7 +231,7 @@ namespace FantasyMaps
             btnRectButton.Checked = (Mode == PanelToolBox.GuiMode.FOG_ERASE_RECT);
             btnPolyButton.Checked = (Mode == PanelToolBox.GuiMode.FOG_ERASE_POLY);
 
-            btnPolyButtonPaint.Checked = (Mode == PanelToolBox.GuiMode.POLY);
+            btnPolyButtonPaint.Checked = (Mode == PanelToolBox.GuiMode.PAINT);
         }
 
         public override bool DrawingPaintingMode()

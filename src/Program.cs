@@ -86,9 +86,8 @@ namespace FantasyMaps
 
         public static String GetExePath()
         {
-            string str = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase);
-
-            if (str.StartsWith(@"file:\")) str = str.Substring(6);
+            // CodeBase is a file:// URI (file:///C:/... on Windows, file:///... under Mono).
+            string str = System.IO.Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath);
 
             return str;
         }

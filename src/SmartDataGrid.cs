@@ -222,7 +222,7 @@ namespace FantasyMaps
             this.Invalidate();
         }
 
-        public void AddRow(String Description, int Value, int Maximum, int Minimum)
+        public void AddRow(String Description, int Value, int Minimum, int Maximum)
         {
             lstDescription.Add(Description);
             lstValues.Add(Value);

@@ -46,7 +46,7 @@ namespace FantasyMaps
                 }
             // Both mask images are scaled to the terrain size so that mask pixels line up
             // one-to-one with height cells.
-            Bitmap bmpGot =  new Bitmap("C:\\TerrainMap.png");
+            Bitmap bmpGot =  new Bitmap(Program.GetFullFilePath("TerrainMap.png"));
             Bitmap bmpScaled = new Bitmap(bmpGot, m_pTerrain.GetWidth(), m_pTerrain.GetHeight());
             // The source and scaled bitmaps are disposed right after copying, which implies
             // BitmapArray keeps its own pixel data.
@@ -55,7 +55,7 @@ namespace FantasyMaps
             bmpScaled.Dispose();
             m_bmpTerrainArray.CalculateDistanced(System.Drawing.Color.White);
 
-            bmpGot = new Bitmap("C:\\MountainMap.png");
+            bmpGot = new Bitmap(Program.GetFullFilePath("MountainMap.png"));
             bmpScaled = new Bitmap(bmpGot, m_pTerrain.GetWidth(), m_pTerrain.GetHeight());
             bmpGot.Dispose();
             m_bmpMountainArray = new BitmapArray(bmpScaled);

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Drawing;
 using System.Windows.Forms;
 using FantasyMaps.MapClasses;
@@ -233,7 +234,8 @@ namespace FantasyMaps
                 }
                 else
                 {
-                    m_oParser.SetDMLayer(m_pCurrentCanvas.GetLayer(lstDMLayers.SelectedIndex - 1));
+                    // The DM list holds only the DM layers, in canvas order.
+                    m_oParser.SetDMLayer(Enumerable.Range(0, m_pCurrentCanvas.GetNumLayers()).Select(m_pCurrentCanvas.GetLayer).Where(l => l != null && l.DMLayer).ElementAt(lstDMLayers.SelectedIndex - 1));
                 }
 
                 m_oParser.SetCellSize(txtCellSize.GetValue());

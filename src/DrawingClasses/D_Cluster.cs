@@ -228,8 +228,7 @@ namespace FantasyMaps.DrawingClasses
 			writer.WriteElementString("HReplica", m_iHReplica.ToString());
 			writer.WriteElementString("VReplica", m_iVReplica.ToString());
 			writer.WriteElementString("PosRandomPerc", m_iPosRandomPerc.ToString());
-			// SizeRandomPerc is not written here and ReadXML_Body does not read it, so the element
-			// order must match on both sides.
+			writer.WriteElementString("SizeRandomPerc", m_iSizeRandomPerc.ToString());
 			writer.WriteElementString("RotRandomPerc", m_iRotRandomPerc.ToString());
 
 			writer.WriteElementString("PosXRandoms", FromIntArrayToString(rnd_x));
@@ -250,6 +249,8 @@ namespace FantasyMaps.DrawingClasses
 			m_iHReplica = reader.ReadElementContentAsInt("HReplica","");
 			m_iVReplica = reader.ReadElementContentAsInt("VReplica","");
 			m_iPosRandomPerc = reader.ReadElementContentAsInt("PosRandomPerc","");
+			if (reader.Name == "SizeRandomPerc")
+				m_iSizeRandomPerc = reader.ReadElementContentAsInt("SizeRandomPerc","");
 			m_iRotRandomPerc = reader.ReadElementContentAsInt("RotRandomPerc","");
 
 			rnd_x = FromStringToIntArray(reader.ReadElementContentAsString("PosXRandoms",""));

@@ -41,7 +41,7 @@ namespace FantasyMaps.DrawingClasses
         Point GetFocus(bool F1)
         {
             Point focus = DrawTrasformation.GetEllipseFocus(GetPositiveRectangle(), F1);
-            return DrawTrasformation.GetRotatedPoint(focus, GetCenterPoint(), m_iRotAngle);
+            return DrawTrasformation.GetRotatedPoint(focus, GetCenterPoint(), m_iRotAngle * Math.PI / 180);
         }
 
         override public bool PointInside(Point p)

@@ -798,7 +798,7 @@ namespace FantasyMaps.GameSession
             el.SetAttribute("Visible", ChrInvisible.ToString());
             el.SetAttribute("Blocked", ChrBlocked.ToString());
             el.SetAttribute("Dead", ChrDead.ToString());
-            el.SetAttribute("Blocked", ChrBlocked.ToString());
+            el.SetAttribute("Sleeping", ChrSleeping.ToString());
         }
 
         /// <summary>
@@ -812,7 +812,7 @@ namespace FantasyMaps.GameSession
             ChrInvisible = Boolean.Parse(el.GetAttribute("Visible"));
             ChrBlocked = Boolean.Parse(el.GetAttribute("Blocked"));
             ChrDead = Boolean.Parse(el.GetAttribute("Dead"));
-            ChrBlocked = Boolean.Parse(el.GetAttribute("Blocked"));
+            ChrSleeping = Boolean.Parse(el.GetAttribute("Sleeping"));
         }
 
 

@@ -282,7 +282,9 @@ namespace FantasyMaps.MapClasses
             XmlReader reader = XmlReader.Create(FileName);
 
             reader.ReadStartElement("Map");
+            SetUndoPause();
             Read_XML(MapSequencer, FileName, reader);
+            ResetUndoPause();
 
             reader.Dispose();
 
@@ -2141,6 +2143,8 @@ namespace FantasyMaps.MapClasses
             }
 
             AddObject(l, m_oTempObject, m_iExtractedPos);
+            m_lExtractedLayer = null;
+            m_iExtractedPos = -1;
             SelectObject(m_oTempObject);
             // A cluster is never kept for repeated insertion.
             if (ResetTempObject || m_oTempObject is D_Cluster)

@@ -310,6 +310,7 @@ namespace FantasyMaps.Network
 
             m_bAutenticated = false;
             SendAutenticationData();
+            OnClientConnect();
         }
         protected void SendString(string strData)
         {
