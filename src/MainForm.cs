@@ -198,6 +198,9 @@ namespace FantasyMaps
 
     public MainForm()
     {
+      // Under Mono the form is rescaled inside InitializeComponent, and its Resize handlers
+      // already read Program.MF.
+      Program.MF = this;
       FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.MainForm_FormClosing);
       BitmapDatabase = new BitmapFolder("", FantasyMaps.Program.CF.GetConfigurationItem("DataBaseImagePath"), null);
       BitmapDatabase.RebuildDataBase();
