@@ -66,8 +66,11 @@ namespace FantasyMaps
 
 		private void MF_FormClosing(object sender, FormClosingEventArgs e)
 		{
-			// Closing the main form ends the application, because this hidden form never closes.
-			Application.Exit();
+			// Closing the main form ends the application by closing this hidden form, which
+			// Application.Run waits on. Under Mono, closing raises this handler again, so it is
+			// taken off first.
+			Program.MF.FormClosing -= MF_FormClosing;
+			Close();
 		}
 	}
 	
