@@ -6,9 +6,9 @@ namespace FantasyMaps
     /// <summary>
     /// TreeView whose mouse presses go to callbacks instead of the default handling: a left
     /// press neither selects nor expands by itself (the click callback does both), a double click
-    /// does not toggle the node, and a right press shows no menu until the right-click callback
-    /// does. Presses on a node's check box keep the default handling, so AfterCheck still fires.
-    /// The callbacks take no arguments; they hit-test Cursor.Position themselves.
+    /// does not toggle the node, and a right click shows no menu until the right-click callback,
+    /// called on the release, does. Presses on a node's check box keep the default handling, so
+    /// AfterCheck still fires. The callbacks take no arguments; they hit-test Cursor.Position themselves.
     /// </summary>
     public class MyTreeViewCtrl : TreeView
     {
@@ -63,12 +63,14 @@ namespace FantasyMaps
                     return;
                 case WM_RBUTTONDOWN:
                     Focus();
+                    return;
+                case WM_RBUTTONUP:
+                    // On release, so a menu whose Opening looks at the held buttons (the object
+                    // menu cancels itself while the right button is down) sees it released.
                     if (m_cbRightClick != null)
                     {
                         m_cbRightClick();
                     }
-                    return;
-                case WM_RBUTTONUP:
                     return;
             }
             base.WndProc(ref m);

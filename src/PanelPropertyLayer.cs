@@ -107,6 +107,7 @@ namespace FantasyMaps
 			obj.SetName(txtNome.Text);
 			obj.Visible = chkVisible.Checked;
 			obj.DMLayer = chkDM.Checked;
+			if (GetCanvasReference() is Map) ((Map)GetCanvasReference()).ResetObjectRenderedImage();
 
 			// The tree panel is refreshed as well as the map because the layer name and visibility
 			// also show there.

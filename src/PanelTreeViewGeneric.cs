@@ -118,7 +118,7 @@ namespace FantasyMaps
                 return;
             setContextMenu(n);
             if (n.ContextMenuStrip != null)
-                n.ContextMenuStrip.Show();
+                n.ContextMenuStrip.Show(System.Windows.Forms.Cursor.Position);
         }
         /// <summary>
         /// A click on the plus/minus glyph only toggles the node and leaves the selection

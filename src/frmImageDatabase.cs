@@ -82,6 +82,8 @@ namespace FantasyMaps
             }
 
             trvFolderView.Nodes.Clear();
+            // Under Mono, Clear leaves SelectedNode on a removed node deeper than the first level.
+            trvFolderView.SelectedNode = null;
             BitmapFolder ImageDB = GetDatabase();
             TreeNode Root = new TreeNode("Database Root");
             ImageDB.PopulateTreeView(Root);
@@ -225,7 +227,10 @@ namespace FantasyMaps
             string fp = GetSelectedFolder();
             if(fp != null)
             {
-                System.Diagnostics.Process.Start(fp);
+                // Under Mono the folder opens through a desktop opener (xdg-open); where there is
+                // none, Start throws, and unhandled that would end the program.
+                try { System.Diagnostics.Process.Start(fp); }
+                catch (System.ComponentModel.Win32Exception ex) { MessageBox.Show(fp + "\n" + ex.Message, "Open Folder"); }
             }
         }
 

@@ -143,21 +143,22 @@ namespace FantasyMaps.ContextMenus
         }
 
         /// <summary>
-        /// Hiding only changes the flag; the map and tree have to be redrawn explicitly to reflect
-        /// it.
+        /// Goes through the canvas, as the tree check box does, so the render-mode image is
+        /// rebuilt; the map and tree have to be redrawn explicitly to reflect it.
         /// </summary>
         private void LayerHideCommand_Click(object sender, EventArgs e)
         {
             if (SelectedLayer == null) return;
-            SelectedLayer.Visible = false;
+            Program.MF.GetCurrentCanvas().SetLayerInvisible(SelectedLayer, true);
             Program.MF.RedrawMap();
             Program.MF.UpdateTreeLayerPanel();
+            Program.MF.OnChangeSelection();
         }
 
         private void LayerShowCommand_Click(object sender, EventArgs e)
         {
             if (SelectedLayer == null) return;
-            SelectedLayer.Visible = true;
+            Program.MF.GetCurrentCanvas().SetLayerInvisible(SelectedLayer, false);
             Program.MF.RedrawMap();
             Program.MF.UpdateTreeLayerPanel();
         }
