@@ -164,6 +164,10 @@ namespace FantasyMaps
         
         protected override void UpdateTreeLayerPanel()
         {
+            // Cleared before the nodes: under Mono, removing the selected node collapses it first
+            // (AfterCollapse would mark its layer collapsed, or fail with no canvas) and a selected
+            // child outlives the Clear.
+            TreeLayerView.SelectedNode = null;
             if (m_oCurrentCanvas == null)
             {
                 TreeLayerView.Nodes.Clear();

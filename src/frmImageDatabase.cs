@@ -81,9 +81,9 @@ namespace FantasyMaps
                 }
             }
 
-            trvFolderView.Nodes.Clear();
             // Under Mono, Clear leaves SelectedNode on a removed node deeper than the first level.
             trvFolderView.SelectedNode = null;
+            trvFolderView.Nodes.Clear();
             BitmapFolder ImageDB = GetDatabase();
             TreeNode Root = new TreeNode("Database Root");
             ImageDB.PopulateTreeView(Root);
