@@ -8,7 +8,8 @@ namespace FantasyMaps
     /// press neither selects nor expands by itself (the click callback does both), a double click
     /// does not toggle the node, and a right click shows no menu until the right-click callback,
     /// called on the release, does. Presses on a node's check box keep the default handling, so
-    /// AfterCheck still fires. The callbacks take no arguments; they hit-test Cursor.Position themselves.
+    /// AfterCheck still fires. The callbacks take no arguments; they hit-test Cursor.Position
+    /// themselves.
     /// </summary>
     public class MyTreeViewCtrl : TreeView
     {
