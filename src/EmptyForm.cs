@@ -67,6 +67,8 @@ namespace FantasyMaps
 		private void MF_FormClosing(object sender, FormClosingEventArgs e)
 		{
 			// Closing the main form ends the application, because this hidden form never closes.
+			// Unhooked first: under Mono, Application.Exit raises FormClosing again on the main form.
+			Program.MF.FormClosing -= MF_FormClosing;
 			Application.Exit();
 		}
 	}

@@ -887,7 +887,7 @@ namespace FantasyMaps.DrawingClasses
         {
             string path = Path.GetDirectoryName(Filename);
             string filename_only = Path.GetFileNameWithoutExtension(Filename);
-            return path + "\\" + filename_only + "\\" + iRefer.ToString() + ".png";
+            return path + Path.DirectorySeparatorChar + filename_only + Path.DirectorySeparatorChar + iRefer.ToString() + ".png";
         }
         #endregion
     }
