@@ -122,6 +122,8 @@ namespace FantasyMaps.ContextMenus
 
                 //---Removing selections
                 bool Refresh = currentCanvas.UnselectAllOjectInLayer(SelectedLayer);
+                //---The object goes into the clicked layer
+                currentCanvas.SelectLayer(SelectedLayer);
                 //---Setting to the new object the single click insertion
                 DrawingClasses.INS_SingleClick ISN = new DrawingClasses.INS_SingleClick(o);
                 // The insertion state is reset before being attached, so a reused insertion helper

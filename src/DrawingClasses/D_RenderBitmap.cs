@@ -113,10 +113,12 @@ namespace FantasyMaps.DrawingClasses
             Brush brBack = DRW_FillConfig.GetBrush(this, m_oRenderBitmap.Size);
             if (brBack != null)
                 thegraphics.FillRectangle(brBack, r);
-            // Without a stroke bitmap the whole rectangle stays filled.
+            // Without a stroke bitmap the whole rectangle stays filled. Only the dark stroke pixels
+            // show the fill: light ones (the open cells of a Donjon import) are dropped from the mask.
             if (m_oStrokeBitmap != null)
             {
-                m_oRenderBitmap = F_GenericFilter.MaskBitmap(m_oRenderBitmap, m_oStrokeBitmap, 0, 0, false);
+                Bitmap mask = F_GenericFilter.ReplaceColor(m_oStrokeBitmap, Color.Black, Color.Transparent, 127, true);
+                m_oRenderBitmap = F_GenericFilter.MaskBitmap(m_oRenderBitmap, mask, 0, 0, false);
             }
             // The light-immune copy is reset after every full rebuild so it follows the new
             // render.
