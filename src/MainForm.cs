@@ -803,6 +803,11 @@ namespace FantasyMaps
         }
       }
 
+      // The form's own moves (tab strip, edges) serve only the tree above: their coordinates are
+      // not canvas coordinates.
+      if (sender != MainPanel)
+        return;
+
       Point MapPoint = MainPanel.FromScreenToMap(new Point(e.X, e.Y));
       int x = MapPoint.X;
       int y = MapPoint.Y;

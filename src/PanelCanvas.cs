@@ -296,10 +296,8 @@ namespace FantasyMaps
                 if (newy > Maxx) newy = Maxx;
 
                 m_oCurrentCanvas.DT.SetDrawCenter(newx, newy);
-                // The new position becomes the reference point, so the next move adds only the
-                // further drag and does not repeat earlier movement.
-                m_pLastPanMapPoint.X = Mapx;
-                m_pLastPanMapPoint.Y = Mapy;
+                // The grabbed point stays the reference: under the new centre it lies under the
+                // cursor again, so the next move (read with that centre) adds only the further drag.
 
                 UpdateScrollBars();
                 RedrawMap();
