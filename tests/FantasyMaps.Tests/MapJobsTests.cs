@@ -408,5 +408,53 @@ namespace FantasyMaps.Tests
             Assert.True(ProgramStart.Run(() => m.GetSnaptoGrid()));
             CloseCurrentMap();
         }
+        private static void MoveMouse(object sender, int x, int y)
+        {
+            typeof(MainForm).GetMethod("MainForm_MouseMove", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(ProgramStart.MainForm, new object[] { sender, new MouseEventArgs(MouseButtons.None, 0, x, y, 0) });
+        }
+
+        [Fact]
+        public void HandToolPanFollowsTheCursorOverSeveralMoves()
+        {
+            Map m = NewMapTab();
+            ProgramStart.Run(() =>
+            {
+                PanelCanvas panel = ProgramStart.Field<PanelCanvas>(ProgramStart.MainForm, "MainPanel");
+                m.DT.SetZoom(400);
+                m.DT.SetDrawCenter(300, 300);
+                Point grab = m.DT.MtS_P(new Point(300, 300));
+
+                panel.OnStartPan(grab.X, grab.Y);
+                for (int i = 1; i <= 4; i++)
+                    MoveMouse(panel, grab.X + 20 * i, grab.Y);
+                panel.OnEndPan();
+
+                // 80 screen pixels at 400 % drag the map 20 units: the grabbed point is under the cursor
+                Assert.Equal(280, m.DT.GetDrawCenterX());
+                Assert.Equal(new Point(300, 300), panel.FromScreenToMap(new Point(grab.X + 80, grab.Y)));
+            });
+            CloseCurrentMap();
+        }
+
+        [Fact]
+        public void StatusBarShowsMapCoordinatesOnlyForMovesOverTheCanvas()
+        {
+            Map m = NewMapTab();
+            ProgramStart.Run(() =>
+            {
+                MainForm mf = ProgramStart.MainForm;
+                PanelCanvas panel = ProgramStart.Field<PanelCanvas>(mf, "MainPanel");
+                ToolStripStatusLabel coords = ProgramStart.Field<ToolStripStatusLabel>(mf, "toolStripStatusLabel2");
+                Point p = m.DT.MtS_P(new Point(120, 45));
+
+                MoveMouse(panel, p.X, p.Y);
+                Assert.Equal("X=120,Y=45", coords.Text);
+                // over the tab strip the form's own coordinates are no map point
+                MoveMouse(mf, 300, 10);
+                Assert.Equal("X=120,Y=45", coords.Text);
+            });
+            CloseCurrentMap();
+        }
     }
 }
