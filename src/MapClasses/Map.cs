@@ -1794,6 +1794,8 @@ namespace FantasyMaps.MapClasses
             if (FinalRenderedImage == null)
                 FinalRenderedImage = new System.Drawing.Bitmap(GetWidth(), GetHeight());
             System.Drawing.Graphics FinalGraphics = System.Drawing.Graphics.FromImage(FinalRenderedImage);
+            // cleared, or the light of every redraw piles up where the objects leave it transparent
+            FinalGraphics.Clear(Color.Transparent);
             FinalGraphics.DrawImageUnscaled(ObjectRenderedImage, new Point(0, 0));
 
             // add map based light
