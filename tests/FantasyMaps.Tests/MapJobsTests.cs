@@ -456,5 +456,46 @@ namespace FantasyMaps.Tests
             });
             CloseCurrentMap();
         }
+        [Fact]
+        public void LitRenderOfATransparentMapIsTheSameOnEveryRedraw()
+        {
+            Map m = NewMapTab();
+            ProgramStart.Run(() =>
+            {
+                m.SetBackgroundStyle(Canvas.BackgroundStyle.Transparent);
+                m.SetLightness(30);
+                // the render tab's lit view is drawn again on every repaint; "Light Layer" exports it
+                Bitmap first = new Bitmap(m.GetWidth(), m.GetHeight());
+                m.ExportTo(first, true, true, false);
+                Bitmap third = null;
+                for (int i = 0; i < 2; i++)
+                {
+                    third = new Bitmap(m.GetWidth(), m.GetHeight());
+                    m.ExportTo(third, true, true, false);
+                }
+                Assert.Equal(first.GetPixel(300, 300).ToArgb(), third.GetPixel(300, 300).ToArgb());
+            });
+            CloseCurrentMap();
+        }
+
+        [Fact]
+        public void UndoRemovesTheLastInsertedObject()
+        {
+            Map m = NewMapTab();
+            Layer l = ProgramStart.Run(() =>
+            {
+                Layer layer = m.AddLayer();
+                m.AddObject(layer, new D_Rectangle(10, 10, 40, 40));
+                m.AddObject(layer, new D_Rectangle(100, 10, 40, 40));
+                return layer;
+            });
+            ProgramStart.Click("undoToolStripMenuItem");
+            ProgramStart.Run(() =>
+            {
+                Assert.Equal(1, l.GetNumObjects());
+                Assert.Equal(10, l.GetDrawingObject(0).GetX1());
+            });
+            CloseCurrentMap();
+        }
     }
 }
