@@ -497,5 +497,24 @@ namespace FantasyMaps.Tests
             });
             CloseCurrentMap();
         }
+        [Fact]
+        public void WheelZoomStaysWithinTenAndEightHundredPercentAndUpdatesTheStatusBar()
+        {
+            Map m = NewMapTab();
+            ProgramStart.Run(() =>
+            {
+                MainForm mf = ProgramStart.MainForm;
+                PanelCanvas panel = ProgramStart.Field<PanelCanvas>(mf, "MainPanel");
+                MethodInfo wheel = typeof(MainForm).GetMethod("MainPanel_MouseWheel", BindingFlags.Instance | BindingFlags.NonPublic);
+                for (int i = 0; i < 30; i++)
+                    wheel.Invoke(mf, new object[] { panel, new MouseEventArgs(MouseButtons.None, 0, 200, 150, 120) });
+                Assert.Equal(800, m.GetZoom());
+                Assert.StartsWith("Zoom : 800", ProgramStart.Field<ToolStripStatusLabel>(mf, "toolStripStatusLabel1").Text);
+                for (int i = 0; i < 40; i++)
+                    wheel.Invoke(mf, new object[] { panel, new MouseEventArgs(MouseButtons.None, 0, 200, 150, -120) });
+                Assert.Equal(10, m.GetZoom());
+            });
+            CloseCurrentMap();
+        }
     }
 }
