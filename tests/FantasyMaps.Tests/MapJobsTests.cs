@@ -516,5 +516,22 @@ namespace FantasyMaps.Tests
             });
             CloseCurrentMap();
         }
+        [Fact]
+        public void MiddleButtonPingLastsUntilTheButtonIsReleased()
+        {
+            Map m = NewMapTab();
+            ProgramStart.Run(() =>
+            {
+                MainForm mf = ProgramStart.MainForm;
+                PanelCanvas panel = ProgramStart.Field<PanelCanvas>(mf, "MainPanel");
+                Point p = m.DT.MtS_P(new Point(300, 300));
+                MouseEventArgs middle = new MouseEventArgs(MouseButtons.Middle, 1, p.X, p.Y, 0);
+                typeof(MainForm).GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(object), typeof(MouseEventArgs) }, null).Invoke(mf, new object[] { panel, middle });
+                Assert.Equal(1, m.AnimationCount);
+                typeof(MainForm).GetMethod("OnMouseUp", BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(object), typeof(MouseEventArgs) }, null).Invoke(mf, new object[] { panel, middle });
+                Assert.Equal(0, m.AnimationCount);
+            });
+            CloseCurrentMap();
+        }
     }
 }
