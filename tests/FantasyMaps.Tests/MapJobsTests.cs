@@ -533,5 +533,45 @@ namespace FantasyMaps.Tests
             });
             CloseCurrentMap();
         }
+        /// <summary>A click on the pin (a check box drawn as a button): it toggles, then tells its handler.</summary>
+        private static void ClickPin(CheckBox pin)
+        {
+            typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(pin, new object[] { EventArgs.Empty });
+        }
+
+        [Fact]
+        public void UnpinnedSideTreeHidesOverTheCanvasAndComesBackAtTheLeftEdge()
+        {
+            Map m = NewMapTab();
+            ProgramStart.Run(() =>
+            {
+                MainForm mf = ProgramStart.MainForm;
+                PanelCanvas panel = ProgramStart.Field<PanelCanvas>(mf, "MainPanel");
+                Control tree = ProgramStart.Field<Control>(mf, "pnlTreeViewContainer");
+                CheckBox pin = ProgramStart.Field<CheckBox>(tree, "btnPin");
+                int width = tree.Width;
+                Assert.True(width > 0);
+
+                ClickPin(pin);
+                try
+                {
+                    MoveMouse(panel, 300, 200);
+                    Assert.Equal(0, tree.Width);
+                    Assert.Equal(0, panel.Location.X);
+
+                    MoveMouse(panel, 1, 200);
+                    Assert.Equal(width, tree.Width);
+                    Assert.Equal(width, panel.Location.X);
+                }
+                finally
+                {
+                    ClickPin(pin);
+                }
+                // pinned again: it stays
+                MoveMouse(panel, 300, 200);
+                Assert.Equal(width, tree.Width);
+            });
+            CloseCurrentMap();
+        }
     }
 }
