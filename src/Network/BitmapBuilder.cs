@@ -36,8 +36,10 @@ namespace FantasyMaps.Network
             //devo fare uno stamp .. mantenendo la trasparenza ... 
             Graphics g = Graphics.FromImage(m_bmpBuilt);
             // SourceCopy replaces destination pixels, including alpha, instead of blending, so
-            // transparent stamp pixels stay transparent.
+            // transparent stamp pixels stay transparent. The clip keeps it to the stamp: under
+            // Mono (libgdiplus) SourceCopy also clears everything outside the drawn image.
             g.CompositingMode = CompositingMode.SourceCopy;
+            g.SetClip(new Rectangle(X, Y, bmpStamp.Width, bmpStamp.Height));
             g.DrawImage(bmpStamp, X, Y);
 
             g.Dispose();

@@ -572,6 +572,9 @@ namespace FantasyMaps.Network
             {
                 ProtocolDelegator.RemoveAllCanvas();
 
+                // An empty <StageData/> (no active map) only clears the stage.
+                if (!xe.HasAttribute("StageName")) return;
+
                 CampaignMap newMap = new CampaignMap();
                 newMap.SetBackgroundStyle(Canvas.BackgroundStyle.Texture);
                 newMap.Visible = true;

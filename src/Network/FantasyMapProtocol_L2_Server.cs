@@ -322,6 +322,9 @@ namespace FantasyMaps.Network
             CampaignMap currentMap = campaign.GetActiveMap();
             if (currentMap == null)
                 return null;
+            // A stroke wholly off the map changed nothing.
+            if (rect.IsEmpty)
+                return null;
             BitmapEncoder encoder = new BitmapEncoder(currentMap.GetFOWPlayerBitmap(), rect);
             int numBlocks = encoder.GetNumOfBlocks(STAMP_SIZE);
             string[] result = new string[numBlocks];
@@ -502,6 +505,9 @@ namespace FantasyMaps.Network
             if (playerGuid == Guid.Empty)
                 return;
             Bitmap stageBmp = ActiveMap.GetBackbitmap();
+            // A map without a background has nothing to send.
+            if (stageBmp == null)
+                return;
             SendImage(playerGuid, "BackgroundBitmap", stageBmp, Guid.Empty);
         }
 
@@ -569,7 +575,7 @@ namespace FantasyMaps.Network
             Campaign campaign = Program.MF.CurrentCampaign;
             if (campaign == null)
                 return;
-            MapClasses.Canvas currentCanvas = Program.MF.GetCurrentCanvas();
+            MapClasses.Canvas currentCanvas = campaign.GetActiveMap();
             if (currentCanvas == null)
                 return;
             var currentMap = currentCanvas as CampaignMap;
@@ -611,7 +617,7 @@ namespace FantasyMaps.Network
             Campaign campaign = Program.MF.CurrentCampaign;
             if (campaign == null)
                 return;
-            MapClasses.Canvas currentCanvas = Program.MF.GetCurrentCanvas();
+            MapClasses.Canvas currentCanvas = campaign.GetActiveMap();
             if (currentCanvas == null)
                 return;
             if (!(currentCanvas is CampaignMap))
@@ -627,7 +633,7 @@ namespace FantasyMaps.Network
             Campaign campaign = Program.MF.CurrentCampaign;
             if (campaign == null)
                 return;
-            MapClasses.Canvas currentCanvas = Program.MF.GetCurrentCanvas();
+            MapClasses.Canvas currentCanvas = campaign.GetActiveMap();
             if (currentCanvas == null)
                 return;
             string playerName = FromGuidToPlayerName(clientGuid);
@@ -671,7 +677,7 @@ namespace FantasyMaps.Network
             Campaign campaign = Program.MF.CurrentCampaign;
             if (campaign == null)
                 return;
-            MapClasses.Canvas currentCanvas = Program.MF.GetCurrentCanvas();
+            MapClasses.Canvas currentCanvas = campaign.GetActiveMap();
             if (currentCanvas == null)
                 return;
             var currentMap = currentCanvas as CampaignMap;

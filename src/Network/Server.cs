@@ -133,8 +133,10 @@ namespace FantasyMaps.Network {
 				// Using the Socket allocate a ClientInfo object.
 				ServerConnection sc = new ServerConnection(m_mainSocket.EndAccept(asyn), pfnWorkerCallBack);
 				// Added before the connect callback so the callback can already look the client up
-				// by Guid or position.
+				// by Guid or position, and before the first receive, whose data (the player's
+				// ConnectionData, sent at once) is looked up by socket and Guid in this list.
 				m_lConnections.Add(sc);
+				sc.ReceiveData();
 				if (m_CallBackOnConnect != null) {
 					m_CallBackOnConnect.Invoke(sc.ConGUID);
 				}

@@ -216,7 +216,6 @@ namespace FantasyMaps.Network
             m_nGuid = Guid.NewGuid();
             m_oWorkerSocket = p;
             m_pfnWorkerCallBack = pfnWorkerCallBack;
-            ReceiveData();
         }
 
         public bool Connected 
