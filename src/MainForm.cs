@@ -1819,9 +1819,11 @@ namespace FantasyMaps
       frmConnectionData connectionDlg = new frmConnectionData();
       if (connectionDlg.ShowDialog() == DialogResult.OK)
       {
-        // Any local campaign is closed first. A fresh, empty campaign then receives the maps sent
-        // by the server.
+        // Any local campaign is closed first; a "No" keeps it and abandons the connection. A
+        // fresh, empty campaign then receives the maps sent by the server.
         closeCampaign();
+        if (CurrentCampaign != null)
+          return;
         CurrentCampaign = new Campaign();
         if (Program.FMP_Server != null)
           Program.FMP_Server = null;

@@ -61,13 +61,18 @@ namespace FantasyMaps.ContextMenus
             frmPlayerPCAssociation frm = new frmPlayerPCAssociation(SelectedPlayer.Name);
             frm.ShowDialog();
 
-            // The characters list is sent only when the association dialog reports a change, and
-            // only when this instance is the server.
+            // The characters are sent only when the association dialog reports a change, and
+            // only when this instance is the server. A player learns what he owns from the
+            // campaign's Character messages, which drop his copies of those tokens; the stage
+            // list that follows puts them back.
             if (frm.AssociationChanged)
             { 
                 //--- Send to player his own Characters',
                 if (Program.IsServer)
+                {
+                    Program.FMP_Server.UpdateCurrentCampaignToPlayers();
                     Program.FMP_Server.SendStageCharactersList(SelectedPlayer.Name);
+                }
             }
         }
 

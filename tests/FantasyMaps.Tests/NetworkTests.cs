@@ -582,6 +582,49 @@ namespace FantasyMaps.Tests
         }
 
         [Fact]
+        public void AssociatingAPcGivesThePlayerHisToken()
+        {
+            CampaignMap gmMap = NewCampaign(Background());
+            ProgramStart.Run(() =>
+            {
+                Program.MF.CurrentCampaign.GetCharacter(0).RemovePlayer("Alice");
+                Program.MF.CurrentCampaign.SetActiveMap(gmMap);
+            });
+            StartServer();
+            PlayerLine alice = Connect("Alice");
+            alice.WaitFor("StageCharList");
+            Assert.Equal("False", alice.WaitFor("Character").GetAttribute("Owned"));
+
+            // Player node > "Associate PC": Hero is associated and the dialog closed.
+            ProgramStart.Run(() =>
+            {
+                Program.PlayerContextMenu.SetEnables(Program.FMP_Server.GetPlayer(0));
+                System.Windows.Forms.Timer t = new System.Windows.Forms.Timer();
+                t.Interval = 100;
+                t.Tick += (o, e) =>
+                {
+                    frmPlayerPCAssociation f = Application.OpenForms.OfType<frmPlayerPCAssociation>().FirstOrDefault();
+                    if (f == null) return;
+                    t.Stop();
+                    ProgramStart.Field<ListView>(f, "listAvailablePC").Items[0].Selected = true;
+                    typeof(frmPlayerPCAssociation).GetMethod("btnAssociatePC_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(f, new object[] { f, EventArgs.Empty });
+                    f.Close();
+                };
+                t.Start();
+                typeof(ContextMenus.CM_Player).GetMethod("AssociateCommand_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Program.PlayerContextMenu, new object[] { null, EventArgs.Empty });
+            });
+            alice.WaitFor("Character", e => e.GetAttribute("Owned") == "True");
+            Wait(() => alice.Messages("StageCharList").Count == 2, "the stage list is not sent again");
+
+            CampaignMap map = PlayerProcesses(alice.Received.ToArray());
+            ProgramStart.Run(() =>
+            {
+                Assert.Equal(1, map.GetNumCharactersInMap());
+                Assert.True(map.GetCharacterInMap(0).ControlledByPlayer("Alice"));
+            });
+        }
+
+        [Fact]
         public void GameMasterSeesTheMapAsAPlayer()
         {
             CampaignMap gmMap = NewCampaign(Background());
