@@ -360,6 +360,7 @@ namespace FantasyMaps {
             // as background.
             pnlHatchType.SetForeColor(objRefer.GetBackColorStart());
             pnlHatchType.SetBackColor(objRefer.GetBackColorEnd());
+            pnlHatchType.SetHatchStyle(objRefer.FillHatchStyle);
 
             cmbTextureOriz.SetTextureAlignType(objRefer.GetTextureHAlign());
             cmbTextureVert.SetTextureAlignType(objRefer.GetTextureVAlign());

@@ -242,6 +242,7 @@ namespace FantasyMaps
                 return;
             }
 
+            base.UpdateDataToObject();
             int iNumProperties = filter.GetNumOfProperties();
             for (int i = 0; i < iNumProperties; i++)
             {
@@ -270,7 +271,6 @@ namespace FantasyMaps
             // Invalidation has to come after all properties are set and before the redraw;
             // otherwise the map can show the old filter result.
             ObjRef.FilterInvalidation();
-            base.UpdateDataToObject();
             RedrawMap();
         }
 
@@ -329,6 +329,7 @@ namespace FantasyMaps
                 return;
             }
 
+            base.UpdateDataToObject();
             if (lstFilterChooseList.SelectedIndex == 0)//Transparency
             {
                 ObjRef.AddFilter(new F_TrasparencyFilter());
@@ -365,9 +366,6 @@ namespace FantasyMaps
             {
                 ObjRef.AddFilter(new F_InnerGlowFilter());
             }
-            // The write-back comes before the list rebuild so the rebuilt list reflects the object
-            // after the change.
-            base.UpdateDataToObject();
             lstFilterChooseList.Visible = false;
             UpdateFiltersFromObject();
             RedrawMap();
@@ -390,8 +388,8 @@ namespace FantasyMaps
             // selection is lost after each move.
             if (lstFilterList.SelectedIndex != -1)
             {
-                ObjRef.RemoveFilter(lstFilterList.SelectedIndex);
                 base.UpdateDataToObject();
+                ObjRef.RemoveFilter(lstFilterList.SelectedIndex);
                 UpdateFiltersFromObject();
                 RedrawMap();
             }
@@ -405,8 +403,8 @@ namespace FantasyMaps
             }
             if (lstFilterList.SelectedIndex != -1)
             {
-                ObjRef.MoveFilterUp(lstFilterList.SelectedIndex);
                 base.UpdateDataToObject();
+                ObjRef.MoveFilterUp(lstFilterList.SelectedIndex);
                 UpdateFiltersFromObject();
                 RedrawMap();
             }
@@ -420,8 +418,8 @@ namespace FantasyMaps
             }
             if (lstFilterList.SelectedIndex != -1)
             {
-                ObjRef.MoveFilterDown(lstFilterList.SelectedIndex);
                 base.UpdateDataToObject();
+                ObjRef.MoveFilterDown(lstFilterList.SelectedIndex);
                 UpdateFiltersFromObject();
                 RedrawMap();
             }
@@ -480,8 +478,8 @@ namespace FantasyMaps
             }
             // Double-clicking a row switches that filter between active and inactive.
             int n = lstFilterList.SelectedIndex;
-            ObjRef.ToggleFilter(n);
             base.UpdateDataToObject();
+            ObjRef.ToggleFilter(n);
             UpdateFiltersFromObject();
             RedrawMap();
         }
@@ -493,8 +491,8 @@ namespace FantasyMaps
                 return;
             }
             int n = lstFilterList.SelectedIndex;
-            ObjRef.DeactivateFilter(n);
             base.UpdateDataToObject();
+            ObjRef.DeactivateFilter(n);
             UpdateFiltersFromObject();
             RedrawMap();
         }
@@ -506,6 +504,7 @@ namespace FantasyMaps
                 return;
             }
             int n = lstFilterList.SelectedIndex;
+            base.UpdateDataToObject();
             ObjRef.ActivateFilter(n);
             UpdateFiltersFromObject();
             RedrawMap();

@@ -120,12 +120,12 @@ namespace FantasyMaps
 			if(m_bLoading)
 				return ;
 			
+			base.UpdateDataToObject();
+			
 			// Only the start colour is written back; GetColor returns the start colour.
 			obj.SetIntensity(txtIntensity.GetValue());
 			obj.SetFade(txtFade.GetValue());
 			obj.SetLightColor(pnlightColor.GetColor());
-			
-			base.UpdateDataToObject();
 			
 		}
 		

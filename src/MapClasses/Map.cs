@@ -894,8 +894,9 @@ namespace FantasyMaps.MapClasses
             // x is 20.
             Point centerP = new Point((P2.X +P1.X)/2, (P2.Y + P1.Y)/2);
 
-            // Alignment sets the positions directly, with no undo entry and without setting
-            // Changed. When nothing is selected, the bounds stay at (0,0) and no object is moved.
+            // All moved objects land in one undo action. When nothing is selected, the bounds
+            // stay at (0,0) and no object is moved.
+            CreateUndoActionForObject();
             foreach (Layer l in Layers)
             {
                 for (int i = 0; i < l.GetNumObjects(); i++)
@@ -903,6 +904,8 @@ namespace FantasyMaps.MapClasses
                     DrawingObject o = l.GetDrawingObject(i);
                     if (o.IsSelected())
                     {
+                        AddOldObject(o);
+                        AddNewObject(o);
                         Point p = o.GetXY1();
                         if (eAlignMethod == OBJECT_ALIGN_METHOD.LEFT) o.SetXY1(P1.X, p.Y);
                         if (eAlignMethod == OBJECT_ALIGN_METHOD.RIGHT) o.SetXY1(P2.X - o.Width, p.Y);
@@ -913,6 +916,8 @@ namespace FantasyMaps.MapClasses
                     }
                 }
             }
+            Changed = true;
+            FinalizeUndoActionForObject();
         }
 
         //-------------------------------------------------------------------------
@@ -2167,17 +2172,16 @@ namespace FantasyMaps.MapClasses
                 ArrayList objToBeDeleted = l.GetSelectedObjects();
                 if (objToBeDeleted.Count > 0)
                 {
-                    // The merge is recorded as a modification before the merged objects are
-                    // recorded as deleted. As with grouping, undoing the whole merge takes several
-                    // steps.
-                    CreateUndoActionForObject();
-                    l.MergeSelectedObject();
-                    FinalizeUndoActionForObject();
+                    // The merged objects are recorded as deleted and then the new bitmap as
+                    // added. As with grouping, undoing the whole merge takes several steps: the
+                    // first removes the bitmap, the others bring back the objects.
+                    DrawingObject merged = l.MergeSelectedObject();
 
                     foreach (DrawingObject o in objToBeDeleted)
                     {
                         CreateUndoActionForObjectDeletion(l, o);
                     }
+                    CreateUndoActionForObjectCreation(merged);
                 }
             }
         }

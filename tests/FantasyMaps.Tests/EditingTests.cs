@@ -1,0 +1,427 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Reflection;
+using System.Windows.Forms;
+using FantasyMaps.DrawingClasses;
+using FantasyMaps.Lights;
+using FantasyMaps.MapClasses;
+using Xunit;
+
+namespace FantasyMaps.Tests
+{
+    /// <summary>
+    /// Editing jobs: a new map, objects drawn with the toolbox through the canvas mouse handlers,
+    /// then the property panels, filters, Object menu and object context menu.
+    /// </summary>
+    public class EditingTests
+    {
+        static object Call(object o, string method, params object[] args)
+        {
+            MethodInfo m = null;
+            for (Type t = o.GetType(); t != null && m == null; t = t.BaseType)
+                m = t.GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+            return m.Invoke(o, args);
+        }
+
+        static T F<T>(object o, string name)
+        {
+            for (Type t = o.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+                if (f != null) return (T)f.GetValue(o);
+            }
+            throw new Exception("no field " + name);
+        }
+
+        static MainForm MF { get { return ProgramStart.MainForm; } }
+
+        /// <summary>Map > Create New Map; the new map is the current canvas.</summary>
+        static Map NewMap()
+        {
+            ProgramStart.Click("createNewMapToolStripMenuItem");
+            return ProgramStart.Run(() => (Map)MF.GetCurrentCanvas());
+        }
+
+        /// <summary>Map > Close Map on an unmodified map (no dialog).</summary>
+        static void CloseMap()
+        {
+            ProgramStart.Run(() => { MF.GetCurrentCanvas().Changed = false; });
+            ProgramStart.Click("closeMapToolStripMenuItem");
+        }
+
+        /// <summary>Clicks the canvas at map points with the given toolbox mode, as the mouse does.</summary>
+        static void Clicks(PanelToolBox.GuiMode mode, params Point[] mapPoints)
+        {
+            ProgramStart.Run(() =>
+            {
+                PanelToolBox tb = F<PanelToolBox>(MF, "pnlToolBox");
+                PanelCanvas panel = F<PanelCanvas>(MF, "MainPanel");
+                tb.SetGM(mode);
+                foreach (Point p in mapPoints)
+                {
+                    Point s = MF.GetCurrentCanvas().DT.MtS_P(p);
+                    MouseEventArgs e = new MouseEventArgs(MouseButtons.Left, 1, s.X, s.Y, 0);
+                    Call(MF, "MainForm_MouseMove", panel, e);
+                    Call(MF, "OnMouseDown", panel, e);
+                    Call(MF, "OnMouseUp", panel, e);
+                }
+                tb.SetGM(PanelToolBox.GuiMode.SELECT);
+            });
+        }
+
+        /// <summary>Draws a rectangle with the toolbox and returns it (it is left selected).</summary>
+        static DrawingObject DrawRect(int x, int y, int w, int h)
+        {
+            Clicks(PanelToolBox.GuiMode.RECT, new Point(x, y), new Point(x + w, y + h));
+            return ProgramStart.Run(() => MF.GetCurrentCanvas().GetSelectedDrawingObject());
+        }
+
+        /// <summary>Selection click with the select tool (Ctrl adds is not used).</summary>
+        static void Select(Point p)
+        {
+            Clicks(PanelToolBox.GuiMode.SELECT, p);
+        }
+
+        static PanelProperties Properties()
+        {
+            return F<PanelProperties>(F<PropertiesContainer>(MF, "PropertiesPanelContainer"), "m_pPanelProperties");
+        }
+
+        static T Panel<T>(string field)
+        {
+            return F<T>(Properties(), field);
+        }
+
+        [Fact]
+        public void CoordsPanelMovesAndRenamesTheSelectedObjectAndUndoRestores()
+        {
+            Map m = NewMap();
+            try
+            {
+                DrawingObject r = DrawRect(90, 90, 120, 60);
+                Assert.NotNull(r);
+                ProgramStart.Run(() =>
+                {
+                    PanelPropertyCoords p = Panel<PanelPropertyCoords>("m_pPanelCoords");
+                    Assert.Equal("90", F<NumericTextBox>(p, "txtX").Text);
+                    Assert.Equal(120, r.Width);
+                    F<TextBox>(p, "txtNome").Text = "House";
+                    F<NumericTextBox>(p, "txtY").Text = "150";
+                    Assert.Equal("House", r.GetName());
+                    Assert.Equal(150, r.GetY1());
+                    Assert.Equal(120, r.Width);
+                    m.UndoAction();
+                    Assert.Equal(90, r.GetY1());
+                });
+            }
+            finally { CloseMap(); }
+        }
+
+        static Layer LayerOf(Map m, DrawingObject o) { return m.GetLayerFromObject(o); }
+
+        static void SelectOnly(Map m, DrawingObject o)
+        {
+            m.UnselectAll();
+            m.SelectObject(o);
+            MF.OnChangeSelection();
+        }
+
+        static void ClickHandler(object o, string handler)
+        {
+            Call(o, handler, null, EventArgs.Empty);
+        }
+
+        static string TempDir()
+        {
+            string d = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "fm-editing-tests");
+            System.IO.Directory.CreateDirectory(d);
+            return d;
+        }
+
+        [Fact]
+        public void BorderAndFillPanelsWriteToTheObjectAndAHatchSurvivesReselection()
+        {
+            Map m = NewMap();
+            try
+            {
+                D_Generic a = (D_Generic)DrawRect(30, 30, 90, 60);
+                D_Generic b = (D_Generic)DrawRect(150, 150, 90, 60);
+                ProgramStart.Run(() =>
+                {
+                    SelectOnly(m, a);
+                    PanelPropertyBorder pb = Panel<PanelPropertyBorder>("m_pPanelBorders");
+                    F<ComboBox>(pb, "cmbBorderStyle").SelectedIndex = (int)DrawingObject.LINE_STYLE.Dashed;
+                    F<NumericTextBox>(pb, "txtBorderSize").Text = "7";
+                    Assert.Equal(DrawingObject.LINE_STYLE.Dashed, a.LineStyle);
+                    Assert.Equal(7, a.BorderThickness);
+
+                    PanelPropertyFill pf = Panel<PanelPropertyFill>("m_pPanelFill");
+                    F<ComboBox>(pf, "cmbFillStyle").SelectedIndex = (int)DrawingObject.FILL_STYLE.Hatched;
+                    // frmHatchChoose's OK sets the style and calls the panel back.
+                    PanelChooseHatch h = F<PanelChooseHatch>(pf, "pnlHatchType");
+                    h.SetHatchStyle(System.Drawing.Drawing2D.HatchStyle.Cross);
+                    Call(pf, "HatchTypeChanged");
+                    Assert.Equal(DrawingObject.FILL_STYLE.Hatched, a.FillStyle);
+                    Assert.Equal(System.Drawing.Drawing2D.HatchStyle.Cross, a.FillHatchStyle);
+
+                    // Another object with another hatch, then back: a fill edit keeps a's hatch.
+                    SelectOnly(m, b);
+                    h.SetHatchStyle(System.Drawing.Drawing2D.HatchStyle.DiagonalBrick);
+                    Call(pf, "HatchTypeChanged");
+                    SelectOnly(m, a);
+                    F<NumericTextBox>(pf, "txtFillSize").Text = "3";
+                    Assert.Equal(System.Drawing.Drawing2D.HatchStyle.Cross, a.FillHatchStyle);
+
+                    foreach (DrawingObject.FILL_STYLE st in new[] { DrawingObject.FILL_STYLE.Shaded, DrawingObject.FILL_STYLE.ExGrid, DrawingObject.FILL_STYLE.RectGrid, DrawingObject.FILL_STYLE.Solid })
+                    {
+                        F<ComboBox>(pf, "cmbFillStyle").SelectedIndex = (int)st;
+                        Assert.Equal(st, a.FillStyle);
+                        Assert.NotNull(a.GetFinalRenderBitmap());
+                    }
+                    // Texture: what the image database's OK hands the preview panel.
+                    Bitmap tex = new Bitmap(8, 8);
+                    using (Graphics g = Graphics.FromImage(tex)) g.Clear(Color.Blue);
+                    PanelChooseBitmap pcb = F<PanelChooseBitmap>(pf, "pnlPreviewBitmap");
+                    typeof(PanelChooseBitmap).GetField("m_oSelectedBitmap", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(pcb, tex);
+                    Call(pf, "BackBitmapChanged");
+                    F<ComboBox>(pf, "cmbFillStyle").SelectedIndex = (int)DrawingObject.FILL_STYLE.Texture;
+                    Assert.Equal(DrawingObject.FILL_STYLE.Texture, a.FillStyle);
+                    Assert.NotNull(a.GetTexture());
+                    Bitmap r = a.GetFinalRenderBitmap();
+                    Assert.Equal(Color.Blue.ToArgb(), r.GetPixel(r.Width / 2, r.Height / 2).ToArgb());
+                });
+            }
+            finally { CloseMap(); }
+        }
+
+        [Fact]
+        public void SinglePointPanelMovesAndDeletesAVertex()
+        {
+            Map m = NewMap();
+            try
+            {
+                Clicks(PanelToolBox.GuiMode.POLY, new Point(60, 60), new Point(240, 60), new Point(240, 210), new Point(60, 210), new Point(60, 60));
+                ProgramStart.Run(() =>
+                {
+                    D_Polygon poly = (D_Polygon)m.GetSelectedDrawingObject();
+                    Assert.Equal(5, poly.GetNumOfPoints());
+                    PanelPropertySinglePoint p = Panel<PanelPropertySinglePoint>("m_pPanelSinglePoint");
+                    ClickHandler(p, "btnNext_Click");
+                    int i = poly.GetSelectedPointPos();
+                    Assert.NotEqual(-1, i);
+                    F<NumericTextBox>(p, "txtY").Text = "270";
+                    Assert.Equal(270, poly.GetPointVector()[i].Y);
+                    ClickHandler(p, "btnDelete_Click");
+                    Assert.Equal(4, poly.GetNumOfPoints());
+                });
+            }
+            finally { CloseMap(); }
+        }
+
+        [Fact]
+        public void TextPanelSetsTextColourAndAlignment()
+        {
+            Map m = NewMap();
+            try
+            {
+                // The first click starts the text under the pointer, the second places it.
+                Clicks(PanelToolBox.GuiMode.TEXT, new Point(90, 90), new Point(90, 90));
+                ProgramStart.Run(() =>
+                {
+                    D_Text t = (D_Text)m.GetSelectedDrawingObject();
+                    PanelPropertyText p = Panel<PanelPropertyText>("m_pPanelText");
+                    F<TextBox>(p, "txtText").Text = "Dragon Lair";
+                    F<CheckBox>(p, "btnAlignRight").Checked = true;
+                    Assert.Equal("Dragon Lair", t.GetText());
+                    Assert.Equal(D_Text.TextHorizontalAlign.RIGHT, t.GetHorizontalTextAlign());
+                });
+            }
+            finally { CloseMap(); }
+        }
+
+        [Fact]
+        public void PolygonNoiseAndRegularizeChangeThePointsAndUndoRestores()
+        {
+            Map m = NewMap();
+            try
+            {
+                Clicks(PanelToolBox.GuiMode.POLY, new Point(60, 60), new Point(240, 60), new Point(240, 210), new Point(60, 210), new Point(60, 60));
+                ProgramStart.Run(() =>
+                {
+                    D_Polygon poly = (D_Polygon)m.GetSelectedDrawingObject();
+                    PanelPropertyPolyRegularize pr = Panel<PanelPropertyPolyRegularize>("m_pPanelPolyRegularize");
+                    F<NumericTextBox>(pr, "txtFaces").Text = "6";
+                    F<NumericTextBox>(pr, "txtRadius").Text = "60";
+                    ClickHandler(pr, "btnRegularize_Click");
+                    Assert.Equal(6, poly.GetNumOfPoints());
+                    m.UndoAction();
+                    Assert.Equal(5, poly.GetNumOfPoints());
+
+                    PanelPropertyPolyNoise pn = Panel<PanelPropertyPolyNoise>("m_pPanelPolyNoise");
+                    F<NumericTextBox>(pn, "txtThreshold").Text = "10";
+                    F<NumericTextBox>(pn, "txtAmplitude").Text = "30";
+                    ClickHandler(pn, "btnNoise_Click");
+                    Assert.True(poly.GetNumOfPoints() > 5);
+                });
+            }
+            finally { CloseMap(); }
+        }
+
+        [Fact]
+        public void LightPanelSetsIntensityAndUndoRestoresIt()
+        {
+            Map m = NewMap();
+            try
+            {
+                Clicks(PanelToolBox.GuiMode.CIRCLE_LIGHT, new Point(150, 150), new Point(210, 210));
+                ProgramStart.Run(() =>
+                {
+                    L_Generic l = (L_Generic)m.GetSelectedDrawingObject();
+                    Assert.Equal(50, l.GetIntensity());
+                    PanelPropertyLight p = Panel<PanelPropertyLight>("m_pPanelLight");
+                    F<NumericTextBox>(p, "txtIntensity").Text = "80";
+                    Assert.Equal(80, l.GetIntensity());
+                    m.UndoAction();
+                    Assert.Equal(50, l.GetIntensity());
+                });
+            }
+            finally { CloseMap(); }
+        }
+
+        [Fact]
+        public void EmbeddedLightIsPlacedFromThePanelAndPastedOntoAnotherObject()
+        {
+            Map m = NewMap();
+            try
+            {
+                D_Generic a = (D_Generic)DrawRect(30, 30, 90, 60);
+                D_Generic b = (D_Generic)DrawRect(150, 150, 90, 60);
+                ProgramStart.Run(() =>
+                {
+                    SelectOnly(m, a);
+                    PanelPropertyEmbeddedLight p = Panel<PanelPropertyEmbeddedLight>("m_pPanelEmbeddedLight");
+                    F<CheckBox>(p, "btnAddCircleLight").Checked = true;
+                });
+                Clicks(PanelToolBox.GuiMode.SELECT, new Point(60, 60), new Point(90, 90));
+                ProgramStart.Run(() =>
+                {
+                    Assert.IsAssignableFrom<L_Generic>(a.GetEmbeddedObject());
+                    PanelProperties pp = Properties();
+                    SelectOnly(m, a);
+                    ClickHandler(pp, "btnCopyAttributes_Click");
+                    SelectOnly(m, b);
+                    SetSelectedPanel(pp, 2);
+                    ClickHandler(pp, "btnPasteAttributes_Click");
+                    Assert.IsAssignableFrom<L_Generic>(b.GetEmbeddedObject());
+                    Assert.NotSame(a.GetEmbeddedObject(), b.GetEmbeddedObject());
+                    SetSelectedPanel(pp, 0);
+                });
+            }
+            finally { CloseMap(); }
+        }
+
+        static void SetSelectedPanel(object panel, int n)
+        {
+            for (Type t = panel.GetType(); t != null; t = t.BaseType)
+            {
+                PropertyInfo pi = t.GetProperty("SelectedPanel", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+                if (pi != null) { pi.SetValue(panel, n); return; }
+                FieldInfo fi = t.GetField("SelectedPanel", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+                if (fi != null) { fi.SetValue(panel, n); return; }
+            }
+            throw new Exception("no SelectedPanel");
+        }
+
+        [Fact]
+        public void ClusterFromTheContextMenuKeepsItsSettingsThroughExportAndGoesBackToAGroup()
+        {
+            Map m = NewMap();
+            try
+            {
+                D_Generic a = (D_Generic)DrawRect(30, 30, 60, 60);
+                ProgramStart.Run(() =>
+                {
+                    var cm = Program.DrawinObjectContextMenu;
+                    cm.SetEnables(a);
+                    ClickHandler(cm, "DoConvertToClusterCommand_Click");
+                    D_Cluster c = null;
+                    Layer l = m.GetLayer(0);
+                    for (int i = 0; i < l.GetNumObjects(); i++)
+                        if (l.GetDrawingObject(i) is D_Cluster) c = (D_Cluster)l.GetDrawingObject(i);
+                    Assert.NotNull(c);
+                    SelectOnly(m, c);
+                    PanelPropertyCluster p = Panel<PanelPropertyCluster>("m_pPanelCluster");
+                    F<NumericTextBox>(p, "txtClusterXReplica").Text = "3";
+                    F<NumericTextBox>(p, "txtSizeRandomPercentage").Text = "25";
+                    Assert.Equal(25, F<int>(c, "m_iSizeRandomPerc"));
+                    Assert.NotNull(c.GetFinalRenderBitmap());
+
+                    string file = System.IO.Path.Combine(TempDir(), "cluster.mob");
+                    c.ObjectSaveXML(file);
+                    D_Cluster back = (D_Cluster)DrawingObject.ObjectLoadXMl(file);
+                    foreach (string f in new[] { "m_iHReplica", "m_iVReplica", "m_iPosRandomPerc", "m_iSizeRandomPerc", "m_iRotRandomPerc" })
+                        Assert.Equal(F<int>(c, f), F<int>(back, f));
+                    Assert.Equal(F<int[]>(c, "rnd_size"), F<int[]>(back, "rnd_size"));
+
+                    cm.SetEnables(c);
+                    ClickHandler(cm, "DoConvertClusterToGroupCommand_Click");
+                    Assert.Equal(1, l.GetNumObjects());
+                    Assert.IsType<D_Group>(l.GetDrawingObject(0));
+                });
+            }
+            finally { CloseMap(); }
+        }
+
+        [Fact]
+        public void ReplaceColourPanelRecolorsAFreeBitmapAndUndoRestores()
+        {
+            Map m = NewMap();
+            try
+            {
+                D_Generic a = (D_Generic)DrawRect(30, 30, 60, 60);
+                ProgramStart.Run(() =>
+                {
+                    a.FillStyle = DrawingObject.FILL_STYLE.Solid;
+                    a.SetBackColorStart(Color.Red);
+                    a.SetBackColorEnd(Color.Red);
+                    m.ConvertToFreeHandBitmap(LayerOf(m, a), a);
+                    D_FreeBitmap fb = (D_FreeBitmap)m.GetLayer(0).GetDrawingObject(0);
+                    SelectOnly(m, fb);
+                    PanelPropertyReplaceColor p = Panel<PanelPropertyReplaceColor>("m_pPanelRepColor");
+                    F<PanelChooseColor>(p, "pnlStartColorChoose").SetColorStart(Color.Red);
+                    F<PanelChooseColor>(p, "pnlFinalColorChoose").SetColorStart(Color.Lime);
+                    F<NumericTextBox>(p, "txtTolerance").Text = "10";
+                    ClickHandler(p, "btnReplaceColor_Click");
+                    Bitmap r = fb.GetRenderBitmap();
+                    Assert.Equal(Color.Lime.ToArgb(), r.GetPixel(r.Width / 2, r.Height / 2).ToArgb());
+                    m.UndoAction();
+                    r = fb.GetRenderBitmap();
+                    Assert.Equal(Color.Red.ToArgb(), r.GetPixel(r.Width / 2, r.Height / 2).ToArgb());
+                });
+            }
+            finally { CloseMap(); }
+        }
+
+        [Fact]
+        public void GridPanelChangesTheGridObject()
+        {
+            Map m = NewMap();
+            try
+            {
+                Clicks(PanelToolBox.GuiMode.GRID, new Point(30, 30), new Point(210, 210));
+                ProgramStart.Run(() =>
+                {
+                    D_Grid g = (D_Grid)m.GetSelectedDrawingObject();
+                    PanelPropertyGrid p = Panel<PanelPropertyGrid>("m_pPanelGrid");
+                    F<NumericTextBox>(p, "txtGridSize").Text = "45";
+                    F<ComboBox>(p, "cmbGridStyle").SelectedIndex = 1;
+                    Assert.Equal(45, F<int>(g, "m_iGridSize"));
+                    Assert.Equal((D_Grid.GridStyle)1, F<D_Grid.GridStyle>(g, "m_eGridStyle"));
+                });
+            }
+            finally { CloseMap(); }
+        }
+    }
+}
