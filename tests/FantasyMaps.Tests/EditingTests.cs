@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Reflection;
 using System.Windows.Forms;
 using FantasyMaps.DrawingClasses;
+using FantasyMaps.Filters;
 using FantasyMaps.Lights;
 using FantasyMaps.MapClasses;
 using Xunit;
@@ -419,6 +420,260 @@ namespace FantasyMaps.Tests
                     F<ComboBox>(p, "cmbGridStyle").SelectedIndex = 1;
                     Assert.Equal(45, F<int>(g, "m_iGridSize"));
                     Assert.Equal((D_Grid.GridStyle)1, F<D_Grid.GridStyle>(g, "m_eGridStyle"));
+                });
+            }
+            finally { CloseMap(); }
+        }
+
+        /// <summary>Answers the next modal dialog of type TForm from a timer on the program's thread.</summary>
+        static System.Windows.Forms.Timer Answer<TForm>(Action<TForm> answer) where TForm : Form
+        {
+            System.Windows.Forms.Timer t = new System.Windows.Forms.Timer();
+            t.Interval = 100;
+            t.Tick += (s, e) =>
+            {
+                foreach (Form f in Application.OpenForms)
+                    if (f is TForm && f.Visible) { t.Stop(); answer((TForm)f); return; }
+            };
+            t.Start();
+            return t;
+        }
+
+        static D_Generic RedRect(Map m, int x, int y)
+        {
+            D_Generic a = (D_Generic)DrawRect(x, y, 60, 60);
+            ProgramStart.Run(() =>
+            {
+                PanelPropertyFill pf = Panel<PanelPropertyFill>("m_pPanelFill");
+                F<ComboBox>(pf, "cmbFillStyle").SelectedIndex = (int)DrawingObject.FILL_STYLE.Solid;
+                F<PanelChooseColor>(pf, "pnlFillColorChoose").SetColorStart(Color.Red);
+                F<NumericTextBox>(pf, "txtFillSize").Text = "2";
+                Assert.Equal(Color.Red.ToArgb(), a.GetBackColorStart().ToArgb());
+            });
+            return a;
+        }
+
+        static int CentreAlpha(D_Generic o)
+        {
+            Bitmap b = o.GetFinalRenderBitmap();
+            return b.GetPixel(b.Width / 2, b.Height / 2).A;
+        }
+
+        [Fact]
+        public void TransparencyFilterEditedThroughItsParameterDialogChangesThePixelsAndUndoRestores()
+        {
+            Map m = NewMap();
+            try
+            {
+                D_Generic a = RedRect(m, 60, 60);
+                ProgramStart.Run(() =>
+                {
+                    SelectOnly(m, a);
+                    Assert.Equal(255, CentreAlpha(a));
+                    PanelPropertyFilters p = Panel<PanelPropertyFilters>("m_pPanelFilters");
+                    ListBox choose = F<ListBox>(p, "lstFilterChooseList");
+                    choose.SelectedIndex = 0;
+                    ClickHandler(p, "lstFilterChooseList_DoubleClick");
+                    Assert.IsType<F_TrasparencyFilter>(a.GetFilterAt(0));
+                    F<ListBox>(p, "lstFilterList").SelectedIndex = 0;
+                    int before = CentreAlpha(a);
+                    Assert.Equal(127, before);
+
+                    int min = -1, max = -1;
+                    Answer<SimpleNumericInputForm>(d =>
+                    {
+                        min = d.Minimum; max = d.Maximum;
+                        F<NumericUpDown>(d, "numValue").Value = 20;
+                        F<Button>(d, "btnOk").PerformClick();
+                    });
+                    SmartDataGrid grid = F<SmartDataGrid>(p, "FilterParameters");
+                    Call(grid, "SmartDataGrid_CellDoubleClick", grid, new DataGridViewCellEventArgs(1, 0));
+                    Assert.Equal(0, min);
+                    Assert.Equal(100, max);
+                    Assert.Equal(20, a.GetFilterAt(0).GetPropertyValue(0));
+                    Assert.True(CentreAlpha(a) < before);
+
+                    m.UndoAction();
+                    Assert.Equal(before, CentreAlpha(a));
+                });
+            }
+            finally { CloseMap(); }
+        }
+
+        [Fact]
+        public void FiltersPanelAddsAllNineReordersTogglesAndEditsABoolRow()
+        {
+            Map m = NewMap();
+            try
+            {
+                D_Generic a = RedRect(m, 60, 60);
+                ProgramStart.Run(() =>
+                {
+                    SelectOnly(m, a);
+                    PanelPropertyFilters p = Panel<PanelPropertyFilters>("m_pPanelFilters");
+                    ListBox choose = F<ListBox>(p, "lstFilterChooseList");
+                    ListBox list = F<ListBox>(p, "lstFilterList");
+                    for (int i = 0; i < 9; i++)
+                    {
+                        choose.SelectedIndex = i;
+                        ClickHandler(p, "lstFilterChooseList_DoubleClick");
+                    }
+                    Type[] kinds = { typeof(F_TrasparencyFilter), typeof(F_DropShadowFilter), typeof(F_GlowShadowFilter), typeof(F_InnerShadowFilter),
+                        typeof(F_LightnessFilter), typeof(F_BlurFilter), typeof(F_ShuffleFillFilter), typeof(F_StrokeFilter), typeof(F_InnerGlowFilter) };
+                    Assert.Equal(9, a.GetNumOfFilters());
+                    Assert.Equal(9, list.Items.Count);
+                    for (int i = 0; i < 9; i++)
+                        Assert.IsType(kinds[i], a.GetFilterAt(i));
+                    Assert.NotNull(a.GetFinalRenderBitmap());
+
+                    list.SelectedIndex = 1;
+                    ClickHandler(p, "btnMoveUpFilter_Click");
+                    Assert.IsType<F_DropShadowFilter>(a.GetFilterAt(0));
+                    list.SelectedIndex = 1;
+                    ClickHandler(p, "btnMoveDownFilter_Click");
+                    Assert.IsType<F_GlowShadowFilter>(a.GetFilterAt(1));
+
+                    list.SelectedIndex = 0;
+                    ClickHandler(p, "lstFilterList_DoubleClick");
+                    Assert.False(a.GetFilterAt(0).GetActive());
+                    m.UndoAction();
+                    Assert.True(a.GetFilterAt(0).GetActive());
+
+                    // Shuffle Fill's first row is a BOOL: a double click flips it.
+                    list.SelectedIndex = 6;
+                    bool b0 = a.GetFilterAt(6).GetPropertyValueBool(0);
+                    SmartDataGrid grid = F<SmartDataGrid>(p, "FilterParameters");
+                    Call(grid, "SmartDataGrid_CellDoubleClick", grid, new DataGridViewCellEventArgs(1, 0));
+                    Assert.Equal(!b0, a.GetFilterAt(6).GetPropertyValueBool(0));
+
+                    list.SelectedIndex = 8;
+                    ClickHandler(p, "btnRemoveFilter_Click");
+                    Assert.Equal(8, a.GetNumOfFilters());
+                    Assert.NotNull(a.GetFinalRenderBitmap());
+                });
+            }
+            finally { CloseMap(); }
+        }
+
+        [Fact]
+        public void CopyAndPasteAttributesAndFiltersFromThePropertiesPanel()
+        {
+            Map m = NewMap();
+            try
+            {
+                D_Generic a = RedRect(m, 30, 30);
+                D_Generic b = (D_Generic)DrawRect(150, 150, 60, 60);
+                ProgramStart.Run(() =>
+                {
+                    SelectOnly(m, a);
+                    a.AddFilter(new F_LightnessFilter());
+                    PanelProperties pp = Properties();
+                    ClickHandler(pp, "btnCopyAttributes_Click");
+                    SelectOnly(m, b);
+                    SetSelectedPanel(pp, 0);
+                    ClickHandler(pp, "btnPasteAttributes_Click");
+                    Assert.Equal(Color.Red.ToArgb(), b.GetBackColorStart().ToArgb());
+                    Assert.Equal(DrawingObject.FILL_STYLE.Solid, b.FillStyle);
+                    Assert.Equal(0, b.GetNumOfFilters());
+                    SetSelectedPanel(pp, 1);
+                    ClickHandler(pp, "btnPasteAttributes_Click");
+                    Assert.Equal(1, b.GetNumOfFilters());
+                    Assert.NotSame(a.GetFilterAt(0), b.GetFilterAt(0));
+                    m.UndoAction();
+                    Assert.Equal(0, b.GetNumOfFilters());
+                    SetSelectedPanel(pp, 0);
+                });
+            }
+            finally { CloseMap(); }
+        }
+
+        [Fact]
+        public void ObjectMenuDeleteGroupUngroupAndMergeWithUndo()
+        {
+            Map m = NewMap();
+            try
+            {
+                D_Generic a = RedRect(m, 30, 30);
+                D_Generic b = RedRect(m, 150, 150);
+                D_Generic c = (D_Generic)DrawRect(300, 300, 60, 60);
+                ProgramStart.Run(() =>
+                {
+                    Layer l = LayerOf(m, a);
+                    m.UnselectAll(); m.SelectObject(a); m.SelectObject(b, true); MF.OnChangeSelection();
+                });
+                ProgramStart.Click("groupToolStripMenuItem");
+                ProgramStart.Run(() =>
+                {
+                    Layer l = LayerOf(m, c);
+                    Assert.Equal(2, l.GetNumObjects());
+                    Assert.IsType<D_Group>(m.GetSelectedDrawingObject());
+                });
+                ProgramStart.Click("ungroupToolStripMenuItem");
+                ProgramStart.Run(() =>
+                {
+                    Layer l = LayerOf(m, c);
+                    Assert.Equal(3, l.GetNumObjects());
+                    m.UnselectAll(); m.SelectObject(l.GetDrawingObject(l.GetNumObjects() - 1)); MF.OnChangeSelection();
+                    for (int i = 0; i < l.GetNumObjects(); i++)
+                        if (!(l.GetDrawingObject(i) == c)) m.SelectObject(l.GetDrawingObject(i), true);
+                    MF.OnChangeSelection();
+                    Assert.Equal(2, m.GetSelectedObjects().Count);
+                });
+                ProgramStart.Click("mergeToolStripMenuItem");
+                ProgramStart.Run(() =>
+                {
+                    Layer l = LayerOf(m, c);
+                    Assert.Equal(2, l.GetNumObjects());
+                    DrawingObject merged = m.GetSelectedDrawingObject();
+                    Assert.IsType<D_FreeBitmap>(merged);
+                    Bitmap bm = ((D_Generic)merged).GetRenderBitmap();
+                    Assert.Equal(Color.Red.ToArgb(), bm.GetPixel(5, 5).ToArgb());
+                    // Undo: the merged bitmap goes first, then the two rectangles come back.
+                    m.UndoAction();
+                    Assert.Equal(1, l.GetNumObjects());
+                    m.UndoAction(); m.UndoAction();
+                    Assert.Equal(3, l.GetNumObjects());
+                    m.UnselectAll(); m.SelectObject(c); MF.OnChangeSelection();
+                });
+                ProgramStart.Click("deleteToolStripMenuItem");
+                ProgramStart.Run(() =>
+                {
+                    Assert.Null(m.GetLayerFromObject(c));
+                    m.UndoAction();
+                    Assert.NotNull(m.GetLayerFromObject(c));
+                });
+            }
+            finally { CloseMap(); }
+        }
+
+        [Fact]
+        public void ObjectMenuAlignMovesTheSelectionAndUndoRestores()
+        {
+            Map m = NewMap();
+            try
+            {
+                DrawingObject a = DrawRect(30, 30, 60, 60);
+                DrawingObject b = DrawRect(150, 210, 90, 30);
+                Action both = () => ProgramStart.Run(() => { m.UnselectAll(); m.SelectObject(a); m.SelectObject(b, true); MF.OnChangeSelection(); });
+                both();
+                ProgramStart.Click("leftToolStripMenuItem");
+                ProgramStart.Run(() => { Assert.Equal(30, a.GetX1()); Assert.Equal(30, b.GetX1()); Assert.True(m.Changed); });
+                ProgramStart.Click("rightToolStripMenuItem");
+                ProgramStart.Run(() => Assert.Equal(a.GetX1() + a.Width, b.GetX1() + b.Width));
+                ProgramStart.Click("topToolStripMenuItem");
+                ProgramStart.Run(() => Assert.Equal(a.GetY1(), b.GetY1()));
+                ProgramStart.Click("bottomToolStripMenuItem");
+                ProgramStart.Run(() => Assert.Equal(a.GetY1() + a.Height, b.GetY1() + b.Height));
+                ProgramStart.Click("centerToolStripMenuItem");
+                ProgramStart.Run(() =>
+                {
+                    Assert.Equal(a.GetX1() + a.Width / 2, b.GetX1() + b.Width / 2);
+                    Point pa = a.GetXY1(), pb = b.GetXY1();
+                    m.UndoAction();
+                    Assert.NotEqual(pb, b.GetXY1());
+                    for (int i = 0; i < 4; i++) m.UndoAction();
+                    Assert.Equal(new Point(30, 30), a.GetXY1());
+                    Assert.Equal(new Point(150, 210), b.GetXY1());
                 });
             }
             finally { CloseMap(); }
