@@ -2452,6 +2452,8 @@ namespace FantasyMaps
       this.editToolStripMenuItem.Name = "editToolStripMenuItem";
       this.editToolStripMenuItem.Size = new Size(39, 22);
       this.editToolStripMenuItem.Text = "Edit";
+      // "Paste from Clipboard" follows what the clipboard holds when the menu opens.
+      this.editToolStripMenuItem.DropDownOpening += (s, e) => UpdateMenuEnablesAndChecks();
       // 
       // imageDatabaseToolStripMenuItem
       // 

@@ -52,7 +52,7 @@ namespace FantasyMaps.DrawingClasses
             return OBJ;
         }
 
-        public virtual DrawingObject ConvertToUnFillableObject()
+        public override DrawingObject ConvertToUnFillableObject()
         {
             D_Branches OBJ = new D_Branches();
 

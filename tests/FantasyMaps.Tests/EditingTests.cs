@@ -441,14 +441,20 @@ namespace FantasyMaps.Tests
 
         static D_Generic RedRect(Map m, int x, int y)
         {
-            D_Generic a = (D_Generic)DrawRect(x, y, 60, 60);
+            return ColourRect(x, y, 60, Color.Red);
+        }
+
+        /// <summary>A rectangle drawn with the toolbox and filled solid through the fill panel.</summary>
+        static D_Generic ColourRect(int x, int y, int size, Color c)
+        {
+            D_Generic a = (D_Generic)DrawRect(x, y, size, size);
             ProgramStart.Run(() =>
             {
                 PanelPropertyFill pf = Panel<PanelPropertyFill>("m_pPanelFill");
                 F<ComboBox>(pf, "cmbFillStyle").SelectedIndex = (int)DrawingObject.FILL_STYLE.Solid;
-                F<PanelChooseColor>(pf, "pnlFillColorChoose").SetColorStart(Color.Red);
+                F<PanelChooseColor>(pf, "pnlFillColorChoose").SetColorStart(c);
                 F<NumericTextBox>(pf, "txtFillSize").Text = "2";
-                Assert.Equal(Color.Red.ToArgb(), a.GetBackColorStart().ToArgb());
+                Assert.Equal(c.ToArgb(), a.GetBackColorStart().ToArgb());
             });
             return a;
         }
@@ -674,6 +680,185 @@ namespace FantasyMaps.Tests
                     for (int i = 0; i < 4; i++) m.UndoAction();
                     Assert.Equal(new Point(30, 30), a.GetXY1());
                     Assert.Equal(new Point(150, 210), b.GetXY1());
+                });
+            }
+            finally { CloseMap(); }
+        }
+
+        static DrawingObject Top(Layer l) { return l.GetDrawingObject(l.GetNumObjects() - 1); }
+
+        [Fact]
+        public void ContextMenuHidesShowsAndReordersObjects()
+        {
+            Map m = NewMap();
+            try
+            {
+                DrawingObject a = DrawRect(30, 30, 60, 60);
+                DrawingObject b = DrawRect(60, 60, 60, 60);
+                ProgramStart.Run(() =>
+                {
+                    var cm = Program.DrawinObjectContextMenu;
+                    Layer l = LayerOf(m, a);
+                    cm.SetEnables(a);
+                    ClickHandler(cm, "DoHideCommand_Click");
+                    Assert.True(a.Invisible);
+                    cm.SetEnables(a);
+                    ClickHandler(cm, "DoShowCommand_Click");
+                    Assert.False(a.Invisible);
+                    ClickHandler(cm, "DoBringToTheTop_Click");
+                    Assert.Same(a, Top(l));
+                    ClickHandler(cm, "DoBringToTheBottom_Click");
+                    Assert.Same(a, l.GetDrawingObject(0));
+                });
+            }
+            finally { CloseMap(); }
+        }
+
+        [Fact]
+        public void ContextMenuConvertsShapesBackAndForthKeepingTheSelection()
+        {
+            Map m = NewMap();
+            try
+            {
+                Clicks(PanelToolBox.GuiMode.POLY, new Point(60, 60), new Point(240, 60), new Point(240, 210), new Point(60, 210), new Point(60, 60));
+                ProgramStart.Run(() =>
+                {
+                    var cm = Program.DrawinObjectContextMenu;
+                    Layer l = m.GetLayer(0);
+                    Func<string, Type, DrawingObject> convert = (handler, kind) =>
+                    {
+                        DrawingObject o = m.GetSelectedDrawingObject();
+                        cm.SetEnables(o);
+                        ClickHandler(cm, handler);
+                        Assert.Equal(1, l.GetNumObjects());
+                        DrawingObject n = l.GetDrawingObject(0);
+                        Assert.IsType(kind, n);
+                        Assert.Same(n, m.GetSelectedDrawingObject());
+                        return n;
+                    };
+                    convert("DoConvertToFillable_Click", typeof(D_Wall));
+                    convert("DoConvertToUnFillable_Click", typeof(D_Polygon));
+                    DrawingObject br = convert("DoConvertToBranch_Click", typeof(D_Branches));
+                    int n0 = br.GetNumOfPoints();
+                    Assert.True(n0 > 1);
+                    convert("DoConvertToFillable_Click", typeof(D_FilledBranches));
+                    DrawingObject back = convert("DoConvertToUnFillable_Click", typeof(D_Branches));
+                    Assert.Equal(n0, back.GetNumOfPoints());
+                    convert("DoConvertToPolyghon_Click", typeof(D_Polygon));
+                });
+            }
+            finally { CloseMap(); }
+        }
+
+        [Fact]
+        public void ContextMenuBitmapConversionsEmbedAndCarve()
+        {
+            Map m = NewMap();
+            try
+            {
+                D_Generic bg = RedRect(m, 30, 30);
+                D_Generic hole = ColourRect(30, 30, 30, Color.Lime);
+                D_Generic patch = ColourRect(30, 30, 30, Color.Blue);
+                ProgramStart.Run(() =>
+                {
+                    Layer l = LayerOf(m, bg);
+                    // What the confirmation's Yes leads to.
+                    m.ConvertToRenderBitmap(l, bg);
+                    D_Bitmap rb = (D_Bitmap)l.GetDrawingObject(0);
+                    Assert.IsType<D_RenderBitmap>(rb);
+                    Func<int> alpha = () => rb.GetFinalRenderBitmap().GetPixel(10, 10).A;
+                    Assert.Equal(255, alpha());
+
+                    var cm = Program.DrawinObjectContextMenu;
+                    cm.SetEnables(hole);
+                    ClickHandler(cm, "DoCarveCommand_Click");
+                    Assert.Null(m.GetLayerFromObject(hole));
+                    Assert.Equal(2, l.GetNumObjects());
+                    Assert.Equal(0, alpha());
+                    // Undo puts back a copy of the carved shape and the bitmap's pixels.
+                    m.UndoAction();
+                    Assert.Equal(3, l.GetNumObjects());
+                    Assert.Equal(255, alpha());
+                    hole = (D_Generic)l.GetDrawingObject(2);
+                    cm.SetEnables(hole);
+                    ClickHandler(cm, "DoCarveCommand_Click");
+                    Assert.Equal(0, alpha());
+
+                    cm.SetEnables(patch);
+                    ClickHandler(cm, "DoEmbedCommand_Click");
+                    Assert.Null(m.GetLayerFromObject(patch));
+                    Assert.Equal(255, alpha());
+
+                    m.ConvertToFreeHandBitmap(l, rb);
+                    Assert.IsType<D_FreeBitmap>(l.GetDrawingObject(0));
+                });
+            }
+            finally { CloseMap(); }
+        }
+
+        [Fact]
+        public void CopyCutAndPasteFromTheContextMenuAndTheEditMenu()
+        {
+            Map m = NewMap();
+            try
+            {
+                DrawingObject a = DrawRect(30, 30, 60, 60);
+                ProgramStart.Run(() =>
+                {
+                    Layer l = LayerOf(m, a);
+                    var cm = Program.DrawinObjectContextMenu;
+                    cm.SetEnables(a);
+                    ClickHandler(cm, "DoCopyCommand_Click");
+                    MF.OnPaste();
+                    Assert.Equal(2, l.GetNumObjects());
+                    DrawingObject copy = Top(l);
+                    Assert.NotSame(a, copy);
+                    Assert.NotEqual(a.GetName(), copy.GetName());
+
+                    cm.SetEnables(copy);
+                    ClickHandler(cm, "DoCutCommand_Click");
+                    Layer l2 = m.AddLayer();
+                    MF.OnPaste(false, l2);
+                    Assert.Equal(1, l.GetNumObjects());
+                    Assert.Same(l2, m.GetLayerFromObject(copy));
+                    SelectOnly(m, a);
+                });
+                ProgramStart.Click("copyToolStripMenuItem");
+                ProgramStart.Click("pasteToolStripMenuItem");
+                ProgramStart.Run(() => Assert.Equal(2, LayerOf(m, a).GetNumObjects()));
+            }
+            finally { CloseMap(); }
+        }
+
+        [Fact]
+        public void PasteFromClipboardPlacesTheTextWithTheNextClick()
+        {
+            Map m = NewMap();
+            try
+            {
+                ProgramStart.Run(() =>
+                {
+                    // Mono's clipboard hands back no image, so the text branch is used here.
+                    Clipboard.SetText("Old Mill");
+                    // Opening the Edit menu enables the item from the clipboard's content.
+                    ToolStripMenuItem edit = F<ToolStripMenuItem>(MF, "editToolStripMenuItem");
+                    edit.ShowDropDown();
+                    edit.HideDropDown();
+                });
+                ProgramStart.Click("pasteExternaltoolStripMenuItem");
+                ProgramStart.Run(() => Assert.NotNull(m.GetTempObject()));
+                ProgramStart.Run(() =>
+                {
+                    PanelCanvas panel = F<PanelCanvas>(MF, "MainPanel");
+                    Point s = m.DT.MtS_P(new Point(150, 150));
+                    MouseEventArgs e = new MouseEventArgs(MouseButtons.Left, 1, s.X, s.Y, 0);
+                    Call(MF, "MainForm_MouseMove", panel, e);
+                    Call(MF, "OnMouseDown", panel, e);
+                    Call(MF, "OnMouseUp", panel, e);
+                    F<PanelToolBox>(MF, "pnlToolBox").SetGM(PanelToolBox.GuiMode.SELECT);
+                    D_Text t = (D_Text)m.GetSelectedDrawingObject();
+                    Assert.Equal("Old Mill", t.GetText());
+                    Assert.Equal(new Point(150, 150), t.GetCenter());
                 });
             }
             finally { CloseMap(); }
