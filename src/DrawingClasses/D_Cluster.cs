@@ -318,9 +318,9 @@ namespace FantasyMaps.DrawingClasses
 			// Math.Abs is applied to the size because the padded area is still passed with its
 			// sign.
 			m_oRenderBitmap = new Bitmap(Math.Abs(whole_area.Width),Math.Abs(whole_area.Height));
-			Bitmap oBitmap = o.GetFinalRenderBitmap();
-			if (oBitmap == null)
-				oBitmap = o.GetRenderBitmap();
+			// The master's own render, unfiltered: its filters were copied onto the cluster, which
+			// applies them to the whole bitmap.
+			Bitmap oBitmap = o.GetRenderBitmap();
 			
 			
 			

@@ -863,5 +863,34 @@ namespace FantasyMaps.Tests
             }
             finally { CloseMap(); }
         }
+
+        [Fact]
+        public void ClusterOfAFilteredObjectAppliesTheFilterOnce()
+        {
+            Map m = NewMap();
+            try
+            {
+                D_Generic a = RedRect(m, 60, 60);
+                ProgramStart.Run(() =>
+                {
+                    a.AddFilter(new F_TrasparencyFilter());
+                    int alone = CentreAlpha(a);
+                    Assert.Equal(127, alone);
+                    var cm = Program.DrawinObjectContextMenu;
+                    cm.SetEnables(a);
+                    ClickHandler(cm, "DoConvertToClusterCommand_Click");
+                    D_Cluster c = (D_Cluster)m.GetLayer(0).GetDrawingObject(0);
+                    SelectOnly(m, c);
+                    PanelPropertyCluster p = Panel<PanelPropertyCluster>("m_pPanelCluster");
+                    foreach (string box in new[] { "txtPosRandomPercentage", "txtSizeRandomPercentage", "txtRotRandomPercentage" })
+                        F<NumericTextBox>(p, box).Text = "0";
+                    F<NumericTextBox>(p, "txtClusterXReplica").Text = "1";
+                    F<NumericTextBox>(p, "txtClusterYReplica").Text = "1";
+                    Assert.Equal(1, c.GetNumOfFilters());
+                    Assert.Equal(alone, CentreAlpha(c));
+                });
+            }
+            finally { CloseMap(); }
+        }
     }
 }
