@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Xml;
 using System.Drawing;
 using System.Drawing.Imaging;
@@ -737,7 +738,8 @@ public D_Grid getGridObject()
 
 	public DrawingObject MergeSelectedObject()
 	{
-		ArrayList Selection = GetSelectedObjects();
+		// Only shapes have a render to merge; selected lights stay as they are.
+		ArrayList Selection = new ArrayList(GetSelectedObjects().OfType<D_Generic>().ToArray());
 		if (Selection.Count == 0) { return null; }
 
 		bool First = true;

@@ -2169,7 +2169,8 @@ namespace FantasyMaps.MapClasses
             Layer l = GetSelectedObjectLayer();
             if (l != null)
             {
-                ArrayList objToBeDeleted = l.GetSelectedObjects();
+                // The merge takes only the shapes; selected lights are left in place.
+                ArrayList objToBeDeleted = new ArrayList(l.GetSelectedObjects().OfType<D_Generic>().ToArray());
                 if (objToBeDeleted.Count > 0)
                 {
                     // The merged objects are recorded as deleted and then the new bitmap as

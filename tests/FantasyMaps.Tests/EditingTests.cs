@@ -892,5 +892,33 @@ namespace FantasyMaps.Tests
             }
             finally { CloseMap(); }
         }
+
+        [Fact]
+        public void MergeWithALightSelectedMergesTheShapesAndKeepsTheLight()
+        {
+            Map m = NewMap();
+            try
+            {
+                D_Generic a = RedRect(m, 30, 30);
+                D_Generic b = RedRect(m, 150, 150);
+                Clicks(PanelToolBox.GuiMode.CIRCLE_LIGHT, new Point(150, 150), new Point(210, 210));
+                ProgramStart.Run(() =>
+                {
+                    DrawingObject light = m.GetSelectedDrawingObject();
+                    Assert.IsAssignableFrom<L_Generic>(light);
+                    Assert.Same(LayerOf(m, a), LayerOf(m, light));
+                    m.SelectObject(a, true); m.SelectObject(b, true); MF.OnChangeSelection();
+                });
+                ProgramStart.Click("mergeToolStripMenuItem");
+                ProgramStart.Run(() =>
+                {
+                    Layer l = m.GetLayer(0);
+                    Assert.Equal(2, l.GetNumObjects());
+                    Assert.IsAssignableFrom<L_Generic>(l.GetDrawingObject(0));
+                    Assert.IsType<D_FreeBitmap>(l.GetDrawingObject(1));
+                });
+            }
+            finally { CloseMap(); }
+        }
     }
 }
