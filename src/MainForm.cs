@@ -974,8 +974,8 @@ namespace FantasyMaps
           MainPanel.ResetSelecting();
       }
 
-      // KeyValue 46 is the Delete key.
-      if (e.KeyValue == 46) // DEl key.
+      // KeyValue 46 is the Delete key. In a text box it edits the text, not the map.
+      if (e.KeyValue == 46 && !(ActiveControl is TextBoxBase)) // DEl key.
       {
         DeleteSelectedItems();
       }

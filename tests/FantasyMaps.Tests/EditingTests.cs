@@ -79,12 +79,6 @@ namespace FantasyMaps.Tests
             return ProgramStart.Run(() => MF.GetCurrentCanvas().GetSelectedDrawingObject());
         }
 
-        /// <summary>Selection click with the select tool (Ctrl adds is not used).</summary>
-        static void Select(Point p)
-        {
-            Clicks(PanelToolBox.GuiMode.SELECT, p);
-        }
-
         static PanelProperties Properties()
         {
             return F<PanelProperties>(F<PropertiesContainer>(MF, "PropertiesPanelContainer"), "m_pPanelProperties");
@@ -916,6 +910,28 @@ namespace FantasyMaps.Tests
                     Assert.Equal(2, l.GetNumObjects());
                     Assert.IsAssignableFrom<L_Generic>(l.GetDrawingObject(0));
                     Assert.IsType<D_FreeBitmap>(l.GetDrawingObject(1));
+                });
+            }
+            finally { CloseMap(); }
+        }
+
+        [Fact]
+        public void DeleteKeyDeletesTheSelectionButNotWhileEditingTheName()
+        {
+            Map m = NewMap();
+            try
+            {
+                DrawingObject a = DrawRect(30, 30, 60, 60);
+                ProgramStart.Run(() =>
+                {
+                    TextBox name = F<TextBox>(Panel<PanelPropertyCoords>("m_pPanelCoords"), "txtNome");
+                    MF.ActiveControl = name;
+                    Assert.Same(name, MF.ActiveControl);
+                    Call(MF, "MainForm_KeyDown", MF, new KeyEventArgs(Keys.Delete));
+                    Assert.NotNull(m.GetLayerFromObject(a));
+                    MF.ActiveControl = F<PanelCanvas>(MF, "MainPanel");
+                    Call(MF, "MainForm_KeyDown", MF, new KeyEventArgs(Keys.Delete));
+                    Assert.Null(m.GetLayerFromObject(a));
                 });
             }
             finally { CloseMap(); }
