@@ -169,8 +169,8 @@ namespace FantasyMaps {
         /// the colours that will be saved.
         /// </summary>
         void FillColorChanged() {
-            pnlHatchType.SetBackColor(pnlFillColorChoose.BackColor);
-            pnlHatchType.SetForeColor(pnlFillColorChoose.ForeColor);
+            pnlHatchType.SetBackColor(pnlFillColorChoose.GetColorEnd());
+            pnlHatchType.SetForeColor(pnlFillColorChoose.GetColorStart());
 
             PropertyChanged(null, null);
         }

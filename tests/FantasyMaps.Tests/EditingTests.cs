@@ -160,6 +160,12 @@ namespace FantasyMaps.Tests
                     Call(pf, "HatchTypeChanged");
                     Assert.Equal(DrawingObject.FILL_STYLE.Hatched, a.FillStyle);
                     Assert.Equal(System.Drawing.Drawing2D.HatchStyle.Cross, a.FillHatchStyle);
+                    // The colour picker's OK sets the colour and calls the panel back; the hatch
+                    // preview shows the chosen colour.
+                    F<PanelChooseColor>(pf, "pnlFillColorChoose").SetColorStart(Color.Blue);
+                    Call(pf, "FillColorChanged");
+                    Assert.Equal(Color.Blue.ToArgb(), h.GetForeColor().ToArgb());
+                    Assert.Equal(Color.Blue.ToArgb(), a.GetBackColorStart().ToArgb());
 
                     // Another object with another hatch, then back: a fill edit keeps a's hatch.
                     SelectOnly(m, b);
