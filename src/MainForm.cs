@@ -979,8 +979,8 @@ namespace FantasyMaps
           MainPanel.ResetSelecting();
       }
 
-      // KeyValue 46 is the Delete key.
-      if (e.KeyValue == 46) // DEl key.
+      // KeyValue 46 is the Delete key. In a text box it edits the text, not the map.
+      if (e.KeyValue == 46 && !(ActiveControl is TextBoxBase)) // DEl key.
       {
         DeleteSelectedItems();
       }
@@ -2459,6 +2459,8 @@ namespace FantasyMaps
       this.editToolStripMenuItem.Name = "editToolStripMenuItem";
       this.editToolStripMenuItem.Size = new Size(39, 22);
       this.editToolStripMenuItem.Text = "Edit";
+      // "Paste from Clipboard" follows what the clipboard holds when the menu opens.
+      this.editToolStripMenuItem.DropDownOpening += (s, e) => UpdateMenuEnablesAndChecks();
       // 
       // imageDatabaseToolStripMenuItem
       // 

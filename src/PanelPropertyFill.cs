@@ -169,8 +169,8 @@ namespace FantasyMaps {
         /// the colours that will be saved.
         /// </summary>
         void FillColorChanged() {
-            pnlHatchType.SetBackColor(pnlFillColorChoose.BackColor);
-            pnlHatchType.SetForeColor(pnlFillColorChoose.ForeColor);
+            pnlHatchType.SetBackColor(pnlFillColorChoose.GetColorEnd());
+            pnlHatchType.SetForeColor(pnlFillColorChoose.GetColorStart());
 
             PropertyChanged(null, null);
         }
@@ -360,6 +360,7 @@ namespace FantasyMaps {
             // as background.
             pnlHatchType.SetForeColor(objRefer.GetBackColorStart());
             pnlHatchType.SetBackColor(objRefer.GetBackColorEnd());
+            pnlHatchType.SetHatchStyle(objRefer.FillHatchStyle);
 
             cmbTextureOriz.SetTextureAlignType(objRefer.GetTextureHAlign());
             cmbTextureVert.SetTextureAlignType(objRefer.GetTextureVAlign());
