@@ -42,6 +42,7 @@ namespace FantasyMaps
         private CheckBox btnBrushShape;
 
         protected frmWallConfiguration frmWallConfig;
+        private Button btnWallConfig;
 
         private VerticalSeparator sep3;
         private SliderCtrl chkShowLights;
@@ -146,6 +147,13 @@ namespace FantasyMaps
             btnGridButton.StateChanged += new MyToolButton.EventHandler(ButtonStateChanged);
             this.Controls.Add(btnGridButton);
 
+            // Opens the wall dialog; its icon is lit while the wall tool is chosen.
+            btnWallConfig = new Button();
+            btnWallConfig.Image = MainForm.GetImage(30);
+            btnWallConfig.Size = new Size(45, 45);
+            btnWallConfig.Click += (s, e) => frmWallConfig.ShowDialog();
+            this.Controls.Add(btnWallConfig);
+
             sep2 = new VerticalSeparator("Free Hand");
             Controls.Add(sep2);
 
@@ -242,9 +250,10 @@ namespace FantasyMaps
             btnEllipseButton.Location = new Point(child_2, curY); curY += 50;
             btnTextButton.Location = new Point(child_1, curY);
             btnImageButton.Location = new Point(child_2, curY); curY += 50;
-            // The grid button sits alone on its row, and the extra 10 pixels leave room before the
-            // "Free Hand" separator.
-            btnGridButton.Location = new Point(child_1, curY); curY += 60;
+            // The grid button shares its row with the wall configuration button, and the extra 10
+            // pixels leave room before the "Free Hand" separator.
+            btnGridButton.Location = new Point(child_1, curY);
+            btnWallConfig.Location = new Point(child_2, curY); curY += 60;
 
             sep2.Location = new Point(0, curY); curY += 35;
             btnPaintButton.Location = new Point(child_1, curY);
@@ -366,6 +375,7 @@ namespace FantasyMaps
             btnPaintButton.Checked = Mode == PanelToolBox.GuiMode.PAINT || Mode == PanelToolBox.GuiMode.PAINT_RENDER;
             btnEraseButton.Checked = (Mode == PanelToolBox.GuiMode.ERASE);
             btnGridButton.Checked = (Mode == PanelToolBox.GuiMode.GRID);
+            btnWallConfig.Image = MainForm.GetImage(Mode == PanelToolBox.GuiMode.POLY_FILLED ? 31 : 30);
             btnInsertLight.Checked = Mode == PanelToolBox.GuiMode.RECT_LIGHT || Mode == PanelToolBox.GuiMode.CIRCLE_LIGHT || Mode == PanelToolBox.GuiMode.CONE_LIGHT;
         }
     }
