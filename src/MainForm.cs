@@ -999,7 +999,7 @@ namespace FantasyMaps
       {
         if (IsControlDown())
         {
-          currentCanvas.RotateCommand(ModifierKeys == System.Windows.Forms.Keys.Shift);
+          currentCanvas.RotateCommand((ModifierKeys & System.Windows.Forms.Keys.Shift) == System.Windows.Forms.Keys.Shift);
           PropertiesPanelContainer.OnRotateObject();
           RedrawMap();
         }

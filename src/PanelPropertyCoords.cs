@@ -180,7 +180,7 @@ namespace FantasyMaps {
             bool bClockWise = (e.Button == MouseButtons.Left);
 
             MapClasses.Canvas cnv = GetCanvasReference();
-            cnv.RotateSelectedObjects(bClockWise);
+            cnv.RotateSelectedObjects(!bClockWise);
 
             UpdateDataFromObject();
 

@@ -338,23 +338,22 @@ namespace FantasyMaps.DragManagementEngine
             switch (m_bGrabMode)
             {
                 case GrabMode.MOVE:
-                    // With grid snapping on, MOVE changes nothing here, yet the last position is
-                    // still updated below.
-                    if (!currentCanvas.GetSnaptoGrid())
-                    {
-                        m_DO.Move(DeltaDragX, DeltaDragY);
-                        bDirty = ((DeltaDragX != 0) || (DeltaDragY != 0));
-                    }
+                    // The first vertex follows the pointer by the grab offset and snaps to the
+                    // grid, so a shape drawn on the grid stays on it.
+                    Point fp = m_DO.GetFirstPoint();
+                    Point np = currentCanvas.SnaptoGrid(new Point(MapX - m_iFirstX1Offset + fp.X - m_DO.GetX1(), MapY - m_iFirstY1Offset + fp.Y - m_DO.GetY1()));
+                    m_DO.Move(np.X - fp.X, np.Y - fp.Y);
+                    bDirty = np != fp;
                     break;
 
                 case GrabMode.PX:
                     {
+                        bool bClosed = IsClosed();
                         bDirty = m_DO.SetXY_N(m_iGrabNode, pointLocation);
 
                         // For a closed shape the last point duplicates the first, so moving vertex
-                        // 0 also moves the copy to keep it closed. IsClosed is checked after
-                        // vertex 0 has moved, so the two must still be equal.
-                        if ((m_iGrabNode == 0) && IsClosed())
+                        // 0 also moves the copy to keep it closed.
+                        if ((m_iGrabNode == 0) && bClosed)
                         {
                             bDirty |= m_DO.SetXY_N(m_DO.GetNumOfPoints() - 1, pointLocation);
                         }

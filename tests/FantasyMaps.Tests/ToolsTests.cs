@@ -46,6 +46,8 @@ namespace FantasyMaps.Tests
             {
                 Map m = (Map)MF.GetCurrentCanvas();
                 m.SetSnaptoGrid(false);
+                // The toolbox shows its sub-panel for the new map when it paints.
+                ToolBox.Refresh();
                 try { job(m); }
                 finally
                 {
@@ -349,6 +351,26 @@ namespace FantasyMaps.Tests
                 Down(m, c.X, c.Y); Move(m, c.X + 30, c.Y + 5, MouseButtons.Left); Up(m, c.X + 30, c.Y + 5);
                 Assert.NotEqual(0, r.Angle);
                 Assert.Equal(new Point(120, 130), new Point(r.GetX1(), r.GetY1()));
+            });
+        }
+
+        [Fact]
+        public void PolygonDragMovesOnTheGridAndVertexZeroKeepsItClosed()
+        {
+            OnNewMap(m =>
+            {
+                D_Polygon poly = Triangle(m);
+                m.SetGridSize(50);
+                m.SetSnaptoGrid(true);
+                ToolBox.SelectMode(PanelToolBox.GuiMode.SELECT);
+                // Inside: the shape moves, its vertices stay on the grid.
+                Down(m, 250, 150); Move(m, 280, 180, MouseButtons.Left); Up(m, 280, 180);
+                Assert.Equal(new Point(150, 150), poly.GetFirstPoint());
+                Assert.Equal(new Point(350, 150), poly.GetXY_N(1));
+                // Vertex 0 of a closed shape drags its closing copy along.
+                Down(m, 150, 150); Move(m, 100, 100, MouseButtons.Left); Up(m, 100, 100);
+                Assert.Equal(new Point(100, 100), poly.GetFirstPoint());
+                Assert.Equal(poly.GetFirstPoint(), poly.GetLastPoint());
             });
         }
 
