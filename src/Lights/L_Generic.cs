@@ -340,6 +340,8 @@ namespace FantasyMaps.Lights
         /// </summary>
         public override Color ActivateLight(int MapX, int MapY, Color originalColor)
         {
+            if (this.m_bInvisible)
+                return originalColor;
             Point C = new Point(this.m_iMapX, this.m_iMapY);
             int R = (int)GetRadius();
             // Same fade rule as the circular light: full intensity within Fade, then a linear

@@ -31,6 +31,7 @@ namespace FantasyMaps.Lights
 
         public override Color ActivateLight(int MapX, int MapY, Color originalColor)
         {
+        if (m_bInvisible) return originalColor;
         Point  center=new Point(m_iMapX,m_iMapY); 
         int r= (int)GetRadius();
         // Fade width used only when no per-axis fade applies; the branches below recompute fade

@@ -296,6 +296,40 @@ namespace FantasyMaps.Tests
             });
         }
 
+        static int Lit(Map m, int x, int y)
+        {
+            using (Bitmap b = new Bitmap(m.GetWidth(), m.GetHeight()))
+            {
+                m.ExportTo(b, true, true);
+                return b.GetPixel(x, y).R;
+            }
+        }
+
+        /// <summary>Each light kind lights a dark map in its area; hidden (tree checkbox), it
+        /// lights nothing.</summary>
+        [Theory]
+        [InlineData(PanelToolBox.GuiMode.RECT_LIGHT)]
+        [InlineData(PanelToolBox.GuiMode.CIRCLE_LIGHT)]
+        [InlineData(PanelToolBox.GuiMode.CONE_LIGHT)]
+        public void LightLightsTheRenderUnlessHidden(PanelToolBox.GuiMode mode)
+        {
+            OnNewMap(m =>
+            {
+                m.SetLightness(-80);
+                int dark = Lit(m, 300, 300);
+                ToolBox.SelectMode(mode);
+                // Rectangle 200..400; circle about (200,200) radius 100; cone from (200,200)
+                // sweeping from east to south.
+                Click(m, 200, 200); Click(m, 400, 400);
+                if (mode == PanelToolBox.GuiMode.CONE_LIGHT)
+                    Click(m, 200, 400);
+                L_Generic light = (L_Generic)L(m).GetDrawingObject(0);
+                Assert.True(Lit(m, 300, 300) > dark + 20);
+                m.SetObjectInvisible(L(m), light, true);
+                Assert.Equal(dark, Lit(m, 300, 300));
+            });
+        }
+
         static D_Rectangle Rect(Map m, int x1, int y1, int x2, int y2)
         {
             ToolBox.SelectMode(PanelToolBox.GuiMode.RECT);
