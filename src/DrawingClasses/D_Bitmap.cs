@@ -459,21 +459,23 @@ namespace FantasyMaps.DrawingClasses
             return Color.FromArgb((int)Math.Round(oa * 255), r, g, bl).ToArgb();
         }
 
+        // The whole bitmap is locked and r is reached by offset: under Mono a lock on a part that
+        // does not start at (0, 0) reads and writes the wrong pixels.
         protected static int[] ReadPixels(Bitmap b, Rectangle r)
         {
-            BitmapData data = b.LockBits(r, ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
+            BitmapData data = b.LockBits(new Rectangle(0, 0, b.Width, b.Height), ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
             int[] px = new int[r.Width * r.Height];
             for (int y = 0; y < r.Height; y++)
-                Marshal.Copy(data.Scan0 + y * data.Stride, px, y * r.Width, r.Width);
+                Marshal.Copy(data.Scan0 + (r.Y + y) * data.Stride + r.X * 4, px, y * r.Width, r.Width);
             b.UnlockBits(data);
             return px;
         }
 
         protected static void WritePixels(Bitmap b, Rectangle r, int[] px)
         {
-            BitmapData data = b.LockBits(r, ImageLockMode.WriteOnly, PixelFormat.Format32bppArgb);
+            BitmapData data = b.LockBits(new Rectangle(0, 0, b.Width, b.Height), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
             for (int y = 0; y < r.Height; y++)
-                Marshal.Copy(px, y * r.Width, data.Scan0 + y * data.Stride, r.Width);
+                Marshal.Copy(px, y * r.Width, data.Scan0 + (r.Y + y) * data.Stride + r.X * 4, r.Width);
             b.UnlockBits(data);
         }
         #endregion

@@ -271,6 +271,11 @@ namespace FantasyMaps.Tests
                 Assert.IsType(type, L(m).GetDrawingObject(0));
                 Assert.NotEqual(white.ToArgb(), PixelAt(m, 200, 200).ToArgb());
                 Assert.Equal(white.ToArgb(), PixelAt(m, 200, 215).ToArgb());
+                // A stroke above grows the bitmap upwards; what is painted stays in place.
+                Down(m, 250, 120); Move(m, 250, 150, MouseButtons.Left); Up(m, 250, 150);
+                Assert.NotEqual(white.ToArgb(), PixelAt(m, 280, 200).ToArgb());
+                Assert.NotEqual(white.ToArgb(), PixelAt(m, 250, 125).ToArgb());
+                Assert.Equal(white.ToArgb(), PixelAt(m, 280, 125).ToArgb());
 
                 ToolBox.SelectMode(PanelToolBox.GuiMode.ERASE);
                 m.SelectObject(L(m).GetDrawingObject(0));
