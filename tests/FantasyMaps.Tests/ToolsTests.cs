@@ -385,6 +385,10 @@ namespace FantasyMaps.Tests
                 // Inside: move.
                 Down(m, 120, 120); Move(m, 140, 150, MouseButtons.Left); Up(m, 140, 150);
                 Assert.Equal(new Point(120, 130), new Point(r.GetX1(), r.GetY1()));
+                // Right button on a handle: a forced move, not a resize.
+                Down(m, 270, 260, MouseButtons.Right); Move(m, 280, 270, MouseButtons.Right); Up(m, 280, 270, MouseButtons.Right);
+                Assert.Equal(new Rectangle(130, 140, 150, 130), new Rectangle(r.GetX1(), r.GetY1(), r.Width, r.Height));
+                Down(m, 280, 270, MouseButtons.Right); Move(m, 270, 260, MouseButtons.Right); Up(m, 270, 260, MouseButtons.Right);
                 // Centre circle: rotate.
                 Point c = new Point(120 + 75, 130 + 65);
                 Down(m, c.X, c.Y); Move(m, c.X + 30, c.Y + 5, MouseButtons.Left); Up(m, c.X + 30, c.Y + 5);
