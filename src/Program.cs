@@ -194,7 +194,11 @@ namespace FantasyMaps
 
         public static void Log(string msg)
         {
-            MF.SetMessage(msg);
+            // The terrain painter and correlation threads log too; the status bar is set on the UI thread.
+            if (MF.InvokeRequired)
+                MF.BeginInvoke((MethodInvoker)delegate { MF.SetMessage(msg); });
+            else
+                MF.SetMessage(msg);
         }
 
         public static void LogString(string str)

@@ -129,6 +129,8 @@ namespace FantasyMaps
 			Read_XML(MapSequencer, FileName, reader);
 			reader.ReadEndElement();
 			reader.Dispose();
+			// the height map was built for the size given to the constructor
+			test = new TerrainHeightMapDiagram(this);
 
 			// Objects read from the file still have to be pushed into the diagram after loading.
 			this.ApplyObjectsToVoronoi();
@@ -628,7 +630,7 @@ namespace FantasyMaps
 		{
 			DT.SetPanelSize(panelSize);
 			DrawBackground(DT, graphicsObj);
-
+			test.Draw(DT, graphicsObj, GetCanvasSize(), false, tr);
 
 			// A failure while drawing the diagram or objects is logged, and the grid, cursor and
 			// border are still drawn.
@@ -664,8 +666,6 @@ namespace FantasyMaps
 			}
 
 			DrawBorder(DT, graphicsObj);
-
-			test.Draw(DT, graphicsObj, GetCanvasSize(), false, tr);
 		}
 
 		public void SetTerrain(Point TerrainPoint, int Size)

@@ -202,7 +202,7 @@ namespace FantasyMaps
         public Color GetLevelColor(int x, int y, int HeightPercentage)
         {
             // HeightPercentage 0 gives LowerColor and 100 gives UpperColor.
-            Color internal_color = F_GenericFilter.MergeColors(LowerColor, UpperColor, HeightPercentage);
+            Color internal_color = F_GenericFilter.MergeColors(UpperColor, LowerColor, HeightPercentage);
             // Negative coordinates skip the texture.
             if (this.Texture != null && x >= 0 && y >= 0)
             {

@@ -577,7 +577,7 @@ namespace FantasyMaps
                     // The finished render is copied before it is published, so Draw never shows a
                     // bitmap the worker is still drawing into.
                     m_bVoronoiBitmap = new Bitmap(m_bTempVoronoiBitmap);
-                    Program.MF.RedrawMap();
+                    Program.MF.BeginInvoke((MethodInvoker)Program.MF.RedrawMap);
                 }
             }
         }

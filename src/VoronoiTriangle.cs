@@ -68,7 +68,7 @@ namespace FantasyMaps
 
         /// <summary>
         /// Called when a corner's height changes: the bounding box and the normal are computed
-        /// again and the cached rendering is dropped.
+        /// again, the cached rendering is dropped and the parent's painter is woken to render again.
         /// </summary>
         public void OnChangeVP()
         {
@@ -104,6 +104,7 @@ namespace FantasyMaps
                 N = new Vector3(0, 0, 1);
 
             m_oRenderedBitmap = null;
+            m_pParent.UpdateBitmap();
         }
 
         public void ResetRenderedBitmap()
@@ -165,6 +166,11 @@ namespace FantasyMaps
         private static long Side(Point p, Point a, Point b)
         {
             return (long)(p.X - b.X) * (a.Y - b.Y) - (long)(a.X - b.X) * (p.Y - b.Y);
+        }
+
+        public override bool GetPropertyPanelVisible(PropertyPanel_Id id)
+        {
+            return id == PropertyPanel_Id.VORONOI;
         }
 
         public override bool HitTest(DrawTrasformation DT, int MapX, int MapY)
