@@ -44,10 +44,7 @@ namespace FantasyMaps
             FOG_ERASE = 30,
             FOG_ERASE_RECT = 31,
             FOG_ERASE_POLY = 32,
-            GRID = 33,
-            REMOVE_OBJECT = 34,
-            SELECT_OBJECT = 35,
-            FILL = 36
+            GRID = 33
         }
         private enum TAB_SEL
         {

@@ -41,10 +41,10 @@ namespace FantasyMaps
 
 
             btnTerrainPoly = new MyToolButton();
-            btnTerrainPoly.AddState(MainForm.GetImage(18), PanelToolBox.GuiMode.REMOVE_OBJECT );
-            btnTerrainPoly.AddState(MainForm.GetImage(19), PanelToolBox.GuiMode.SELECT_OBJECT);
-            btnTerrainPoly.AddState(MainForm.GetImage(20), PanelToolBox.GuiMode.FILL);
-            btnTerrainPoly.AddState(MainForm.GetImage(21), PanelToolBox.GuiMode.POLY);
+            btnTerrainPoly.AddState(MainForm.GetImage(18), PanelToolBox.GuiMode.POLY);
+            btnTerrainPoly.AddState(MainForm.GetImage(19), PanelToolBox.GuiMode.POLY_ADD);
+            btnTerrainPoly.AddState(MainForm.GetImage(20), PanelToolBox.GuiMode.POLY_DEL);
+            btnTerrainPoly.AddState(MainForm.GetImage(21), PanelToolBox.GuiMode.POLY_CONT);
             btnTerrainPoly.StateChanged += new MyToolButton.EventHandler(ButtonStateChanged);
             Controls.Add(btnTerrainPoly);
 
@@ -74,6 +74,7 @@ namespace FantasyMaps
             // The line button stays checked for either of its two modes so it reflects whichever
             // state is active.
             btnTerrainLine.Checked = (Mode == PanelToolBox.GuiMode.LINE) || (Mode == PanelToolBox.GuiMode.BRANCHES);
+            btnTerrainPoly.Checked = (Mode == PanelToolBox.GuiMode.POLY) || (Mode == PanelToolBox.GuiMode.POLY_ADD) || (Mode == PanelToolBox.GuiMode.POLY_DEL) || (Mode == PanelToolBox.GuiMode.POLY_CONT);
         }
     }
 }

@@ -615,9 +615,12 @@ namespace FantasyMaps
 			TempDT.SetDrawCenter(GetWidth() / 2, GetHeight() / 2);
 			TempDT.SetZoom(100);
 
-			// The export draws without selection, grid, cursor or lights, using the canvas
-			// transformation.
+			// The export draws without selection, grid, cursor or lights, through TempDT in place of
+			// the view's transformation.
+			DrawTrasformation ViewDT = DT;
+			DT = TempDT;
 			Draw(size, graph, false, false, false, false, bExportDMLayers);
+			DT = ViewDT;
 		}
 
 		public override void Draw(Size panelSize,

@@ -67,7 +67,7 @@ namespace FantasyMaps
                 0, cosx, sinx,
                 0, -1 * sinx, cosx
                 );
-            Matrix3 Y = new Matrix3(cosy, 0, siny, 0, 1, 1, -1 * siny, 0, cosy
+            Matrix3 Y = new Matrix3(cosy, 0, siny, 0, 1, 0, -1 * siny, 0, cosy
                 );
             Matrix3 Z = new Matrix3(cosz, -1 * sinz, 0, sinz, cosz, 0, 0, 0, 1
                 );
