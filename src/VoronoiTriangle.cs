@@ -104,7 +104,7 @@ namespace FantasyMaps
                 N = new Vector3(0, 0, 1);
 
             m_oRenderedBitmap = null;
-            m_pParent.UpdateBitmap();
+            m_pParent?.UpdateBitmap(); // stand-alone triangles (no diagram) have no painter
         }
 
         public void ResetRenderedBitmap()
