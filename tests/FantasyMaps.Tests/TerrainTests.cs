@@ -198,6 +198,8 @@ namespace FantasyMaps.Tests
 
                 ProgramStart.Run(() => t.BlurTerrain(c, 30));
                 Assert.All(Points(t), vp => Assert.True(dist(vp) <= 30 || vp.OriginalHeight == 1000));
+                ProgramStart.Run(() => t.SharpenTerrain(c, 30, 400));
+                Assert.All(Points(t), vp => Assert.True(dist(vp) <= 30 || vp.OriginalHeight == 1000));
 
                 // a rectangle selection on the left half limits a brush covering the whole map
                 Dictionary<int, int> before = new Dictionary<int, int>();
