@@ -129,6 +129,8 @@ namespace FantasyMaps
 			Read_XML(MapSequencer, FileName, reader);
 			reader.ReadEndElement();
 			reader.Dispose();
+			// the height map was built for the size given to the constructor
+			test = new TerrainHeightMapDiagram(this);
 
 			// Objects read from the file still have to be pushed into the diagram after loading.
 			this.ApplyObjectsToVoronoi();
@@ -613,9 +615,12 @@ namespace FantasyMaps
 			TempDT.SetDrawCenter(GetWidth() / 2, GetHeight() / 2);
 			TempDT.SetZoom(100);
 
-			// The export draws without selection, grid, cursor or lights, using the canvas
-			// transformation.
+			// The export draws without selection, grid, cursor or lights, through TempDT in place of
+			// the view's transformation.
+			DrawTrasformation ViewDT = DT;
+			DT = TempDT;
 			Draw(size, graph, false, false, false, false, bExportDMLayers);
+			DT = ViewDT;
 		}
 
 		public override void Draw(Size panelSize,
@@ -628,7 +633,7 @@ namespace FantasyMaps
 		{
 			DT.SetPanelSize(panelSize);
 			DrawBackground(DT, graphicsObj);
-
+			test.Draw(DT, graphicsObj, GetCanvasSize(), false, tr);
 
 			// A failure while drawing the diagram or objects is logged, and the grid, cursor and
 			// border are still drawn.
@@ -664,8 +669,6 @@ namespace FantasyMaps
 			}
 
 			DrawBorder(DT, graphicsObj);
-
-			test.Draw(DT, graphicsObj, GetCanvasSize(), false, tr);
 		}
 
 		public void SetTerrain(Point TerrainPoint, int Size)
