@@ -33,7 +33,7 @@ namespace FantasyMaps.Tests
         }
 
         static void Down(Map m, int x, int y, MouseButtons b = MouseButtons.Left) { Call("OnMouseDown", null, At(m, x, y, b)); }
-        static void Move(Map m, int x, int y, MouseButtons b = MouseButtons.None) { Call("MainForm_MouseMove", null, At(m, x, y, b)); }
+        static void Move(Map m, int x, int y, MouseButtons b = MouseButtons.None) { Call("MainForm_MouseMove", ProgramStart.Field<Control>(MF, "MainPanel"), At(m, x, y, b)); }
         static void Up(Map m, int x, int y, MouseButtons b = MouseButtons.Left) { Call("OnMouseUp", null, At(m, x, y, b)); }
         static void Click(Map m, int x, int y) { Move(m, x, y); Down(m, x, y); Up(m, x, y); }
         static void Key(Keys k) { Call("MainForm_KeyDown", null, new KeyEventArgs(k)); }
