@@ -36,6 +36,9 @@ namespace FantasyMaps.Tests
                 r = new D_Rectangle(100, 100, 50, 50);
                 m.AddObject(l, r);
                 Program.MF.UpdateTreeLayerPanel();
+                // The toolbox shows the new map's Build tools when it paints, as it has done before
+                // a user can click: paint it now rather than whenever the program's thread gets to it.
+                ProgramStart.Field<PanelToolBox>(Program.MF, "pnlToolBox").Update();
             });
             layer = l; rect = r;
             return m;

@@ -41,6 +41,12 @@ namespace FantasyMaps.Tests
 
             public void Send(string xml) { SendString(xml); }
 
+            /// <summary>What arrived so far, copied under the lock the receiving thread adds under.</summary>
+            public string[] Snapshot()
+            {
+                lock (Received) return Received.ToArray();
+            }
+
             public void SendBitmap(string tag, Bitmap bmp, Guid guid) { SendImage(Guid.Empty, tag, bmp, guid); }
 
             public List<XmlElement> Messages(string tag)
@@ -310,10 +316,16 @@ namespace FantasyMaps.Tests
         {
             StartServer();
             FantasyMapProtocol_L2_Client client = new FantasyMapProtocol_L2_Client();
-            ProgramStart.Run(() => Program.MF.CurrentCampaign = new Campaign());
-            client.StartClient("127.0.0.1", int.Parse(Program.CF.GetConfigurationItem("ServerPort")), "Alice", "");
+            // As "Connect to Session" does: the client is the program's before it connects, and the
+            // menus are updated after.
+            ProgramStart.Run(() =>
+            {
+                Program.MF.CurrentCampaign = new Campaign();
+                Program.FMP_Client = client;
+                client.StartClient("127.0.0.1", int.Parse(Program.CF.GetConfigurationItem("ServerPort")), "Alice", "");
+                Program.MF.UpdateMenuEnablesAndChecks();
+            });
             Wait(() => Program.FMP_Server.ConnectedPlayers == 1, "the player is not logged in");
-            Program.FMP_Client = client;
 
             ProgramStart.Click("disconnectToolStripMenuItem");
 
@@ -347,7 +359,7 @@ namespace FantasyMaps.Tests
             alice.WaitFor("BackgroundBitmap", e => e.GetAttribute("BlockCount") == e.GetAttribute("NumBlocks"));
             Assert.Equal("True", alice.WaitFor("Character").GetAttribute("Owned"));
 
-            CampaignMap map = PlayerProcesses(alice.Received.ToArray());
+            CampaignMap map = PlayerProcesses(alice.Snapshot());
 
             ProgramStart.Run(() =>
             {
@@ -386,7 +398,7 @@ namespace FantasyMaps.Tests
             ProgramStart.Run(() => Program.MF.CurrentCampaign.SetActiveMap(null));
             Wait(() => alice.Messages("StageData").Count == 3, "no stage sent on deactivation");
 
-            Assert.Null(PlayerProcesses(alice.Received.ToArray()));
+            Assert.Null(PlayerProcesses(alice.Snapshot()));
         }
 
         [Fact]
@@ -406,7 +418,7 @@ namespace FantasyMaps.Tests
             }
             ProgramStart.Run(() => gmMap.EnableSingleMovement(null));
             alice.WaitFor("CharInMapUpdate", e => e.InnerXml.Contains("MovementToken=\"True\""));
-            List<string> toPlayer = alice.Received.ToList();
+            string[] toPlayer = alice.Snapshot();
 
             // The player moves the token: the server applies it to the active map, even with no tab
             // open, and sends it back to its players.
@@ -459,9 +471,10 @@ namespace FantasyMaps.Tests
                 cim.ChrBlocked = true;
                 Program.FMP_Server.SendCharUpdate(cim);
             });
-            alice.WaitFor("CharInMapUpdate", e => e.InnerXml.Contains("Sleeping=\"True\""));
+            // Each state change is sent on its own: wait for the update that carries all four.
+            alice.WaitFor("CharInMapUpdate", e => new[] { "Sleeping", "Dead", "Visible", "Blocked" }.All(a => e.InnerXml.Contains(a + "=\"True\"")));
 
-            CampaignMap map = PlayerProcesses(alice.Received.ToArray());
+            CampaignMap map = PlayerProcesses(alice.Snapshot());
             ProgramStart.Run(() =>
             {
                 CharacterInMap cim = map.GetCharacterInMap(0);
@@ -498,7 +511,7 @@ namespace FantasyMaps.Tests
             });
             alice.WaitFor("FOW_Update_block", e => e.GetAttribute("BlockCount") == e.GetAttribute("NumBlocks"));
 
-            CampaignMap map = PlayerProcesses(alice.Received.ToArray());
+            CampaignMap map = PlayerProcesses(alice.Snapshot());
             ProgramStart.Run(() =>
             {
                 Bitmap fog = map.GetFOWPlayerBitmap();
@@ -616,7 +629,7 @@ namespace FantasyMaps.Tests
             alice.WaitFor("Character", e => e.GetAttribute("Owned") == "True");
             Wait(() => alice.Messages("StageCharList").Count == 2, "the stage list is not sent again");
 
-            CampaignMap map = PlayerProcesses(alice.Received.ToArray());
+            CampaignMap map = PlayerProcesses(alice.Snapshot());
             ProgramStart.Run(() =>
             {
                 Assert.Equal(1, map.GetNumCharactersInMap());

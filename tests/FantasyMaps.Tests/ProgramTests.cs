@@ -20,7 +20,10 @@ namespace FantasyMaps.Tests
                 Canvas c = mf.GetCurrentCanvas();
                 Assert.IsType<Map>(c);
                 Assert.Equal(new System.Drawing.Size(600, 600), c.GetSize());
+                c.Changed = false;
             });
+            ProgramStart.Click("closeMapToolStripMenuItem");
+            ProgramStart.Run(() => Assert.Equal(before, ProgramStart.Field<System.Collections.Generic.List<Canvas>>(mf, "LoadedCanvas").Count));
         }
     }
 }
