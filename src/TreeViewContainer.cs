@@ -292,6 +292,8 @@ namespace FantasyMaps
         /// </summary>
         public void UpdateTreeLayerPanel()
         {
+            UpdatePanelVisibility();
+
             if (TreeLayerPanel.Visible)
             {
                 TreeLayerPanel.UpdatePanel();
@@ -304,8 +306,6 @@ namespace FantasyMaps
             {
                 TreeLayerPanelCampaignMap.UpdatePanel();
             }
-
-            UpdatePanelVisibility();
         }
     }
 }

@@ -122,6 +122,7 @@ namespace FantasyMaps
             this.btnDeletePC.TabIndex = 3;
             this.btnDeletePC.Text = "Delete";
             this.btnDeletePC.UseVisualStyleBackColor = true;
+            this.btnDeletePC.Click += new System.EventHandler(this.btnDeletePC_Click);
             // 
             // btnCreateNewPC
             // 

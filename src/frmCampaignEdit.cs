@@ -257,6 +257,22 @@ namespace FantasyMaps
             }
         }
 
+        private void btnDeletePC_Click(object sender, EventArgs e)
+        {
+            Campaign Campaign = Program.MF.CurrentCampaign;
+            if (Campaign == null)
+            {
+                return;
+            }
+
+            int Sel = this.GetSelectedPC();
+            if (Sel >= 0)
+            {
+                Campaign.DeleteChar(Campaign.GetCharacter(Sel));
+                UpdatePCList();
+            }
+        }
+
         private void listViewPC_DoubleClick(object sender, EventArgs e)
         {
             Campaign Campaign = Program.MF.CurrentCampaign;

@@ -169,7 +169,7 @@ namespace FantasyMaps.DrawingClasses
             string filename_only = Path.GetFileNameWithoutExtension(Filename);
             // The image goes in a folder named after the map file without its extension, beside
             // it; reference 3 for "maps\\cave.xml" gives "maps\\cave\\3.png".
-            string image_file_name = path + "\\" + filename_only + "\\" + iRefer.ToString() + ".png";
+            string image_file_name = path + Path.DirectorySeparatorChar + filename_only + Path.DirectorySeparatorChar + iRefer.ToString() + ".png";
 
             b.Save(image_file_name, ImageFormat.Png);
 
@@ -187,7 +187,7 @@ namespace FantasyMaps.DrawingClasses
                 {
                     string path = Path.GetDirectoryName(Filename);
                     string filename_only = Path.GetFileNameWithoutExtension(Filename);
-                    string image_file_name = path + "\\" + filename_only + "\\" + iRefer.ToString() + ".png";
+                    string image_file_name = path + Path.DirectorySeparatorChar + filename_only + Path.DirectorySeparatorChar + iRefer.ToString() + ".png";
 
                     Bitmap bitmap = new Bitmap(image_file_name);
                     // Copying before disposing the loaded image releases the file handle that a

@@ -165,8 +165,8 @@ namespace FantasyMaps.GameSession
             {
                 return;
             }
-            // Only the list entry is removed; unlike DeleteAllMaps, the canvas shown for it is
-            // left alone and Changed is not set.
+            // As in DeleteAllMaps, the canvas shown for it is removed too; Changed is not set.
+            Program.MF.RemoveCanvas(m_lMapsList[pos]);
             m_lMapsList.RemoveAt(pos);
         }
 
@@ -342,7 +342,7 @@ namespace FantasyMaps.GameSession
             string fname = Path.GetFileNameWithoutExtension(FileName);
             // The side folder for icon PNGs is named after the file without its extension. It is
             // created first because Save_XML writes into it.
-            Directory.CreateDirectory(dirname + "\\" + fname);
+            Directory.CreateDirectory(dirname + Path.DirectorySeparatorChar + fname);
             using (XmlWriter xr = XmlWriter.Create(FileName))
             {
                 xr.WriteStartElement("Campaign");

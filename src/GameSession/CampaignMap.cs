@@ -923,6 +923,8 @@ namespace FantasyMaps.GameSession
         public override void Draw(Size bmpSize, Graphics graphicsObj, bool bDrawSelection = true,
             bool bDrawGrid = true, bool bDrawCursor = true, bool bDrawLights = false, bool bDrawDMInfo = true)
         {
+            DT.SetPanelSize(bmpSize);
+
             // A server that impersonates a player draws the player view, so the game master can
             // check what that player sees.
             if (Program.IsClient || m_sImpersonatedPlayer!="")
@@ -1092,14 +1094,14 @@ namespace FantasyMaps.GameSession
 
             // Create a trasformation
             DrawTrasformation dt = new DrawTrasformation();
-            // drawableSize is passed to Draw, but Draw uses the canvas's own DT rather than the
-            // transformation built here.
-            Size drawableSize = new Size(bmp.Width, bmp.Height);
             dt.SetPanelSize(GetCanvasSize());
             dt.SetDrawCenter(GetWidth() / 2, GetHeight() / 2);
             dt.SetZoom(100);
 
-            Draw(drawableSize, graphicsObj, false, m_bDrawGridToFile, false, bExportLights, bExportDMLayers);
+            if (Program.IsClient || m_sImpersonatedPlayer != "")
+                DrawClient(dt, graphicsObj, false, m_bDrawGridToFile, false, bExportLights, bExportDMLayers);
+            else
+                DrawMaster(dt, graphicsObj, false, m_bDrawGridToFile, false, bExportLights, bExportDMLayers);
         }
 
         #endregion

@@ -194,7 +194,7 @@ namespace FantasyMaps.GameSession
             {
                 String Path = System.IO.Path.GetDirectoryName(Filename);
                 String fName = System.IO.Path.GetFileNameWithoutExtension(Filename);
-                String sName = Path + "\\" + fName + "\\" + IconRef + ".png";
+                String sName = Path + System.IO.Path.DirectorySeparatorChar + fName + System.IO.Path.DirectorySeparatorChar + IconRef + ".png";
                 Bitmap b = new Bitmap(sName);
                 // The pixels are copied into a new bitmap so that disposing the one loaded from
                 // file releases the lock GDI+ holds on the PNG.
@@ -279,7 +279,7 @@ namespace FantasyMaps.GameSession
                 int FileReference = seq.GetNextFileReference();
                 string dirname = System.IO.Path.GetDirectoryName(Filename);
                 string fname = System.IO.Path.GetFileNameWithoutExtension(Filename);
-                String Path = dirname + "\\" + fname + "\\" + FileReference + ".png";
+                String Path = dirname + System.IO.Path.DirectorySeparatorChar + fname + System.IO.Path.DirectorySeparatorChar + FileReference + ".png";
                 // The icon folder must already exist; Campaign.SaveXML creates it before any
                 // character is saved.
                 m_bIcon.Save(Path, System.Drawing.Imaging.ImageFormat.Png);

@@ -644,7 +644,7 @@ namespace FantasyMaps.MapClasses
                 string MapID = Path.GetFileNameWithoutExtension(Filename);
                 int iImageID = seq.GetNextFileReference();
                 string ImageName = "bg" + iImageID.ToString() + ".png";
-                this.m_oBackBitmap.Save(DirPath + "\\" + MapID + "\\" + ImageName, ImageFormat.Png);
+                this.m_oBackBitmap.Save(DirPath + Path.DirectorySeparatorChar + MapID + Path.DirectorySeparatorChar + ImageName, ImageFormat.Png);
 
                 // The id is stored so Read_XML_Background can rebuild the same "bg<id>.png" name.
                 // -1 means no bitmap was saved.
@@ -687,7 +687,7 @@ namespace FantasyMaps.MapClasses
                 ImageName = "bg" + iImageID.ToString() + ".png";
             }
             
-            string fullFileName = DirPath + "\\" + MapID + "\\" + ImageName;
+            string fullFileName = DirPath + Path.DirectorySeparatorChar + MapID + Path.DirectorySeparatorChar + ImageName;
             if (File.Exists(fullFileName) == true)
             {
                 // The copy is made so tempMap can be disposed. A GDI+ Bitmap built from a file
@@ -734,7 +734,9 @@ namespace FantasyMaps.MapClasses
                 // m_eBackTextureAlignType.
                 Bitmap tempImage = F_GenericFilter.CreateTextureZoomAndReplica(this.m_oBackBitmap, this.m_eBackTextureAlignType, this.m_eBackTextureAlignType, this.m_iBackZoom, size);
 
-                g.DrawImage(tempImage, 0, 0);
+                // No texture chosen (or its file missing): the background stays transparent.
+                if (tempImage != null)
+                    g.DrawImage(tempImage, 0, 0);
             }
 
             g.Dispose();

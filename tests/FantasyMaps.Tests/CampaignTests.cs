@@ -1,0 +1,241 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using FantasyMaps.ContextMenus;
+using FantasyMaps.DrawingClasses;
+using FantasyMaps.GameSession;
+using FantasyMaps.MapClasses;
+using Xunit;
+
+namespace FantasyMaps.Tests
+{
+    /// <summary>
+    /// The campaign jobs (hidden Campaign menu) run on the program's own main window: campaigns,
+    /// their maps, characters and tokens, the campaign trees' menus, fog of war and export.
+    /// </summary>
+    public class CampaignTests : IDisposable
+    {
+        static readonly string Folder = Path.Combine(Path.GetTempPath(), "fm-campaign-tests");
+
+        readonly MainForm mf;
+
+        public CampaignTests()
+        {
+            mf = ProgramStart.MainForm;
+            Directory.CreateDirectory(Folder);
+            ProgramStart.Run(() =>
+            {
+                Program.CAMPAIGN_ENABLED = true;
+                ProgramStart.Field<ToolStripMenuItem>(mf, "campaignToolStripMenuItem").Visible = true;
+            });
+        }
+
+        public void Dispose()
+        {
+            // Leaves the main window as it was: no campaign, the menu hidden again.
+            if (ProgramStart.Run(() => mf.CurrentCampaign != null))
+            {
+                Answer(f => f.DialogResult = DialogResult.Yes);
+                ProgramStart.Click("closeCampaignToolStripMenuItem");
+            }
+            ProgramStart.Run(() =>
+            {
+                Program.CAMPAIGN_ENABLED = false;
+                ProgramStart.Field<ToolStripMenuItem>(mf, "campaignToolStripMenuItem").Visible = false;
+            });
+        }
+
+        /// <summary>
+        /// The next modal dialogs the program shows get these actions, in order, from a timer on
+        /// the program's thread (a modal dialog blocks that thread until it closes).
+        /// </summary>
+        static void Answer(params Action<Form>[] actions)
+        {
+            Queue<Action<Form>> queue = new Queue<Action<Form>>(actions);
+            ProgramStart.Run(() =>
+            {
+                Timer t = new Timer();
+                t.Interval = 100;
+                Form last = null;
+                t.Tick += delegate
+                {
+                    Form top = null;
+                    foreach (Form f in Application.OpenForms)
+                        if (f.Modal && f.Visible && f != last)
+                            top = f;
+                    if (top == null)
+                        return;
+                    last = top;
+                    queue.Dequeue()(top);
+                    if (queue.Count == 0)
+                        t.Stop();
+                };
+                t.Start();
+            });
+        }
+
+        static Bitmap Background()
+        {
+            Bitmap bg = new Bitmap(200, 100);
+            using (Graphics g = Graphics.FromImage(bg))
+            {
+                g.Clear(Color.Red);
+                g.FillRectangle(Brushes.Lime, 0, 0, 50, 50);
+            }
+            return bg;
+        }
+
+        static Bitmap Icon(Color c)
+        {
+            Bitmap b = new Bitmap(16, 16);
+            using (Graphics g = Graphics.FromImage(b))
+                g.Clear(c);
+            return b;
+        }
+
+        /// <summary>
+        /// "Create New Campaign" (the edit dialog closed with "Close"), then a map as
+        /// frmCampaignMap's "Save" leaves it and a PC as frmCampaignCharacter's "Save" leaves it.
+        /// </summary>
+        CampaignMap NewCampaignWithMap()
+        {
+            Answer(f => ((Button)ProgramStart.Field<Button>(f, "btnClose")).PerformClick());
+            ProgramStart.Click("createNewCampaignToolStripMenuItem");
+            return ProgramStart.Run(() =>
+            {
+                Assert.NotNull(mf.CurrentCampaign);
+                CampaignMap map = new CampaignMap();
+                map.CanvasName = "Dungeon";
+                map.VisionType = CampaignMap.VISION_TYPE.FOW;
+                map.SetScale(5, 10);
+                map.SetSize(new Size(200, 100));
+                map.SetBackground(Background());
+                mf.CurrentCampaign.AddMap(map);
+                map.Visible = true;
+                return map;
+            });
+        }
+
+        static object FieldOf(object o, string name)
+        {
+            for (Type t = o.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo fi = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+                if (fi != null)
+                    return fi.GetValue(o);
+            }
+            throw new ArgumentException(name);
+        }
+
+        static Bitmap MasterFog(CampaignMap map)
+        {
+            return ((D_Bitmap)FieldOf(FieldOf(map, "m_bmpFogOfWar"), "m_rndMasterFog")).GetStrokeBitmap();
+        }
+
+        static void ClickItem(ContextMenuStrip menu, string text)
+        {
+            foreach (ToolStripItem i in menu.Items)
+                if (i.Text == text)
+                {
+                    Assert.True(i.Enabled, text + " is disabled");
+                    i.PerformClick();
+                    return;
+                }
+            throw new ArgumentException(text);
+        }
+
+        [Fact]
+        public void CampaignSavedClosedAndLoadedBackIsEqual()
+        {
+            CampaignMap map = NewCampaignWithMap();
+            string file = Path.Combine(Folder, "quest.cmp");
+            ProgramStart.Run(() =>
+            {
+                Campaign c = mf.CurrentCampaign;
+                c.CampaignName = "Quest";
+                Character hero = new Character();
+                hero.Name = "Hero";
+                hero.SetIcon(Icon(Color.Blue));
+                hero.SightRadius = 70;
+                c.AddCharacter(hero);
+                Character orc = new Character();
+                orc.Name = "Orc";
+                orc.SetIcon(Icon(Color.Green));
+                map.AddCharacter(orc);
+
+                // "Show in Current Map" and a click place the PC; the token gets two states.
+                CharacterInMap token = new CharacterInMap(hero, false);
+                token.ResetInsertion();
+                map.AddTempObject(token);
+                map.InsertTempObject();
+                token.ChrSleeping = true;
+                token.ChrBlocked = true;
+
+                // A fog brush stroke clears a corner.
+                D_Brush brush = new D_Brush();
+                brush.Size = 20;
+                map.StartStroke(10, 10, PanelToolBox.GuiMode.FOG_ERASE);
+                map.PerformStroke(10, 10, PanelToolBox.GuiMode.FOG_ERASE, brush, true);
+                map.EndStroke(PanelToolBox.GuiMode.FOG_ERASE);
+                Assert.Equal(0, MasterFog(map).GetPixel(10, 10).A);
+
+                c.SaveXML(file);
+            });
+            Assert.True(Directory.GetFiles(Path.Combine(Folder, "quest"), "*.png").Length >= 3,
+                "no side-car images in " + Path.Combine(Folder, "quest"));
+
+            Answer(f => f.DialogResult = DialogResult.Yes);
+            ProgramStart.Click("closeCampaignToolStripMenuItem");
+            ProgramStart.Run(() =>
+            {
+                Assert.Null(mf.CurrentCampaign);
+                Assert.DoesNotContain(map, ProgramStart.Field<List<Canvas>>(mf, "LoadedCanvas"));
+            });
+
+            // "Load Campaign" after its file dialog.
+            ProgramStart.Run(() =>
+            {
+                mf.CurrentCampaign = new Campaign();
+                mf.CurrentCampaign.ReadXML(file);
+                for (int n = 0; n < mf.CurrentCampaign.GetNumMaps(); n++)
+                    if (mf.CurrentCampaign.GetMap(n).Visible)
+                        mf.AddCanvas(mf.CurrentCampaign.GetMap(n));
+
+                Campaign c = mf.CurrentCampaign;
+                Assert.Equal("Quest", c.CampaignName);
+                Assert.Equal(1, c.GetNumCharacters());
+                Assert.Equal("Hero", c.GetCharacter(0).Name);
+                Assert.Equal(70, c.GetCharacter(0).SightRadius);
+                Assert.Equal(Color.Blue.ToArgb(), c.GetCharacter(0).GetIcon().GetPixel(8, 8).ToArgb());
+
+                CampaignMap m = c.GetMap(0);
+                Assert.Equal(1, c.GetNumMaps());
+                Assert.Equal("Dungeon", m.CanvasName);
+                Assert.Equal(new Size(200, 100), m.GetCanvasSize());
+                Assert.Equal(CampaignMap.VISION_TYPE.FOW, m.VisionType);
+                Assert.Equal(5, m.GetScaleNum());
+                Assert.True(m.Visible);
+                Assert.Contains(m, ProgramStart.Field<List<Canvas>>(mf, "LoadedCanvas"));
+                Assert.Equal(Color.Lime.ToArgb(), m.GetBackground().GetPixel(10, 10).ToArgb());
+                Assert.Equal(Color.Red.ToArgb(), m.GetBackground().GetPixel(150, 80).ToArgb());
+
+                Assert.Equal("Orc", m.GetCharacter(0).Name);
+                Assert.Equal(Color.Green.ToArgb(), m.GetCharacter(0).GetIcon().GetPixel(8, 8).ToArgb());
+
+                CharacterInMap t = m.GetCharacterInMap(0);
+                Assert.Equal(1, m.GetNumCharactersInMap());
+                Assert.Equal("Hero", t.GetName());
+                Assert.True(t.ChrSleeping);
+                Assert.True(t.ChrBlocked);
+                Assert.False(t.ChrDead);
+
+                Bitmap fog = MasterFog(m);
+                Assert.Equal(0, fog.GetPixel(10, 10).A);
+                Assert.NotEqual(0, fog.GetPixel(150, 80).A);
+            });
+        }
+    }
+}
