@@ -229,6 +229,7 @@ namespace FantasyMaps.DrawingClasses
             D_Rectangle dr = new D_Rectangle(0, 0, m_iWidth, m_iHeight);
 
             dr.FillStyle = DrawingObject.FILL_STYLE.Solid;
+            dr.LineStyle = DrawingObject.LINE_STYLE.None;
             dr.SetBackColorStart(FOG_Color);
             dr.SetBackColorEnd(FOG_Color);
             m_rndMasterFog.MergeObject(dr);

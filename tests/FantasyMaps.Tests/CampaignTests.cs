@@ -237,5 +237,66 @@ namespace FantasyMaps.Tests
                 Assert.NotEqual(0, fog.GetPixel(150, 80).A);
             });
         }
+
+        [Fact]
+        public void FogResetCoversTheMapEvenlyAndBrushAndRectangleCutIt()
+        {
+            CampaignMap map = NewCampaignWithMap();
+            ProgramStart.Run(() =>
+            {
+                // "Reset FOW": the game master's fog is the same translucent grey to the edges.
+                map.ResetFogOfWar();
+                Bitmap fog = MasterFog(map);
+                Assert.Equal(new Size(200, 100), fog.Size);
+                int alpha = fog.GetPixel(100, 50).A;
+                Assert.InRange(alpha, 1, 254);
+                Assert.Equal(alpha, fog.GetPixel(0, 0).A);
+                Assert.Equal(alpha, fog.GetPixel(199, 99).A);
+                Assert.Equal(alpha, fog.GetPixel(1, 50).A);
+                Assert.Equal(Color.Black.ToArgb(), map.GetFOWPlayerBitmap().GetPixel(0, 0).ToArgb());
+
+                // Brush in erase mode clears, in paint mode puts it back.
+                D_Brush brush = new D_Brush();
+                brush.Size = 20;
+                map.StartStroke(100, 50, PanelToolBox.GuiMode.FOG_ERASE);
+                map.PerformStroke(100, 50, PanelToolBox.GuiMode.FOG_ERASE, brush, true);
+                map.EndStroke(PanelToolBox.GuiMode.FOG_ERASE);
+                Assert.Equal(0, MasterFog(map).GetPixel(100, 50).A);
+                Assert.Equal(0, map.GetFOWPlayerBitmap().GetPixel(100, 50).A);
+                map.StartStroke(100, 50, PanelToolBox.GuiMode.FOG_PAINT);
+                map.PerformStroke(100, 50, PanelToolBox.GuiMode.FOG_PAINT, brush, false);
+                map.EndStroke(PanelToolBox.GuiMode.FOG_PAINT);
+                Assert.Equal(alpha, MasterFog(map).GetPixel(100, 50).A);
+
+                // The fog rectangle tool with the toggle on erase carves its area out.
+                D_Rectangle r = new D_Rectangle(20, 20, 40, 30);
+                r.FillStyle = DrawingObject.FILL_STYLE.Solid;
+                map.AddTempObject(r);
+                bool paint = mf.PaintStrokeMode();
+                map.InsertTempObject();
+                Assert.Equal(paint ? alpha : 0, MasterFog(map).GetPixel(40, 35).A);
+                Assert.Equal(alpha, MasterFog(map).GetPixel(150, 80).A);
+            });
+        }
+
+        [Fact]
+        public void ExportImageDrawsTheWholeMapWhateverTheView()
+        {
+            CampaignMap map = NewCampaignWithMap();
+            ProgramStart.Run(() =>
+            {
+                map.VisionType = CampaignMap.VISION_TYPE.OPEN;
+                map.SetZoom(300);
+                map.DT.SetDrawCenter(190, 95);
+
+                // Program > "Export Image": frmExportPreview builds a map-sized bitmap.
+                Bitmap bmp = new Bitmap(map.GetWidth(), map.GetHeight());
+                map.ExportTo(bmp, true, false, false);
+
+                Assert.Equal(Color.Lime.ToArgb(), bmp.GetPixel(10, 10).ToArgb());
+                Assert.Equal(Color.Red.ToArgb(), bmp.GetPixel(100, 50).ToArgb());
+                Assert.Equal(Color.Red.ToArgb(), bmp.GetPixel(190, 90).ToArgb());
+            });
+        }
     }
 }
