@@ -107,6 +107,9 @@ namespace FantasyMaps.Tests
             return ProgramStart.Run(() =>
             {
                 Assert.NotNull(mf.CurrentCampaign);
+                // The campaign explorer shows its two roots at once.
+                TreeView campaignTree = (TreeView)FieldOf(FieldOf(FieldOf(mf, "pnlTreeViewContainer"), "TreeLayerPanelCampaign"), "TreeLayerView");
+                Assert.Equal(2, campaignTree.Nodes.Count);
                 CampaignMap map = new CampaignMap();
                 map.CanvasName = "Dungeon";
                 map.VisionType = CampaignMap.VISION_TYPE.FOW;
@@ -296,6 +299,96 @@ namespace FantasyMaps.Tests
                 Assert.Equal(Color.Lime.ToArgb(), bmp.GetPixel(10, 10).ToArgb());
                 Assert.Equal(Color.Red.ToArgb(), bmp.GetPixel(100, 50).ToArgb());
                 Assert.Equal(Color.Red.ToArgb(), bmp.GetPixel(190, 90).ToArgb());
+            });
+        }
+
+        [Fact]
+        public void TreeMenusActOnMapsCharactersAndTokens()
+        {
+            CampaignMap map = NewCampaignWithMap();
+            ProgramStart.Run(() =>
+            {
+                List<Canvas> tabs = ProgramStart.Field<List<Canvas>>(mf, "LoadedCanvas");
+                Campaign c = mf.CurrentCampaign;
+
+                // Map node: Hide Map, Show Map, Activate, Deactivate.
+                Program.CampaignMapContextMenu.SetEnables(map);
+                ClickItem(Program.CampaignMapContextMenu, "Hide Map");
+                Assert.DoesNotContain(map, tabs);
+                Program.CampaignMapContextMenu.SetEnables(map);
+                ClickItem(Program.CampaignMapContextMenu, "Show Map");
+                Assert.Contains(map, tabs);
+                Program.CampaignMapContextMenu.SetEnables(map);
+                ClickItem(Program.CampaignMapContextMenu, "Activate");
+                Assert.Same(map, c.GetActiveMap());
+                Program.CampaignMapContextMenu.SetEnables(map);
+                ClickItem(Program.CampaignMapContextMenu, "Deactivate");
+                Assert.Null(c.GetActiveMap());
+
+                // A unique character and a map character, each shown in the current map.
+                Character hero = new Character();
+                hero.Name = "Hero";
+                c.AddCharacter(hero);
+                Assert.Same(map, mf.GetCurrentCanvas());
+                Program.CampaignCharacterContextMenu.SetEnables(hero);
+                ClickItem(Program.CampaignCharacterContextMenu, "Show in Current Map");
+                map.InsertTempObject();
+                Character orc = new Character();
+                orc.Name = "Orc";
+                map.AddCharacter(orc);
+                Program.MapCharacterContextMenu.SetEnables(orc);
+                ClickItem(Program.MapCharacterContextMenu, "Show in Current Map");
+                map.InsertTempObject();
+                Assert.Equal(2, map.GetNumCharactersInMap());
+                CharacterInMap heroToken = map.GetCharacterInMap(hero);
+                Assert.True(heroToken.IsUnique);
+                Assert.False(map.GetCharacterInMap(1).IsUnique);
+                Assert.Equal("Orc", map.GetCharacterInMap(1).GetName());
+
+                // Token states set on the game master's side.
+                heroToken.ChrInvisible = true;
+                heroToken.ChrDead = true;
+                Assert.True(heroToken.ChrInvisible && heroToken.ChrDead);
+
+                // Character in map: "Remove Character From Current Map".
+                Program.CharacterInMapContextMenu.SetEnables(heroToken);
+                ClickItem(Program.CharacterInMapContextMenu, "Remove Character From Current Map");
+                Assert.Equal(1, map.GetNumCharactersInMap());
+                Assert.Null(map.GetCharacterInMap(hero));
+            });
+
+            // Characters in map: "Remove All" (Yes), unique character "Delete Character" (OK).
+            Answer(f => f.DialogResult = DialogResult.Yes);
+            ProgramStart.Run(() => ClickItem(Program.CharsInMapContextMenu, "Remove All"));
+            ProgramStart.Run(() => Assert.Equal(0, map.GetNumCharactersInMap()));
+            Answer(f => f.DialogResult = DialogResult.OK);
+            ProgramStart.Run(() =>
+            {
+                Program.CampaignCharacterContextMenu.SetEnables(mf.CurrentCampaign.GetCharacter(0));
+                ClickItem(Program.CampaignCharacterContextMenu, "Delete Character");
+            });
+            ProgramStart.Run(() => Assert.Equal(0, mf.CurrentCampaign.GetNumCharacters()));
+
+            // Edit Campaign: a PC made there is deleted with the PC "Delete" button; the map
+            // "Delete" button removes the map and its tab.
+            Answer(f =>
+            {
+                mf.CurrentCampaign.AddCharacter(new Character());
+                f.GetType().GetMethod("UpdatePCList", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(f, null);
+                ProgramStart.Field<ListView>(f, "listViewPC").Items[0].Selected = true;
+                ProgramStart.Field<Button>(f, "btnDeletePC").PerformClick();
+                Assert.Equal(0, mf.CurrentCampaign.GetNumCharacters());
+                Assert.Equal(0, ProgramStart.Field<ListView>(f, "listViewPC").Items.Count);
+
+                ProgramStart.Field<ListView>(f, "listViewMaps").Items[0].Selected = true;
+                ProgramStart.Field<Button>(f, "btnDeleteMap").PerformClick();
+                ProgramStart.Field<Button>(f, "btnClose").PerformClick();
+            });
+            ProgramStart.Click("editCampaignToolStripMenuItem1");
+            ProgramStart.Run(() =>
+            {
+                Assert.Equal(0, mf.CurrentCampaign.GetNumMaps());
+                Assert.DoesNotContain(map, ProgramStart.Field<List<Canvas>>(mf, "LoadedCanvas"));
             });
         }
     }
