@@ -59,17 +59,22 @@ namespace FantasyMaps.Tests
         [Fact]
         public void Splash_ClosesAfterQueuedSteps_OnlyOnceStopped()
         {
-            SplashScreen spl = new SplashScreen();
-            bool closing = false;
-            spl.FormClosing += (s, e) => closing = true;
-            spl.Start(null);
-            spl.QueueEvent("Step 1", 50, 10);
-            spl.QueueEvent("Step 2", 50, 100);
+            // On the program's thread: a second thread pumping X11 events in the same process can
+            // take the events the program's thread waits for, and both hang.
+            ProgramStart.Run(() =>
+            {
+                SplashScreen spl = new SplashScreen();
+                bool closing = false;
+                spl.FormClosing += (s, e) => closing = true;
+                spl.Start(null);
+                spl.QueueEvent("Step 1", 50, 10);
+                spl.QueueEvent("Step 2", 50, 100);
 
-            Assert.False(PumpUntil(() => closing, 500));
+                Assert.False(PumpUntil(() => closing, 500));
 
-            spl.Stop();
-            Assert.True(PumpUntil(() => closing, 5000));
+                spl.Stop();
+                Assert.True(PumpUntil(() => closing, 5000));
+            });
         }
     }
 }
