@@ -107,9 +107,10 @@ namespace FantasyMaps.Tests
             return ProgramStart.Run(() =>
             {
                 Assert.NotNull(mf.CurrentCampaign);
-                // The campaign explorer shows its two roots at once.
+                // With no map open the campaign explorer shows its two roots at once.
                 TreeView campaignTree = (TreeView)FieldOf(FieldOf(FieldOf(mf, "pnlTreeViewContainer"), "TreeLayerPanelCampaign"), "TreeLayerView");
-                Assert.Equal(2, campaignTree.Nodes.Count);
+                if (mf.GetCurrentCanvas() == null)
+                    Assert.Equal(2, campaignTree.Nodes.Count);
                 CampaignMap map = new CampaignMap();
                 map.CanvasName = "Dungeon";
                 map.VisionType = CampaignMap.VISION_TYPE.FOW;
@@ -118,6 +119,9 @@ namespace FantasyMaps.Tests
                 map.SetBackground(Background());
                 mf.CurrentCampaign.AddMap(map);
                 map.Visible = true;
+                // Its tab is clicked (other tests may have left a map open before it).
+                typeof(MainForm).GetMethod("SetCurrentCanvas", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(mf, new object[] { ProgramStart.Field<List<Canvas>>(mf, "LoadedCanvas").IndexOf(map) });
                 return map;
             });
         }
