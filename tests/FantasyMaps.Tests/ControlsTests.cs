@@ -21,25 +21,29 @@ namespace FantasyMaps.Tests
         [Fact]
         public void ToolButtonChecksOnFirstClickThenCyclesItsStates()
         {
-            PressableToolButton b = new PressableToolButton();
-            b.AddState(new Bitmap(8, 8), 11);
-            b.AddState(new Bitmap(8, 8), 12);
-            b.AddState(new Bitmap(8, 8), 13);
-            List<int> keys = new List<int>();
-            b.StateChanged += (sender, key) => keys.Add(key);
+            // Controls are made on the program's thread, the one thread that runs the window system.
+            ProgramStart.Run(() =>
+            {
+                PressableToolButton b = new PressableToolButton();
+                b.AddState(new Bitmap(8, 8), 11);
+                b.AddState(new Bitmap(8, 8), 12);
+                b.AddState(new Bitmap(8, 8), 13);
+                List<int> keys = new List<int>();
+                b.StateChanged += (sender, key) => keys.Add(key);
 
-            b.Press();
-            Assert.True(b.Checked);
-            b.Press();
-            b.Press();
-            b.Press();
-            Assert.Equal(new[] { 11, 12, 13, 11 }, keys);
+                b.Press();
+                Assert.True(b.Checked);
+                b.Press();
+                b.Press();
+                b.Press();
+                Assert.Equal(new[] { 11, 12, 13, 11 }, keys);
 
-            // Once unchecked (another tool chosen), the next click re-selects the current state.
-            b.Checked = false;
-            b.Press();
-            Assert.Equal(11, keys[keys.Count - 1]);
-            Assert.Equal(11, b.GetSelectedState());
+                // Once unchecked (another tool chosen), the next click re-selects the current state.
+                b.Checked = false;
+                b.Press();
+                Assert.Equal(11, keys[keys.Count - 1]);
+                Assert.Equal(11, b.GetSelectedState());
+            });
         }
 
         private static Chat MakeChat()

@@ -15,6 +15,7 @@ namespace FantasyMaps.Tests
     internal static class ProgramStart
     {
         static Thread m_oUiThread;
+        static bool m_bSettled;
 
         public static MainForm MainForm
         {
@@ -36,6 +37,13 @@ namespace FantasyMaps.Tests
                 {
                     Assert.True(DateTime.Now < limit, "the main window did not show");
                     Thread.Sleep(50);
+                }
+                if (!m_bSettled)
+                {
+                    // The window shows before the start has settled; a campaign opened at once
+                    // deadlocked under Mono. A person takes longer than this to click.
+                    m_bSettled = true;
+                    Thread.Sleep(1000);
                 }
                 return Program.MF;
             }
