@@ -244,6 +244,8 @@ namespace FantasyMaps
         m_frmActionList.Close();
         m_frmActionList.Dispose();
       }
+      frmExport.Dispose();
+      frmImportDonjon.Dispose();
     }
 
     private void MainForm_Load(object sender, EventArgs e)
@@ -973,6 +975,7 @@ namespace FantasyMaps
         if (currentCanvas.GetTempObject() != null)
         {
           currentCanvas.DelTempObject();
+          m_bInserting = false;
           RedrawMap();
         }
         if (MainPanel.IsSelecting())
@@ -985,12 +988,12 @@ namespace FantasyMaps
         DeleteSelectedItems();
       }
 
-      if (e.KeyCode == System.Windows.Forms.Keys.Up ||
+      if ((e.KeyCode == System.Windows.Forms.Keys.Up ||
           e.KeyCode == System.Windows.Forms.Keys.Down ||
           e.KeyCode == System.Windows.Forms.Keys.Left ||
           e.KeyCode == System.Windows.Forms.Keys.Right ||
           e.KeyCode == System.Windows.Forms.Keys.PageDown ||
-          e.KeyCode == System.Windows.Forms.Keys.PageUp)
+          e.KeyCode == System.Windows.Forms.Keys.PageUp) && !(ActiveControl is TextBoxBase))
       {
         currentCanvas.MoveSelectedObjects(e.KeyCode, ModifierKeys);
         OnChangeSelection();
@@ -1452,6 +1455,7 @@ namespace FantasyMaps
         AddCanvas(newTerrain);
         SetCurrentCanvas(LoadedCanvas.Count - 1);
       }
+      dlg.Dispose();
     }
 
     private void loadTerrainToolStripMenuItem_Click(object sender, EventArgs e)
@@ -1531,6 +1535,7 @@ namespace FantasyMaps
     {
       frmImageDatabase fdb = new frmImageDatabase();
       fdb.ShowDialog();
+      fdb.Dispose();
     }
     private void showGridToolStripMenuItem_Click(object sender, EventArgs e)
     {

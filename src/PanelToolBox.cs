@@ -571,6 +571,7 @@ namespace FantasyMaps
                     {
                         m_oChoosenBitmap = oImageDatabaseDialog.GetSelectedBitmap();
                     }
+                    oImageDatabaseDialog.Dispose();
                     if (m_oChoosenBitmap == null)
                     {
                         return null;

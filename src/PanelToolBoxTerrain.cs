@@ -46,6 +46,16 @@ namespace FantasyMaps
             Control_Positioning();
         }
 
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                frmVoronoiGrow.Dispose();
+                frmVoronoiSeed.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
         private void CreateControls()
         {
             //-- Voronoi Stuff---------------------------------------------------
@@ -187,6 +197,7 @@ namespace FantasyMaps
                 dTerrain.ClearRenderingBitmap();
                 RedrawMap();
             }
+            frm.Dispose();
         }
 
 

@@ -325,7 +325,7 @@ namespace FantasyMaps
 
                 if (nodeType == TreeViewNodeType.EMBEDDED_LIGHT || nodeType == TreeViewNodeType.MASTER_OBJECT)
                 {
-                    selection_changed = ((FantasyMaps.MapClasses.Map)m_oCurrentCanvas).SetLightInObjectInvisible(l, o, !node.Checked);
+                    selection_changed = ((FantasyMaps.MapClasses.Map)m_oCurrentCanvas).SetLightInObjectInvisible(l, o.ParentObject, !node.Checked);
                 }
                 else
                 {
@@ -434,7 +434,7 @@ namespace FantasyMaps
                 if (parent_obj == null) return;
                 if (parent_obj.Invisible) return;
 
-                m.SetLightInObjectInvisible(l, o, false);
+                m.SetLightInObjectInvisible(l, parent_obj, false);
                 node.Checked = true;
                 m.SelectObjectInObject(l, o);
 

@@ -635,6 +635,7 @@ namespace FantasyMaps.MapClasses
                 b |= obj.Unselect(true);
             }
             l.SetObjectInvisible(obj, bInvisible);
+            ResetObjectRenderedImage();
 
             AddNewObject(obj);
             FinalizeUndoActionForObject();
@@ -775,8 +776,11 @@ namespace FantasyMaps.MapClasses
                 Layer l = GetLayerFromObject(O);
 
                 // The group's deletion is recorded before the creations of its members. Each
-                // member gets its own undo entry.
+                // member gets its own undo entry. The emptied group gets copies of its members
+                // back, so undoing the deletion brings the whole group back.
+                DrawingObject OldGroup = O.Clone();
                 List<DrawingObject> DOList = l.UngroupObject(O);
+                O.Unclone(OldGroup);
 
                 CreateUndoActionForObjectDeletion(l, O);
                 foreach (DrawingObject DO in DOList)

@@ -942,5 +942,68 @@ namespace FantasyMaps.Tests
             }
             finally { CloseMap(); }
         }
+
+        [Fact]
+        public void UndoOfUngroupBringsBackTheGroupWithItsMembersAndLaterStepsLoseNothing()
+        {
+            Map m = NewMap();
+            try
+            {
+                DrawingObject a = DrawRect(30, 30, 60, 60);
+                DrawingObject b = DrawRect(150, 150, 60, 60);
+                ProgramStart.Run(() => { m.SelectObject(a, true); MF.OnChangeSelection(); });
+                ProgramStart.Click("groupToolStripMenuItem");
+                Rectangle grouped = ProgramStart.Run(() => m.GetSelectedDrawingObject().GetContainingRectangle());
+                ProgramStart.Click("ungroupToolStripMenuItem");
+                ProgramStart.Run(() =>
+                {
+                    Layer l = LayerOf(m, a);
+                    m.UndoAction(); m.UndoAction(); m.UndoAction();
+                    Assert.Equal(1, l.GetNumObjects());
+                    D_Group g = Assert.IsType<D_Group>(l.GetDrawingObject(0));
+                    Assert.Equal(2, g.GetNumObjects());
+                    Assert.Equal(grouped, g.GetContainingRectangle());
+                    m.UndoAction(); m.UndoAction(); m.UndoAction();
+                    Assert.Equal(2, l.GetNumObjects());
+                });
+            }
+            finally { CloseMap(); }
+        }
+
+        [Fact]
+        public void EscFromTheTextToolLetsTheNextClickSelect()
+        {
+            Map m = NewMap();
+            try
+            {
+                DrawingObject a = DrawRect(30, 30, 60, 60);
+                ProgramStart.Run(() => m.UnselectAll());
+                Clicks(PanelToolBox.GuiMode.TEXT, new Point(300, 300));
+                ProgramStart.Run(() => Call(MF, "MainForm_KeyDown", MF, new KeyEventArgs(Keys.Escape)));
+                Clicks(PanelToolBox.GuiMode.SELECT, new Point(50, 50));
+                ProgramStart.Run(() => Assert.True(a.IsSelected()));
+            }
+            finally { CloseMap(); }
+        }
+
+        [Fact]
+        public void ArrowKeysInAPropertyTextBoxDoNotMoveTheObject()
+        {
+            Map m = NewMap();
+            try
+            {
+                DrawingObject a = DrawRect(30, 30, 60, 60);
+                ProgramStart.Run(() =>
+                {
+                    MF.ActiveControl = F<TextBox>(Panel<PanelPropertyCoords>("m_pPanelCoords"), "txtNome");
+                    Call(MF, "MainForm_KeyDown", MF, new KeyEventArgs(Keys.Left));
+                    Assert.Equal(30, a.GetX1());
+                    MF.ActiveControl = F<PanelCanvas>(MF, "MainPanel");
+                    Call(MF, "MainForm_KeyDown", MF, new KeyEventArgs(Keys.Left));
+                    Assert.Equal(29, a.GetX1());
+                });
+            }
+            finally { CloseMap(); }
+        }
     }
 }

@@ -131,8 +131,9 @@ namespace FantasyMaps.Tests
         [Fact]
         public void MergeColorsWeighsTheFirstColourByPercent()
         {
+            // the colour channels are weighted by alpha as well: 25 x 255 against 75 x 55
             Color c = F_GenericFilter.MergeColors(Color.FromArgb(255, 200, 0, 100), Color.FromArgb(55, 0, 200, 0), 25);
-            Assert.Equal(Color.FromArgb(105, 50, 150, 25), c);
+            Assert.Equal(Color.FromArgb(105, 121, 78, 60), c);
         }
 
         [Fact]

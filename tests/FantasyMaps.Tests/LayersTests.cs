@@ -196,6 +196,27 @@ namespace FantasyMaps.Tests
         }
 
         [Fact]
+        public void ObjectAndEmbeddedLightCheckBoxesHideThemFromTheRender()
+        {
+            Map m = NewMap(out Layer l, out D_Rectangle r);
+            ProgramStart.Run(() =>
+            {
+                FantasyMaps.Lights.L_Circular light = new FantasyMaps.Lights.L_Circular();
+                r.AddEmbeddedObject(light);
+                Program.MF.UpdateTreeLayerPanel();
+                Tree().Nodes[0].Nodes[0].Nodes[0].Checked = false;
+                Assert.True(light.Invisible);
+
+                FieldInfo rendered = typeof(Map).GetField("ObjectRenderedImage", BindingFlags.Instance | BindingFlags.NonPublic);
+                rendered.SetValue(m, new Bitmap(1, 1));
+                Tree().Nodes[0].Nodes[0].Checked = false;
+                Assert.True(r.Invisible);
+                Assert.Null(rendered.GetValue(m));
+            });
+            Close(m);
+        }
+
+        [Fact]
         public void LayerPanelSetsNameVisibilityAndDM()
         {
             Map m = NewMap(out Layer l, out D_Rectangle r);
@@ -383,6 +404,19 @@ namespace FantasyMaps.Tests
                 DbButton(f, "btnSelect").PerformClick();
                 using (Bitmap b = f.GetSelectedBitmap())
                     Assert.Equal(new Size(40, 20), b.Size);
+            });
+        }
+
+        [Fact]
+        public void ImageDatabaseFromTheEditMenuIsDisposedOnceClosed()
+        {
+            // An undisposed dialog is finalized at exit, where Mono can end the program with an error.
+            frmImageDatabase shown = null;
+            ProgramStart.Run(() =>
+            {
+                AnswerDialog<frmImageDatabase>(d => shown = d);
+                ProgramStart.Field<ToolStripMenuItem>(Program.MF, "imageDatabaseToolStripMenuItem").PerformClick();
+                Assert.True(shown.IsDisposed);
             });
         }
 

@@ -335,6 +335,25 @@ namespace FantasyMaps.Tests
             });
         }
 
+        [Fact]
+        public void LightBrightensADarkenedTransparentMap()
+        {
+            OnNewMap(m =>
+            {
+                m.SetBackgroundStyle(Canvas.BackgroundStyle.Transparent);
+                m.SetLightness(-15);
+                ToolBox.SelectMode(PanelToolBox.GuiMode.CIRCLE_LIGHT);
+                Click(m, 200, 200); Click(m, 400, 400);
+                using (Bitmap b = new Bitmap(m.GetWidth(), m.GetHeight()))
+                using (Bitmap onWhite = new Bitmap(m.GetWidth(), m.GetHeight()))
+                {
+                    m.ExportTo(b, true, true);
+                    using (Graphics g = Graphics.FromImage(onWhite)) { g.Clear(Color.White); g.DrawImage(b, 0, 0); }
+                    Assert.True(onWhite.GetPixel(300, 300).R > onWhite.GetPixel(550, 550).R);
+                }
+            });
+        }
+
         static D_Rectangle Rect(Map m, int x1, int y1, int x2, int y2)
         {
             ToolBox.SelectMode(PanelToolBox.GuiMode.RECT);
