@@ -405,6 +405,7 @@ namespace FantasyMaps
         {
             this.m_oTerrainLayer = oTerrainLayer;
             this.m_LowerBrush = new SolidBrush(m_cLowerColor);
+            this.m_iDiffuseLight = 100;
             this.LevelList.Clear();
         }
 

@@ -81,13 +81,13 @@ namespace FantasyMaps
             m_iWidth = maxX - minX;
             m_iHeight = maxY - minY;
 
-            // Cross product of the two edges from p1, heights in the same units as the map.
+            // Cross product of the two edges from p1, heights scaled as the 3D view scales them.
             double ux = p2.GetX1() - p1.GetX1();
             double uy = p2.GetY1() - p1.GetY1();
-            double uz = p2.Height - p1.Height;
+            double uz = (p2.Height - p1.Height) * TreDRenderer.ZScale;
             double vx = p3.GetX1() - p1.GetX1();
             double vy = p3.GetY1() - p1.GetY1();
-            double vz = p3.Height - p1.Height;
+            double vz = (p3.Height - p1.Height) * TreDRenderer.ZScale;
             double nx = uy * vz - uz * vy;
             double ny = uz * vx - ux * vz;
             double nz = ux * vy - uy * vx;

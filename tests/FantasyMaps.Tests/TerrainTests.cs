@@ -250,6 +250,30 @@ namespace FantasyMaps.Tests
         }
 
         [Fact]
+        public void GrownTerrainRendersLighterWhereHigherWithTheDefaultRenderer()
+        {
+            Terrain t = OpenTerrain(new Size(320, 240), -1000, 3000);
+            try
+            {
+                SeedFlat(t, 7, 5, 0);
+                ProgramStart.Run(() => t.CreateRandomVoronoiPointsWhite(0, 3000));
+                TerrainRenderer tr = t.GetTerrainRenderer();
+                List<VoronoiPoint> pts = Points(t).FindAll(vp => new Rectangle(0, 0, 320, 240).Contains(vp.GetXY1()));
+                pts.Sort((a, b) => a.Height.CompareTo(b.Height));
+                int grey = 0;
+                foreach (VoronoiPoint vp in pts)
+                {
+                    Color c = tr.GetColor(vp.GetX1(), vp.GetY1(), vp.Height, 0);
+                    Assert.True(c.R >= grey, vp.Height + " gives " + c);
+                    grey = c.R;
+                    WaitRenderedPixel(t, vp.GetXY1(), c);
+                }
+                Assert.True(grey > 100, "highest grey " + grey);
+            }
+            finally { CloseTerrain(t); }
+        }
+
+        [Fact]
         public void RendererLevelColourRunsFromLowerToUpperAndSurvivesATerFile()
         {
             Terrain t = OpenTerrain(new Size(100, 100), -1000, 1000);
