@@ -169,9 +169,14 @@ namespace FantasyMaps.ContextMenus
             {
                 Program.MF.CurrentCampaign.Changed = true;
 
-                // Players get the updated campaign only when this instance runs as server.
+                // Players get the updated campaign only when this instance runs as server. Its
+                // Character messages drop the players' copies of the tokens; the stage list that
+                // follows puts them back.
                 if (Program.IsServer)
+                {
                     Program.FMP_Server.UpdateCurrentCampaignToPlayers();
+                    Program.FMP_Server.SendStageCharactersList();
+                }
             }
 
 

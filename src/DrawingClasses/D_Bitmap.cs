@@ -183,6 +183,8 @@ namespace FantasyMaps.DrawingClasses
 
         public override bool Stroke(int MapX, int MapY, D_Brush b, bool SourceCopy = false)
         {
+            // Only between StartStroke and EndStroke (the button held): pointer moves call it too.
+            if (!m_bStrokeInProgress) return false;
             FinalizeStroke(MapX, MapY, b, SourceCopy);
             return true;
         }
@@ -211,6 +213,7 @@ namespace FantasyMaps.DrawingClasses
         /// </summary>
         public override bool Erase(int MapX, int MapY, D_Brush b)
         {
+            if (!m_bStrokeInProgress) return false;
             PaintBrush(MapX, MapY, b, false, delegate (int dst, double f)
             {
                 Color d = Color.FromArgb(dst);

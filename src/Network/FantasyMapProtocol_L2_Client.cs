@@ -43,6 +43,13 @@ namespace FantasyMaps.Network
         {
             if( command == "" ) return;
 
+            // Received on the socket thread: applied on the window thread, which paints what it changes.
+            if (Program.MF.InvokeRequired)
+            {
+                Program.MF.BeginInvoke((MethodInvoker)delegate { ProcessCommand(command); });
+                return;
+            }
+
             Log(1," Command => " + command);
 
             XmlDocument l_xmldoc = new XmlDocument();
@@ -228,6 +235,8 @@ namespace FantasyMaps.Network
             if (cmap == null) return;
 
             Guid strokeGuid = Guid.Parse(xe.GetAttribute("StrokeGuid"));
+            // The server sends a player's stroke back to him too: he holds it already.
+            if (cmap.GetStroke(strokeGuid) != null) return;
             int x = int.Parse(xe.GetAttribute("X"));
             int y = int.Parse(xe.GetAttribute("Y"));
             int width = int.Parse(xe.GetAttribute("Width"));

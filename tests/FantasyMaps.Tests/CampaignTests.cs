@@ -287,6 +287,32 @@ namespace FantasyMaps.Tests
         }
 
         [Fact]
+        public void BrushesPaintOnlyWhileTheButtonIsHeld()
+        {
+            CampaignMap map = NewCampaignWithMap();
+            ProgramStart.Run(() =>
+            {
+                map.ResetFogOfWar();
+                D_Brush brush = new D_Brush();
+                brush.Size = 10;
+                map.StartStroke(20, 20, PanelToolBox.GuiMode.FOG_ERASE);
+                map.PerformStroke(20, 20, PanelToolBox.GuiMode.FOG_ERASE, brush, true);
+                map.EndStroke(PanelToolBox.GuiMode.FOG_ERASE);
+                map.StartStroke(20, 80, PanelToolBox.GuiMode.PAINT);
+                map.PerformStroke(20, 80, PanelToolBox.GuiMode.PAINT, brush);
+                map.EndStroke(PanelToolBox.GuiMode.PAINT);
+                Size painted = map.GetStroke(0).GetStrokeBitmap().Size;
+
+                // The button is up: the pointer moves (MainForm_MouseMove strokes on each) change nothing.
+                map.PerformStroke(180, 20, PanelToolBox.GuiMode.FOG_ERASE, brush, true);
+                map.PerformStroke(180, 80, PanelToolBox.GuiMode.PAINT, brush);
+                Assert.Equal(0, MasterFog(map).GetPixel(20, 20).A);
+                Assert.NotEqual(0, MasterFog(map).GetPixel(180, 20).A);
+                Assert.Equal(painted, map.GetStroke(0).GetStrokeBitmap().Size);
+            });
+        }
+
+        [Fact]
         public void ExportImageDrawsTheWholeMapWhateverTheView()
         {
             CampaignMap map = NewCampaignWithMap();

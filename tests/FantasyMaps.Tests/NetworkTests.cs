@@ -210,18 +210,20 @@ namespace FantasyMaps.Tests
         }
 
         /// <summary>Hands what a player received to a player's L2 client on a campaign of its own,
-        /// as the program does after "Connect to Session"; the game master's side is stopped first.</summary>
+        /// as the program does after "Connect to Session"; the game master's side is stopped first.
+        /// A later call goes on with the same player.</summary>
         CampaignMap PlayerProcesses(IEnumerable<string> messages)
         {
             ProgramStart.Run(() =>
             {
+                if (m_oPlayer != null)
+                    return;
                 if (Program.FMP_Server != null)
                     ProgramStart.Click("stopServerToolStripMenuItem");
                 if (Program.MF.CurrentCampaign != null)
                     Program.MF.CurrentCampaign.DeleteAllMaps();
                 Program.MF.CurrentCampaign = new Campaign();
-                if (m_oPlayer == null)
-                    m_oPlayer = new FantasyMapProtocol_L2_Client();
+                m_oPlayer = new FantasyMapProtocol_L2_Client();
                 typeof(FantasyMapProtocol_L1).GetField("m_sPlayerName", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(m_oPlayer, "Alice");
                 Program.FMP_Client = m_oPlayer;
             });
@@ -595,7 +597,66 @@ namespace FantasyMaps.Tests
         }
 
         [Fact]
-        public void AssociatingAPcGivesThePlayerHisToken()
+        public void PlayersOwnStrokeComesBackOnce()
+        {
+            CampaignMap gmMap = NewCampaign(Background());
+            ProgramStart.Run(() => Program.MF.CurrentCampaign.SetActiveMap(gmMap));
+            StartServer();
+            PlayerLine alice = Connect("Alice");
+            alice.WaitFor("StageCharList");
+
+            // The player's stroke reaches the game master, who sends it to every player.
+            Guid stroke = Guid.NewGuid();
+            alice.Send("<FantasyMapProtocol><AddStrokeMessage StrokeGuid=\"" + stroke + "\" X=\"60\" Y=\"70\" Width=\"40\" Height=\"20\" /></FantasyMapProtocol>");
+            alice.WaitFor("RequestObjectBitmap");
+            alice.SendBitmap("ObjectBitmap", new Bitmap(40, 20), stroke);
+            alice.WaitFor("AddStrokeMessage");
+            string[] got = alice.Snapshot();
+
+            // The player holds it already, as his Free Form left it, when it comes back.
+            CampaignMap map = PlayerProcesses(got.Where(m => !m.Contains("<AddStrokeMessage")));
+            ProgramStart.Run(() =>
+            {
+                DrawingClasses.D_Graffite own = new DrawingClasses.D_Graffite(60, 70, 40, 20);
+                own.ObjectGuid = stroke;
+                map.InsertStroke(own);
+            });
+            PlayerProcesses(got.Where(m => m.Contains("<AddStrokeMessage")));
+            Assert.Equal(1, ProgramStart.Run(() => map.GetNumStrokes()));
+        }
+
+        [Fact]
+        public void PlayerAppliesTheGameMastersChangesOnTheWindowThread()
+        {
+            CampaignMap gmMap = NewCampaign(Background());
+            ProgramStart.Run(() => Program.MF.CurrentCampaign.SetActiveMap(gmMap));
+            StartServer();
+            PlayerLine alice = Connect("Alice");
+            alice.WaitFor("StageCharList");
+            ProgramStart.Run(() => gmMap.VisionType = CampaignMap.VISION_TYPE.FOW_DISTANCE);
+            alice.WaitFor("VisionTypeChange");
+            string[] got = alice.Snapshot();
+            CampaignMap map = PlayerProcesses(got.Where(m => !m.Contains("<VisionTypeChange")));
+
+            // The change arrives on the player's socket thread while the window thread is busy
+            // (painting the sight pictures the change rebuilds): it waits for the window thread.
+            ClientConnection line = new ClientConnection();
+            line.AddData(System.Text.Encoding.ASCII.GetBytes(got.Last(m => m.Contains("<VisionTypeChange"))));
+            typeof(FantasyMapProtocol_L1).GetField("MyClient", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(m_oPlayer, line);
+            ProgramStart.Run(() =>
+            {
+                Thread socket = new Thread(m_oPlayer.OnClientDataReceive);
+                socket.Start();
+                socket.Join(2000);
+                Assert.Equal(CampaignMap.VISION_TYPE.FOW, map.VisionType);
+            });
+            Assert.Equal(CampaignMap.VISION_TYPE.FOW_DISTANCE, ProgramStart.Run(() => map.VisionType));
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void AssociatingAPcGivesThePlayerHisToken(bool fromThePcNode)
         {
             CampaignMap gmMap = NewCampaign(Background());
             ProgramStart.Run(() =>
@@ -608,23 +669,35 @@ namespace FantasyMaps.Tests
             alice.WaitFor("StageCharList");
             Assert.Equal("False", alice.WaitFor("Character").GetAttribute("Owned"));
 
-            // Player node > "Associate PC": Hero is associated and the dialog closed.
+            // Player node > "Associate PC" (or PC node > "Associated Players"): Hero and Alice are
+            // associated and the dialog closed.
             ProgramStart.Run(() =>
             {
                 Program.PlayerContextMenu.SetEnables(Program.FMP_Server.GetPlayer(0));
+                Program.CampaignCharacterContextMenu.SetEnables(Program.MF.CurrentCampaign.GetCharacter(0));
                 System.Windows.Forms.Timer t = new System.Windows.Forms.Timer();
                 t.Interval = 100;
                 t.Tick += (o, e) =>
                 {
                     frmPlayerPCAssociation f = Application.OpenForms.OfType<frmPlayerPCAssociation>().FirstOrDefault();
-                    if (f == null) return;
+                    frmCharacterPlayersAssociation pc = Application.OpenForms.OfType<frmCharacterPlayersAssociation>().FirstOrDefault();
+                    if (f == null && pc == null) return;
                     t.Stop();
+                    if (pc != null)
+                    {
+                        pc.AssociatePlayer("Alice");
+                        pc.Close();
+                        return;
+                    }
                     ProgramStart.Field<ListView>(f, "listAvailablePC").Items[0].Selected = true;
                     typeof(frmPlayerPCAssociation).GetMethod("btnAssociatePC_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(f, new object[] { f, EventArgs.Empty });
                     f.Close();
                 };
                 t.Start();
-                typeof(ContextMenus.CM_Player).GetMethod("AssociateCommand_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Program.PlayerContextMenu, new object[] { null, EventArgs.Empty });
+                if (fromThePcNode)
+                    typeof(ContextMenus.CM_CampaignCharacter).GetMethod("AssociatePlayerCommand_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Program.CampaignCharacterContextMenu, new object[] { null, EventArgs.Empty });
+                else
+                    typeof(ContextMenus.CM_Player).GetMethod("AssociateCommand_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Program.PlayerContextMenu, new object[] { null, EventArgs.Empty });
             });
             alice.WaitFor("Character", e => e.GetAttribute("Owned") == "True");
             Wait(() => alice.Messages("StageCharList").Count == 2, "the stage list is not sent again");
