@@ -77,12 +77,12 @@ namespace FantasyMaps.ContextMenus
         }
 
         /// <summary>
-        /// SelectedMap is not null-checked here, so SetEnables must first have set a map.
+        /// Does nothing until SetEnables has set a map.
         /// </summary>
         public override void PerformStandardAction()
         {
             Campaign Camp = Program.MF.CurrentCampaign;
-            if (Camp == null)
+            if (Camp == null || SelectedMap == null)
                 return;
 
             frmCampaignMap frmCamM = new frmCampaignMap(SelectedMap);
