@@ -275,16 +275,15 @@ namespace FantasyMaps
                 {
                     case "F": SetCellArray(ColumnNumber, RowNumber, CELL_TYPE.CORRIDOR); break;
 
-                    case "DSR": case "DST": case "DSL":
+                    case "DSR": case "DST": case "DSL": case "DSB":
                         SetCellArray(ColumnNumber, RowNumber, CELL_TYPE.SECRET); break;
 
                     case "DB": case "DR": case "DL": case "DT":
                         SetCellArray(ColumnNumber, RowNumber, CELL_TYPE.DOOR); break;
 
-                    // These codes also map to DOOR, so no cell is ever PORTCULLIS from this
-                    // parser.
-                    case "DPB": case "DPL":
-                        SetCellArray(ColumnNumber, RowNumber, CELL_TYPE.DOOR); break;
+                    // Portcullis codes map to PORTCULLIS cells.
+                    case "DPB": case "DPL": case "DPT": case "DPR":
+                        SetCellArray(ColumnNumber, RowNumber, CELL_TYPE.PORTCULLIS); break;
 
 
                     case "SU": case "SUU": case "SD": case "SDD":

@@ -274,7 +274,7 @@ namespace FantasyMaps.Tests
             File.WriteAllText(tsv,
                 "\t\t\t\t\t\t\t\n" +
                 "\tF\tF\tDR\tF\tF\tF\t\n" +
-                "\tF\t\t\t\t\tF\t\n" +
+                "\tF\t\t\t\t\tDPT\t\n" +
                 "\tF\t\t\t\t\tDSR\t\n" +
                 "\tF\tSU\tSU\tF\tF\tF\t\n" +
                 "\t\t\t\t\t\t\t\n");
@@ -301,6 +301,7 @@ namespace FantasyMaps.Tests
                     ProgramStart.Field<ComboBox>(dlg, "lstDMLayers").SelectedIndex = 1;
                     ProgramStart.Field<PanelChooseBitmap>(dlg, "pnlWallTexture").SetBitmap(Solid(8, 8, Color.Gray));
                     ProgramStart.Field<PanelChooseBitmap>(dlg, "pnlDoorImage").SetBitmap(Solid(8, 4, Color.Brown));
+                    ProgramStart.Field<PanelChooseBitmap>(dlg, "pnlPortcullisImage").SetBitmap(Solid(8, 4, Color.Black));
                     ProgramStart.Field<PanelChooseBitmap>(dlg, "pnlStairsImage").SetBitmap(Solid(8, 4, Color.Yellow));
                     // "Import"
                     typeof(frmDonjonImport).GetMethod("btnClose_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(dlg, new object[] { null, EventArgs.Empty });
@@ -318,7 +319,8 @@ namespace FantasyMaps.Tests
                 Assert.Equal(0, wr.GetPixel(30, 30).A);                             // corridor cell (1,1)
 
                 Layer doors = m.GetLayer(2);
-                Assert.Equal(2, doors.GetNumObjects());                             // the door, the stairs
+                Assert.Equal(3, doors.GetNumObjects());                             // the door, the portcullis, the stairs
+                Assert.Equal(Color.Black.ToArgb(), ((D_Rectangle)doors.GetDrawingObject(1)).GetTexture().GetPixel(10, 10).ToArgb());
                 Assert.Equal(1, secrets.GetNumObjects());
                 Assert.IsType<D_Text>(secrets.GetDrawingObject(0));
                 Assert.Equal(new Point(120, 60), secrets.GetDrawingObject(0).GetXY1());
