@@ -16,14 +16,12 @@ namespace FantasyMaps.DragManagementEngine
         protected int m_iFirstY1Offset;
         
         /// <summary>
-        /// UL_CORNER = 1 makes it share its value with TOP, and each following corner shares the
-        /// value of the side after it (UR_CORNER equals RIGHT, LR_CORNER equals BOTTOM).
-        /// Comparisons by value cannot tell these members apart, so LL_CORNER (4) is the first
-        /// corner with a value of its own.
+        /// Each side and each corner has a value of its own, so comparisons by value
+        /// tell these members apart.
         /// </summary>
         protected enum GrabMode
         {
-            LEFT,TOP,RIGHT,BOTTOM,UL_CORNER = 1,UR_CORNER,LR_CORNER,LL_CORNER,ROTATE,PX,MOVE,P1,P2,P3
+            LEFT,TOP,RIGHT,BOTTOM,UL_CORNER,UR_CORNER,LR_CORNER,LL_CORNER,ROTATE,PX,MOVE,P1,P2,P3
         }
         protected GrabMode m_bGrabMode;
 
