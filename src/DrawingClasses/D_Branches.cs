@@ -313,9 +313,10 @@ namespace FantasyMaps.DrawingClasses
             {
                 if (m_oDME.GetSelectedPoint() == -1)
                 {
+                    if (m_pLastInserted == null) return false;
                     BranchPoint p = new BranchPoint(Mappoint);
-                    // Assumes m_pLastInserted is set; OnEndInsertion clears it, so after an
-                    // insertion ends a point must be selected before attaching again.
+                    // OnEndInsertion clears m_pLastInserted, so after an insertion ends a point
+                    // must be selected before attaching again.
                     m_pLastInserted.AddPoint_R(p);
                     m_pLastInserted = p;
                 }
@@ -370,12 +371,18 @@ namespace FantasyMaps.DrawingClasses
             if (!m_pFirstPoint.HasChilds())
             {
                 m_pFirstPoint = null;
+                m_pLastInserted = null;
+                ResetRenderBitmap();
+                UpdateBaseCoords();
                 return true;
             }
 
             BranchPoint Ptr = m_pFirstPoint;
             while (Ptr.FirstChild().HasChilds()) Ptr = Ptr.FirstChild();
             Ptr.RemoveChildrens();
+            deleted = true;
+            ResetRenderBitmap();
+            UpdateBaseCoords();
 
             return deleted;
         }
