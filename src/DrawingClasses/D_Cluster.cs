@@ -402,9 +402,9 @@ namespace FantasyMaps.DrawingClasses
 							y0 += rnd_y[k];
 						}
 						
-						// Places the copy by the master's current size, which the previous pass
-						// has already changed, before it is resized.
-						o.SetXY1(new Point(m_iMapX + x0 - o.Width/2, m_iMapY + y0  - o.Height/2));
+						// Places the copy by the size it is about to be given, so it is centered
+						// on its cell.
+						o.SetXY1(new Point(m_iMapX + x0 - szw/2, m_iMapY + y0  - szh/2));
 						if (k<rnd_angl.Length)
 							o.Angle = rnd_angl[k];
 						else
