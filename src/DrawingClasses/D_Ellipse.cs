@@ -113,7 +113,7 @@ namespace FantasyMaps.DrawingClasses
                 GraphicsPath gp = new GraphicsPath();
                 gp.AddEllipse(positiveRectOuter);
                 PathGradientBrush pgb = new PathGradientBrush(gp);
-                pgb.CenterPoint = new PointF((float)positiveRectMid.Width / 2.0f, (float)positiveRectMid.Height / 2.0f);
+                pgb.CenterPoint = new PointF((float)positiveRectMid.X + (float)positiveRectMid.Width / 2.0f, (float)positiveRectMid.Y + (float)positiveRectMid.Height / 2.0f);
                 pgb.CenterColor = m_cBorderColorStart;
                 pgb.SurroundColors = new Color[] { m_cBorderColorEnd };
                 // Focus scales set to the inner to outer ratio confine the gradient to the border
@@ -165,11 +165,11 @@ namespace FantasyMaps.DrawingClasses
                     float dc1 = DrawTrasformation.P2P_Distance(F1, p);
                     float dc2 = DrawTrasformation.P2P_Distance(F2, p);
                     float d = dc1 + dc2;
-                    if (d >= dimThd)
+                    if (d >= dimThd && dim > dimThd)
                     {
-                        // Points outside the ellipse have d above dim and would go negative here;
-                        // the byte cast on the line below then wraps.
-                        newAlpha = 255 - (int)(((float)255 * (d - dimThd) / (dim - dimThd)));
+                        // Points outside the ellipse have d above dim and would go negative here,
+                        // so the value is held at 0.
+                        newAlpha = Math.Max(0, 255 - (int)(((float)255 * (d - dimThd) / (dim - dimThd))));
                     }
                     // Existing alpha is scaled, not replaced, so transparent pixels stay
                     // transparent.
