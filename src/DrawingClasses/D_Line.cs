@@ -216,14 +216,14 @@ namespace FantasyMaps.DrawingClasses
             {
                 // Clipping keeps only the outer half of each circle, so the half-disc caps join
                 // the flat stroke with no overlap.
-                grp.Clip = new Region(new Rectangle(0, 0, m_iBorderThickness/2, m_iBorderThickness));
+                using (Region rgn = new Region(new Rectangle(0, 0, m_iBorderThickness/2, m_iBorderThickness))) grp.Clip = rgn;
                 grp.FillEllipse(brush, new Rectangle( 0, 0, m_iBorderThickness, m_iBorderThickness));
                 grp.ResetClip();
                 start = m_iBorderThickness/2;
             }
             if (LineEndStyle == DrawingObject.LINE_STARTEND_STYLE.Rounded)
             {
-                grp.Clip = new Region(new Rectangle(width-m_iBorderThickness/2, 0, m_iBorderThickness/2, m_iBorderThickness));
+                using (Region rgn = new Region(new Rectangle(width-m_iBorderThickness/2, 0, m_iBorderThickness/2, m_iBorderThickness))) grp.Clip = rgn;
                 grp.FillEllipse(brush, new Rectangle(width - m_iBorderThickness, 0, m_iBorderThickness, m_iBorderThickness));
                 grp.ResetClip();
                 stop = width - m_iBorderThickness/2;
@@ -237,6 +237,9 @@ namespace FantasyMaps.DrawingClasses
             //
             grp.DrawLine(p, new Point(start, m_iBorderThickness / 2),
                         new Point(stop, m_iBorderThickness / 2));
+            grp.Dispose();
+            p.Dispose();
+            brush.Dispose();
 
 
             if (m_iBorderFadePercent > 0)
