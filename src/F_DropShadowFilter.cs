@@ -108,11 +108,13 @@ namespace FantasyMaps
 
                 // Order matters: edges are found first, the gradient stroke is drawn along them,
                 // and the result is blurred before the shape goes on top.
-                Bitmap  process = fBlur.ApplyFilter(
-                        null,
-                        fCentralStrokeFilter.ApplyFilter(
-                            null,
-                            fEdges.ApplyFilter(null, srcBitmap)));
+                Bitmap edges = fEdges.ApplyFilter(null, srcBitmap);
+                Bitmap stroke = fCentralStrokeFilter.ApplyFilter(null, edges);
+                Bitmap  process = fBlur.ApplyFilter(null, stroke);
+                if (stroke != process && stroke != srcBitmap)
+                    stroke.Dispose();
+                if (edges != process && edges != stroke && edges != srcBitmap)
+                    edges.Dispose();
 
                 Graphics gTemp = Graphics.FromImage(process);
                 // The original is drawn over the shadow, shifted by the offset, so the shape stays
