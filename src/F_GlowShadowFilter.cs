@@ -48,7 +48,10 @@ namespace FantasyMaps
 
                 // The stroke runs from the chosen colour to transparent along the found edges,
                 // which makes the glow.
-                Bitmap process = fStroke.ApplyFilter(null, fEdges.ApplyFilter(null, srcBitmap));
+                Bitmap edges = fEdges.ApplyFilter(null, srcBitmap);
+                Bitmap process = fStroke.ApplyFilter(null, edges);
+                if (edges != srcBitmap && edges != process)
+                    edges.Dispose();
 
                 Graphics gTemp = Graphics.FromImage(process);
                 // The source is drawn over the glow at the same offset so the glow appears only

@@ -52,7 +52,10 @@ namespace FantasyMaps.Filters
 
             // The glow is the same radial stroke as the glow shadow, but only the part that falls
             // on the shape is kept. The stroke bitmap is larger by radius on each side.
-            Bitmap glow = fStroke.ApplyFilter(null, fEdges.ApplyFilter(null, srcBitmap));
+            Bitmap edges = fEdges.ApplyFilter(null, srcBitmap);
+            Bitmap glow = fStroke.ApplyFilter(null, edges);
+            if (edges != srcBitmap && edges != glow)
+                edges.Dispose();
 
             int stride, glowStride;
             byte[] pixels = GetPixels(srcBitmap, out stride);
