@@ -140,6 +140,9 @@ namespace FantasyMaps.Filters
 
             Size bitmap_size = GetScaledBitmapSize();
 
+            if (bitmap_size.Width == 0 || bitmap_size.Height == 0)
+                return srcBitmap;
+
             Bitmap sourceBmp = new Bitmap(this.m_sPropertiesBitmaps[1], bitmap_size);
 
             bool bTotallyInside = this.m_iProperties[0] == 1;
@@ -226,12 +229,19 @@ namespace FantasyMaps.Filters
                     else
                         DrawTrasformation.DrawLocationCross(g, p_rel, Color.Red);
                 }
+
+                applied_bitmap.Dispose();
             }
 
             int dummy_int1 = 0;
             int dummy_int2 = 0;
             // Trims the transparent margin that was added above.
             Bitmap trimmedBitmap = F_GenericFilter.TrimBitmap(final_bitmap, ref dummy_int1, ref dummy_int2, true);
+
+            g.Dispose();
+            sourceBmp.Dispose();
+            if (trimmedBitmap != final_bitmap)
+                final_bitmap.Dispose();
 
             return trimmedBitmap;
         }
