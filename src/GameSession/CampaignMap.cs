@@ -461,7 +461,7 @@ namespace FantasyMaps.GameSession
             string sPlayer = ImpersonatedPlayer;
 
             // Sanity check
-            if (sPlayer == "") return;
+            if (sPlayer == "" || playerFilter == null) return;
 
             // Sight is rebuilt from scratch on each call, so moved, dead or sleeping characters
             // never leave stale visible areas.
@@ -752,7 +752,7 @@ namespace FantasyMaps.GameSession
             m_bmpFogOfWar.Reset();
 
             // Send the update only for the actual map
-            if (Program.IsServer)
+            if (Program.IsServer && m_bActive)
                 Program.FMP_Server.SendResetFOW();
         }
 
