@@ -267,7 +267,7 @@ namespace FantasyMaps.GameSession
             writer.WriteElementString("AuraRadius", m_nAuraRadius.ToString());
             writer.WriteElementString("AuraColor", m_cAuraColor.ToArgb().ToString());
             writer.WriteElementString("SightRadius", m_nSightRadius.ToString());
-            writer.WriteElementString("MovementRate", m_nMovemnentRate.ToString());
+            writer.WriteElementString("MovementRate", XmlConvert.ToString(m_nMovemnentRate));
             if (m_bIcon == null)
             {
                 writer.WriteElementString("Icon", "-1"); // no icon case

@@ -167,6 +167,7 @@ namespace FantasyMaps.Tests
                 hero.Name = "Hero";
                 hero.SetIcon(Icon(Color.Blue));
                 hero.SightRadius = 70;
+                hero.MovementRate = 1.5f;
                 c.AddCharacter(hero);
                 Character orc = new Character();
                 orc.Name = "Orc";
@@ -189,7 +190,11 @@ namespace FantasyMaps.Tests
                 map.EndStroke(PanelToolBox.GuiMode.FOG_ERASE);
                 Assert.Equal(0, MasterFog(map).GetPixel(10, 10).A);
 
-                c.SaveXML(file);
+                // Saved where the decimal separator is a comma.
+                System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+                try { c.SaveXML(file); }
+                finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
             });
             Assert.True(Directory.GetFiles(Path.Combine(Folder, "quest"), "*.png").Length >= 3,
                 "no side-car images in " + Path.Combine(Folder, "quest"));
@@ -216,6 +221,7 @@ namespace FantasyMaps.Tests
                 Assert.Equal(1, c.GetNumCharacters());
                 Assert.Equal("Hero", c.GetCharacter(0).Name);
                 Assert.Equal(70, c.GetCharacter(0).SightRadius);
+                Assert.Equal(1.5f, c.GetCharacter(0).MovementRate);
                 Assert.Equal(Color.Blue.ToArgb(), c.GetCharacter(0).GetIcon().GetPixel(8, 8).ToArgb());
 
                 CampaignMap m = c.GetMap(0);
