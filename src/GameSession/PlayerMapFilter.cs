@@ -255,6 +255,7 @@ namespace FantasyMaps.GameSession
             Bitmap newbitmap = Filters.F_GenericFilter.MaskBitmap(m_bmpMapBitmap, m_bmpSightBrush); 
 
             g.DrawImage(newbitmap, 0, 0);
+            newbitmap.Dispose();
 
             // disegna collisioni strutture .. 
             DrawSightPoly(g, vt);
