@@ -32,6 +32,10 @@ namespace FantasyMaps.Lights
         public override Color ActivateLight(int MapX, int MapY, Color originalColor)
         {
         if (m_bInvisible) return originalColor;
+        // Work in the normalized rectangle, as HitTest does, so a light dragged to a negative
+        // width or height still covers its area.
+        Rectangle pr = GetPositiveRectangle();
+        int m_iMapX = pr.X, m_iMapY = pr.Y, m_iWidth = pr.Width, m_iHeight = pr.Height;
         Point  center=new Point(m_iMapX,m_iMapY); 
         int r= (int)GetRadius();
         // Fade width used only when no per-axis fade applies; the branches below recompute fade

@@ -316,7 +316,8 @@ namespace FantasyMaps.Tests
         [InlineData(PanelToolBox.GuiMode.RECT_LIGHT)]
         [InlineData(PanelToolBox.GuiMode.CIRCLE_LIGHT)]
         [InlineData(PanelToolBox.GuiMode.CONE_LIGHT)]
-        public void LightLightsTheRenderUnlessHidden(PanelToolBox.GuiMode mode)
+        [InlineData(PanelToolBox.GuiMode.RECT_LIGHT, true)]
+        public void LightLightsTheRenderUnlessHidden(PanelToolBox.GuiMode mode, bool fromTheLowerRight = false)
         {
             OnNewMap(m =>
             {
@@ -325,7 +326,8 @@ namespace FantasyMaps.Tests
                 ToolBox.SelectMode(mode);
                 // Rectangle 200..400; circle about (200,200) radius 100; cone from (200,200)
                 // sweeping from east to south.
-                Click(m, 200, 200); Click(m, 400, 400);
+                if (fromTheLowerRight) { Click(m, 400, 400); Click(m, 200, 200); }
+                else { Click(m, 200, 200); Click(m, 400, 400); }
                 if (mode == PanelToolBox.GuiMode.CONE_LIGHT)
                     Click(m, 200, 400);
                 L_Generic light = (L_Generic)L(m).GetDrawingObject(0);
