@@ -28,6 +28,7 @@ namespace FantasyMaps.MapClasses
              // The path gradient is built at origin 0,0, so it is shifted to the ellipse position
              // or its center would sit at the bitmap corner.
              if (oBrush is PathGradientBrush ) ((PathGradientBrush)oBrush ).TranslateTransform (rect.X ,rect.Y); 
+             if (oBrush is TextureBrush) ((TextureBrush)oBrush).TranslateTransform(rect.X, rect.Y);
             
             if (oBrush != null)
             {
@@ -49,6 +50,8 @@ namespace FantasyMaps.MapClasses
              // Unlike FillEllipse, renderImg is not null-checked here.
              Graphics grobj= Graphics.FromImage(renderImg);
              Brush oBrush = GetBrush(o, m_oSize);
+             if (oBrush is LinearGradientBrush) ((LinearGradientBrush)oBrush).TranslateTransform(rect.X, rect.Y);
+             if (oBrush is TextureBrush) ((TextureBrush)oBrush).TranslateTransform(rect.X, rect.Y);
 
             if (oBrush != null)
             {
@@ -74,6 +77,7 @@ namespace FantasyMaps.MapClasses
             Graphics g = Graphics.FromImage(retVal ); 
             g.FillRectangle (oBrush , 0,0,bitmapSize.Width ,bitmapSize.Height );
             g.Dispose (); g=null;
+            oBrush.Dispose();
             return retVal; 
         }
         public static Brush GetBrush(D_Generic o,Size bitmapSize)
@@ -97,7 +101,9 @@ namespace FantasyMaps.MapClasses
                                                                           o.TextureZoom,
                                                                          bitmapSize);
                 if (texM == null) return null; 
-                return  new TextureBrush(texM);
+                TextureBrush texBrush = new TextureBrush(texM);
+                texM.Dispose();
+                return texBrush;
             }
 
            if (m_eFillStyle == DrawingObject.FILL_STYLE.Shaded)
@@ -153,7 +159,10 @@ namespace FantasyMaps.MapClasses
                     D_Grid.DrawSquareGrid(pGr, bitmapSize.Width, bitmapSize.Height, o.GetBackColorStart(), o.FillSize, 1);
                 else D_Grid.DrawHexGrid(pGr, bitmapSize.Width, bitmapSize.Height, o.GetBackColorStart(), o.FillSize, 1);
 
-                return new TextureBrush(pBitmap);
+                pGr.Dispose();
+                TextureBrush gridBrush = new TextureBrush(pBitmap);
+                pBitmap.Dispose();
+                return gridBrush;
             }
             return null;
         }
