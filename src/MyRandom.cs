@@ -4,7 +4,7 @@ namespace FantasyMaps
 {
     public class MyRandom : Random
     {
-		private static short[] RandomTable;
+		private short[] RandomTable;
         
         private static float F2 = 0.366025403f; // F2 = (float)(Math.Sqrt(3.0f) - 1.0f) / 2.0f;
         private static float G2 = 0.211324865f; // G2 = (float)(3.0f - Math.Sqrt(3.0f)) / 6.0f;
@@ -62,15 +62,15 @@ namespace FantasyMaps
 
             do
             {
-                u = NextDouble();
-                v = NextDouble();
+                u = (2.0 * NextDouble()) - 1.0;
+                v = (2.0 * NextDouble()) - 1.0;
                 S = (u * u) + (v * v);
             }
             while ((S >= 1.0) || (S == 0.0));
 
-            // The rejection loop only filters the pair; the transform then uses u and v directly.
-            // With u in (0,1), -2*ln(u) is positive, so the square root is defined.
-            double fac = Math.Sqrt(-2.0 * Math.Log(u)) * Math.Cos(2.0 * Math.PI * v);
+            // The rejection loop keeps a point inside the unit disc; the polar transform then uses it.
+            // With S in (0,1), -2*ln(S)/S is positive, so the square root is defined.
+            double fac = u * Math.Sqrt(-2.0 * Math.Log(S) / S);
 
             // Scales the unit-variance value: with Mean 100, Deviation 20 and fac 1.5 the result
             // is 130.
