@@ -346,7 +346,12 @@ namespace FantasyMaps.Network
                 fs.Flush();
                 fs.Close();
             }
-            Bitmap tst = new Bitmap(tmpFileName);
+            Bitmap tst;
+            using (Bitmap fileBitmap = new Bitmap(tmpFileName))
+            {
+                tst = new Bitmap(fileBitmap);
+            }
+            System.IO.File.Delete(tmpFileName);
             return tst;
         }
         public static String ToBase64String(Bitmap bmp, System.Drawing.Imaging.ImageFormat imageFormat)
