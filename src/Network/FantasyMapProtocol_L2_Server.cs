@@ -120,6 +120,11 @@ namespace FantasyMaps.Network
             {
                 foreach (XmlElement feature in xe)
                 {
+                    if (feature.Name != "ConnectionData" && feature.Name != "Disconnect" && !m_lPlayersList.Exists(np => np.ClientGuid == clientGuid))
+                    {
+                        Log(2, "Command " + feature.Name + " from client not logged in ignored");
+                        continue;
+                    }
                     switch (feature.Name)
                     {
                         case "ConnectionData":

@@ -279,9 +279,18 @@ namespace FantasyMaps.Tests
             Wait(() => intruder.GetClientState() == FantasyMapProtocol_L1.CLIENT_STATE.DISCONNECTED, "a wrong password is not refused");
             Assert.Empty(intruder.Messages("CampaignData"));
 
-            PlayerLine alice = Connect("Alice", "secret");
-            Assert.Equal("Saga", alice.WaitFor("CampaignData").GetAttribute("Name"));
-            Assert.Equal(new[] { "Alice" }, Program.FMP_Server.ConnectedPlayersList);
+            // A connection that never logs in cannot chat.
+            using (TcpClient silent = new TcpClient("127.0.0.1", int.Parse(Program.CF.GetConfigurationItem("ServerPort"))))
+            {
+                byte[] chat = System.Text.Encoding.ASCII.GetBytes("<FantasyMapProtocol><ChatMessage Text=\"Spam\" /></FantasyMapProtocol>");
+                silent.GetStream().Write(chat, 0, chat.Length);
+
+                PlayerLine alice = Connect("Alice", "secret");
+                Assert.Equal("Saga", alice.WaitFor("CampaignData").GetAttribute("Name"));
+                Assert.Equal(new[] { "Alice" }, Program.FMP_Server.ConnectedPlayersList);
+                alice.Send("<FantasyMapProtocol><ChatMessage Text=\"A six\" /></FantasyMapProtocol>");
+                Assert.DoesNotContain("Spam", alice.WaitFor("ChatHistory", e => e.InnerXml.Contains("A six")).InnerXml);
+            }
         }
 
         [Fact]
