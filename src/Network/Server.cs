@@ -35,18 +35,22 @@ namespace FantasyMaps.Network {
 		/// connection.
 		/// </summary>
 		protected ServerConnection GetServerConnectionFromSocket(Socket s) {
-			foreach (ServerConnection sc in m_lConnections) {
-				if (sc.GetSocket() == s) {
-					return sc;
+			lock (m_lConnections) {
+				foreach (ServerConnection sc in m_lConnections) {
+					if (sc.GetSocket() == s) {
+						return sc;
+					}
 				}
 			}
 			return null;
 		}
 
 		protected ServerConnection GetServerConnectionFromGuid(Guid clientGuid) {
-			foreach (ServerConnection sc in m_lConnections) {
-				if (sc.ConGUID == clientGuid) {
-					return sc;
+			lock (m_lConnections) {
+				foreach (ServerConnection sc in m_lConnections) {
+					if (sc.ConGUID == clientGuid) {
+						return sc;
+					}
 				}
 			}
 			return null;
@@ -135,7 +139,7 @@ namespace FantasyMaps.Network {
 				// Added before the connect callback so the callback can already look the client up
 				// by Guid or position, and before the first receive, whose data (the player's
 				// ConnectionData, sent at once) is looked up by socket and Guid in this list.
-				m_lConnections.Add(sc);
+				lock (m_lConnections) { m_lConnections.Add(sc); }
 				sc.ReceiveData();
 				if (m_CallBackOnConnect != null) {
 					m_CallBackOnConnect.Invoke(sc.ConGUID);
@@ -145,7 +149,12 @@ namespace FantasyMaps.Network {
 				m_mainSocket.BeginAccept(new AsyncCallback(OnClientConnect), null);
 			}
 			catch (ObjectDisposedException) {}
-			catch (System.Net.Sockets.SocketException) {}
+			catch (System.Net.Sockets.SocketException) {
+				try {
+					m_mainSocket.BeginAccept(new AsyncCallback(OnClientConnect), null);
+				}
+				catch (ObjectDisposedException) {}
+			}
 		}
 
 		/// <summary>
@@ -164,15 +173,19 @@ namespace FantasyMaps.Network {
                 // Zero bytes means the peer closed the connection gracefully.
                 int iRx  = theSockId.m_currentSocket.EndReceive (asyn);
 
-				// May be null if the connection was already removed; the code below assumes it is
-				// still tracked.
+				// May be null if the connection was already removed; such a socket is closed and
+				// ignored.
 				ServerConnection sc = this.GetServerConnectionFromSocket(theSockId.m_currentSocket);
+				if (sc == null) {
+					theSockId.m_currentSocket.Close();
+					return;
+				}
 
 				// Check if the connection must be closed
 				if (iRx == 0) {
 					// Removed from the list before the close callback runs, so the callback no
 					// longer sees this client among ConnectedClients.
-					m_lConnections.Remove(sc);
+					lock (m_lConnections) { m_lConnections.Remove(sc); }
 					sc.Disconnect();
 					if (m_CallBackOnClose != null) {
 						m_CallBackOnClose.Invoke(sc.ConGUID);
@@ -209,14 +222,16 @@ namespace FantasyMaps.Network {
 		/// </summary>
 		public void SendData(byte[] byData, Guid Dest ) {
 			// Loops over every connection rather than stopping at the first Guid match.
-			for (int i = 0; i < m_lConnections.Count; i++) {
-				ServerConnection sc = m_lConnections[i];
-				try {
-					if (sc.Connected && sc.ConGUID == Dest) {
-						sc.Send(byData);
+			lock (m_lConnections) {
+				for (int i = 0; i < m_lConnections.Count; i++) {
+					ServerConnection sc = m_lConnections[i];
+					try {
+						if (sc.Connected && sc.ConGUID == Dest) {
+							sc.Send(byData);
+						}
 					}
+					catch (SocketException) {}
 				}
-				catch (SocketException) {}
 			}
 		}
 
@@ -224,13 +239,15 @@ namespace FantasyMaps.Network {
 		/// Send a message to all connected clients.
 		/// </summary>
 		public void BroadcastData(byte[] byData) {
-			foreach (ServerConnection sc in m_lConnections) {
-				try {
-					if (sc.Connected) {
-						sc.Send(byData);
+			lock (m_lConnections) {
+				foreach (ServerConnection sc in m_lConnections) {
+					try {
+						if (sc.Connected) {
+							sc.Send(byData);
+						}
 					}
+					catch (SocketException) {}
 				}
-				catch (SocketException) {}
 			}
 		}
 
@@ -247,7 +264,7 @@ namespace FantasyMaps.Network {
 
 		public int ConnectedClients {
 			get {
-				return m_lConnections.Count;
+				lock (m_lConnections) { return m_lConnections.Count; }
 			}
 		}
 
@@ -255,8 +272,10 @@ namespace FantasyMaps.Network {
 		/// Guid.Empty signals a position out of range.
 		/// </summary>
 		public Guid GetClientGUID(int pos) {
-			if (pos >= 0 && pos < this.m_lConnections.Count) {
-				return this.m_lConnections[pos].ConGUID;
+			lock (m_lConnections) {
+				if (pos >= 0 && pos < this.m_lConnections.Count) {
+					return this.m_lConnections[pos].ConGUID;
+				}
 			}
 			return Guid.Empty;
 		}
@@ -265,9 +284,11 @@ namespace FantasyMaps.Network {
 		/// Returns -1 when the Guid is not tracked, which CloseClient(int) ignores.
 		/// </summary>
 		public int GetClientPos(Guid clientGuid) {
-			for (int i = 0; i < this.m_lConnections.Count; i++) {
-				if (this.m_lConnections[i].ConGUID == clientGuid) {
-					return i;
+			lock (m_lConnections) {
+				for (int i = 0; i < this.m_lConnections.Count; i++) {
+					if (this.m_lConnections[i].ConGUID == clientGuid) {
+						return i;
+					}
 				}
 			}
 			return -1;
@@ -278,14 +299,16 @@ namespace FantasyMaps.Network {
 			// invalidate the enumerator.
 			List<ServerConnection> subListToEliminate = new List<ServerConnection>();
 
-			foreach (ServerConnection sc in m_lConnections) {
-				if (!sc.Connected) {
-					subListToEliminate.Add(sc);
+			lock (m_lConnections) {
+				foreach (ServerConnection sc in m_lConnections) {
+					if (!sc.Connected) {
+						subListToEliminate.Add(sc);
+					}
 				}
 			}
 			if (subListToEliminate.Count > 0) {
 				foreach (ServerConnection sc in subListToEliminate) {
-					this.m_lConnections.Remove(sc);
+					lock (m_lConnections) { this.m_lConnections.Remove(sc); }
 					if (this.m_CallBackOnClose != null) {
 						m_CallBackOnClose.Invoke(sc.ConGUID);
 					}
@@ -294,13 +317,16 @@ namespace FantasyMaps.Network {
 		}
 
 		public void CloseClient(int pos) {
-			if (pos < 0 || pos >= this.m_lConnections.Count) {
-				return;
+			ServerConnection sc;
+			lock (m_lConnections) {
+				if (pos < 0 || pos >= this.m_lConnections.Count) {
+					return;
+				}
+				sc = this.m_lConnections[pos];
+				// Removed before Disconnect so the receive callback's ObjectDisposedException path
+				// finds no position and does nothing.
+				m_lConnections.RemoveAt(pos);
 			}
-			ServerConnection sc = this.m_lConnections[pos];
-			// Removed before Disconnect so the receive callback's ObjectDisposedException path
-			// finds no position and does nothing.
-			m_lConnections.RemoveAt(pos);
 			sc.Disconnect();
 			if (m_CallBackOnClose != null) {
 				m_CallBackOnClose.Invoke(sc.ConGUID);
