@@ -75,7 +75,8 @@ namespace FantasyMaps.Network
             }
             catch (SocketException)
             {
-                // do nothing
+                if (m_clientSocket != null) m_clientSocket.Dispose();
+                m_clientSocket = null;
             }
         }
 
