@@ -68,7 +68,7 @@ namespace FantasyMaps
 
 			txtY = new NumericTextBox();
 			// Connetto gli eventi
-			txtY.TextChanged += PropertyChanged;
+			txtY.LostFocus += PropertyChanged;
 
 
 			btnUnselect = new Button();

@@ -212,7 +212,11 @@ namespace FantasyMaps.Tests
                     ClickHandler(p, "btnNext_Click");
                     int i = poly.GetSelectedPointPos();
                     Assert.NotEqual(-1, i);
-                    F<NumericTextBox>(p, "txtY").Text = "270";
+                    NumericTextBox y = F<NumericTextBox>(p, "txtY");
+                    y.Text = "2";
+                    Assert.Equal(60, poly.GetPointVector()[i].Y);
+                    y.Text = "270";
+                    Call(y, "OnLostFocus", EventArgs.Empty);
                     Assert.Equal(270, poly.GetPointVector()[i].Y);
                     ClickHandler(p, "btnDelete_Click");
                     Assert.Equal(4, poly.GetNumOfPoints());
