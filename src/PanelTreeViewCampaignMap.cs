@@ -41,7 +41,7 @@ namespace FantasyMaps
                 // its Tag.
                 if ( Program.IsClient)
                 {
-                    return TreeViewNodeType.MAP_CHARS;
+                    return TreeViewNodeType.INMAP_CHARS;
                 }
 
                 if (((int)n.Tag) == -1) return TreeViewNodeType.MAP_CHARS;
