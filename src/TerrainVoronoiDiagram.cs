@@ -112,6 +112,7 @@ namespace FantasyMaps
 
         public bool UnselectAll()
         {
+            m_lSelectedPointList.Clear();
             if (m_lTriangleList.Count == 0)
                 return false;
             bool result = false;
@@ -145,6 +146,7 @@ namespace FantasyMaps
         {
             m_lVoronoiPoints.Clear();
             m_lTriangleList.Clear();
+            m_lSelectedPointList.Clear();
         }
 
         private VoronoiTriangle GetContainingTriangle(VoronoiPoint p)
@@ -211,6 +213,7 @@ namespace FantasyMaps
         {
             m_lVoronoiPoints.Clear();
             m_lTriangleList.Clear();
+            m_lSelectedPointList.Clear();
             // With w_qty + 2 columns spaced width / (w_qty + 1) apart, the unjittered points reach
             // both edges. For example, width 400 and w_qty 3 give a spacing of 100 and x = 0, 100,
             // 200, 300, 400.
@@ -656,11 +659,19 @@ namespace FantasyMaps
         public void CorrelateTrianglePoints_TH()
         {
             int j = 0;
-            foreach (VoronoiTriangle vt in m_lTriangleList)
+            try
             {
-                Program.Log("Correlating Triangles : (" + ((j * 100) / m_lTriangleList.Count) + "%)");
-                vt.Correlate(this);
-                j++;
+                foreach (VoronoiTriangle vt in m_lTriangleList)
+                {
+                    Program.Log("Correlating Triangles : (" + ((j * 100) / m_lTriangleList.Count) + "%)");
+                    vt.Correlate(this);
+                    j++;
+                }
+            }
+            catch (Exception)
+            {
+                // The triangle list was replaced or cleared meanwhile; there is nothing left to correlate.
+                return;
             }
             Program.Log("Correlate Complete.");
         }
