@@ -135,13 +135,17 @@ namespace FantasyMaps.Utility
             // Runs on a pool thread; the result is stored on the job before the object receives
             // its own copy.
             job.finalBitmap = job.dro.ApplyFiltersWorker(job.srcBitmap);
-            if (job.finalBitmap != null)
+            if (job.finalBitmap != null && Program.ARP.FindExitingJob(job.dro) == job)
             {
                 job.dro.SetFinalRenderBitmap( new Bitmap(job.finalBitmap) );
             }
             
             /* Free bitmap memory of source bitmap */
             Program.ARP.RemoveJob(job);
+            if (job.srcBitmap != null && job.srcBitmap != job.finalBitmap)
+            {
+                job.srcBitmap.Dispose();
+            }
         }
     }
 }
