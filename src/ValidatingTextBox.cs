@@ -24,7 +24,7 @@ namespace FantasyMaps
 
         protected virtual bool OnTextValidating(string NewText)
         {
-            return true;        
+            return false;
         }
 
         protected virtual void OnArrowUp()
