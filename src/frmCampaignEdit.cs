@@ -181,7 +181,7 @@ namespace FantasyMaps
             int Sel = this.GetSelectedMap();
             if (Sel >= 0)
             {
-                Campaign.DeleteMap(Sel);
+                Campaign.DeleteMap((int)this.listViewMaps.Items[Sel].Tag);
                 UpdateMapList();
             }
         }
@@ -200,7 +200,7 @@ namespace FantasyMaps
                 return;
             }
 
-            CampaignMap Map = Campaign.GetMap(Sel);
+            CampaignMap Map = Campaign.GetMap((int)this.listViewMaps.Items[Sel].Tag);
             if (Map == null)
             {
                 return;
