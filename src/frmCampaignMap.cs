@@ -22,8 +22,8 @@ namespace FantasyMaps
         private NumericTextBox txtScaleDen                                  = null;
         private LabelUM        lblUM                                        = null;
         /// <summary>
-        /// Set only by loading a file. FromGuiToMap copies the preview into the map only while this
-        /// is true.
+        /// Set by loading a file or stretching the preview. FromGuiToMap copies the preview into the
+        /// map only while this is true.
         /// </summary>
         private bool           m_bBackgroundChanged                         = false;
         /// <summary>
@@ -301,6 +301,7 @@ namespace FantasyMaps
             // Stretches to the stored canvas size, not the typed one, and does not keep the aspect
             // ratio: 800x600 with a 1024x768 canvas fills 1024x768.
             this.bmpPreviewBitmap = new Bitmap(this.bmpPreviewBitmap, m_pCampaignMap.GetCanvasSize());
+            m_bBackgroundChanged = true;
             LoadBackgroundSize();
             RefreshPreview();
 
