@@ -203,6 +203,11 @@ namespace FantasyMaps
                     return;
 
                 string FinalPath = Path.Combine(selFolder, Path.GetFileName(selImagePath));
+                if (File.Exists(FinalPath))
+                {
+                    MessageBox.Show("File " + Path.GetFileName(FinalPath) + " already exists on destination Folder.");
+                    return;
+                }
 
                 //save the file
                 File.Copy(selImagePath, FinalPath);
