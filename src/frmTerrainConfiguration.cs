@@ -284,7 +284,7 @@ namespace FantasyMaps
 		//========================================================================================	
 		private void OnChangeCliffBitmap()
 		{
-			this.SaveLevelData();
+			this.SaveTerrainData();
 		}
 
 		//========================================================================================	
@@ -543,9 +543,11 @@ namespace FantasyMaps
 			int Diff	= MaxHeight - MinHeight;
 
 			// Integer arithmetic: multiplying before dividing keeps precision, but the product
-			// must fit in an int, and a Diff of zero throws DivideByZeroException. With Max 1000,
+			// must fit in an int; a Diff of zero gives the panel's bottom row. With Max 1000,
 			// Min -1000 and a 455-pixel panel, height 0 gives 455 - 1000 * 455 / 2000 = 455 - 227
 			// = 228.
+			if ( Diff == 0 )
+				return pnlLevels.Height;
 			return (pnlLevels.Height - height * pnlLevels.Height / Diff);
 		}
 
