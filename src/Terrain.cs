@@ -31,7 +31,7 @@ namespace FantasyMaps
 		protected int m_iSeed;
 		private MyRandom rnd;
 
-		private TerrainHeightMapDiagram test;
+		private TerrainHeightMapDiagram heightMapDiagram;
 
 		public override string CanvasName
 		{
@@ -79,7 +79,7 @@ namespace FantasyMaps
 
 			m_oObjects = new Layer("Terrain Objects");
 
-			test = new TerrainHeightMapDiagram(this);
+			heightMapDiagram = new TerrainHeightMapDiagram(this);
 		}
 
 		protected override void Dispose(bool disposing)
@@ -130,7 +130,7 @@ namespace FantasyMaps
 			reader.ReadEndElement();
 			reader.Dispose();
 			// the height map was built for the size given to the constructor
-			test = new TerrainHeightMapDiagram(this);
+			heightMapDiagram = new TerrainHeightMapDiagram(this);
 
 			// Objects read from the file still have to be pushed into the diagram after loading.
 			this.ApplyObjectsToVoronoi();
@@ -633,7 +633,7 @@ namespace FantasyMaps
 		{
 			DT.SetPanelSize(panelSize);
 			DrawBackground(DT, graphicsObj);
-			test.Draw(DT, graphicsObj, GetCanvasSize(), false, tr);
+			heightMapDiagram.Draw(DT, graphicsObj, GetCanvasSize(), false, tr);
 
 			// A failure while drawing the diagram or objects is logged, and the grid, cursor and
 			// border are still drawn.

@@ -229,43 +229,41 @@ namespace FantasyMaps
         public int GetLevelPercentage(int Height)
         {
 
-            int m_iLowerJoinSize, m_iLowerJoinStart, m_iUpperJoinStart, m_iUpperJoinSize;
+            int lowerJoinEnd, lowerJoinStart, upperJoinStart, upperJoinEnd;
             int Width = Math.Abs(UpperLevel - LowerLevel);
             // determine the size of the start and the end of the join
-            m_iLowerJoinStart = LowerLevel;
-            // Despite the names, the "Size" values hold the outer end of each fade margin, not a
-            // length.
-            m_iLowerJoinSize = m_iLowerJoinStart - (int)(this.FadeUnderSize * Width / 100.0);
+            lowerJoinStart = LowerLevel;
+            lowerJoinEnd = lowerJoinStart - (int)(this.FadeUnderSize * Width / 100.0);
 
-            m_iUpperJoinStart = UpperLevel;
-            m_iUpperJoinSize = m_iUpperJoinStart + (int)(this.FadeOverSize * Width / 100.0);
+            upperJoinStart = UpperLevel;
+            upperJoinEnd = upperJoinStart + (int)(this.FadeOverSize * Width / 100.0);
 
-            if (m_iUpperJoinStart < 0 && Height >= 0)
+            if (upperJoinStart < 0 && Height >= 0)
             {
                 return 0; // uper level is water but height is dirt
             }
-            if (m_iLowerJoinStart >= 0 && Height < 0)
+            if (lowerJoinStart >= 0 && Height < 0)
             {
                 return 0; // lower level is dirt but height is water
             }
-            if (Height < m_iLowerJoinSize)
+            if (Height < lowerJoinEnd)
             {
                 return 0; // we are before the level
             }
-            else if (Height < m_iLowerJoinStart)
+            else if (Height < lowerJoinStart)
             {
                 // Reached only when the margin is non-empty, so the divisor is never zero.
-                return (int)(100.0 * (Height - m_iLowerJoinSize) / (m_iLowerJoinStart - m_iLowerJoinSize));
+                return (int)(100.0 * (Height - lowerJoinEnd) / (lowerJoinStart - lowerJoinEnd));
             }
-            else if (Height < m_iUpperJoinStart)
+            else if (Height < upperJoinStart)
             {
                 return 100; // we are within the level
             }
-            else if (Height < m_iUpperJoinSize)
+            else if (Height < upperJoinEnd)
             {
-                // A zero FadeOverSize makes UpperJoinSize equal UpperJoinStart, so this branch is
+                // A zero FadeOverSize makes upperJoinEnd equal upperJoinStart, so this branch is
                 // skipped and the divisor is never zero.
-                return 100 - (int)(100.0 * (Height - m_iUpperJoinStart) / (m_iUpperJoinSize - m_iUpperJoinStart));
+                return 100 - (int)(100.0 * (Height - upperJoinStart) / (upperJoinEnd - upperJoinStart));
             }
             else
             {

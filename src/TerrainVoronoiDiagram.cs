@@ -182,7 +182,7 @@ namespace FantasyMaps
         public void MeltInObject(DrawingObject o)
         {
             MyRandom r = new MyRandom();
-            List<VoronoiPoint> emodified = new List<VoronoiPoint>();
+            List<VoronoiPoint> modifiedPoints = new List<VoronoiPoint>();
             foreach (DictionaryEntry de in m_lVoronoiPoints)
             {
                 VoronoiPoint vp = (VoronoiPoint)de.Value;
@@ -196,13 +196,13 @@ namespace FantasyMaps
                     int h_0 = vp.OriginalHeight;
                     int h_1 = merger.GetFinalHeight(h_0);
                     vp.ApplyObjectEffect(h_1);
-                    emodified.Add(vp);
+                    modifiedPoints.Add(vp);
                 }
             }
             // The base heights are rewritten only after every point has been evaluated. Height is
             // then read back as the new OriginalHeight, so the object's effect becomes part of the
             // base.
-            foreach (VoronoiPoint v in emodified)
+            foreach (VoronoiPoint v in modifiedPoints)
             {
                 v.OriginalHeight = v.Height;
                 v.ApplyObjectEffect(v.OriginalHeight);
@@ -652,8 +652,8 @@ namespace FantasyMaps
 
         public void CorrelateTrianglePoints()
         {
-            Thread PaintingThread = new Thread(CorrelateTrianglePoints_TH);
-            PaintingThread.Start();
+            Thread correlationThread = new Thread(CorrelateTrianglePoints_TH);
+            correlationThread.Start();
         }
 
         public void CorrelateTrianglePoints_TH()

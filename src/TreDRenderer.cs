@@ -155,19 +155,19 @@ namespace FantasyMaps
             Vector3 middle = new Vector3(BitmapWidth / 2d, BitmapHeight / 2d, 0);
             // where is the zero?
             Vector3 newZero = (Isometric * new Vector3(0, 0, 0));
-            Vector3 toverto2 = XY * newZero * Zoom;
+            Vector3 screenZero = XY * newZero * Zoom;
 
             Vector3 newOut = (Isometric * v1);
-            Vector3 tover2 = XY * newOut * Zoom;
+            Vector3 screenEnd = XY * newOut * Zoom;
             // Casting to int truncates toward zero, so projected points may move by up to one
             // pixel.
             g.DrawLine(new System.Drawing.Pen(c),
                 new System.Drawing.Point(
-                    (int)(toverto2 + middle).X,
-                    (int)(toverto2 + middle).Y),
+                    (int)(screenZero + middle).X,
+                    (int)(screenZero + middle).Y),
                 new System.Drawing.Point(
-                    (int)(tover2 + middle).X,
-                    (int)(tover2 + middle).Y));
+                    (int)(screenEnd + middle).X,
+                    (int)(screenEnd + middle).Y));
         }
         protected static void Draw3PointPoly(System.Drawing.Graphics g, Vector3 v1, Vector3 v2, Vector3 v3, System.Drawing.Color c, 
             int BitmapWidth, int BitmapHeight)

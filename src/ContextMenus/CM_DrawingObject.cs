@@ -77,7 +77,7 @@ namespace FantasyMaps.ContextMenus
 			DoConvertToRectangle.Text = "Convert To Rectangle Object";
 			DoConvertToRectangle.TextAlign = ContentAlignment.BottomRight;
 			DoConvertToRectangle.ToolTipText = "Convert object to Rectangle";
-			DoConvertToRectangle.Click += new EventHandler(DoConvertToObject_Click);
+			DoConvertToRectangle.Click += new EventHandler(DoConvertToRectangle_Click);
 			
 			DoConvertToPoly = new ToolStripMenuItem("Convert To Polyghon Object");
 			DoConvertToPoly.Text = "Convert To Polyghon Object";
@@ -400,7 +400,7 @@ namespace FantasyMaps.ContextMenus
 			
 		}
 
-		void DoConvertToObject_Click(object sender, EventArgs e)
+		void DoConvertToRectangle_Click(object sender, EventArgs e)
 		{
 			if (SelectedObject == null)
 				return;

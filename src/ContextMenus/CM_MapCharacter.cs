@@ -80,8 +80,8 @@ namespace FantasyMaps.ContextMenus
 
             Canvas currentCanvas = Program.MF.GetCurrentCanvas();
 
-            frmCampaignCharacter frmCranCN = new frmCampaignCharacter(SelectedChar, true);
-            if (frmCranCN.ShowDialog() == DialogResult.OK)
+            frmCampaignCharacter frmCC = new frmCampaignCharacter(SelectedChar, true);
+            if (frmCC.ShowDialog() == DialogResult.OK)
             {
                 Program.MF.UpdateTreeLayerPanel();
                 Program.MF.RedrawMap();

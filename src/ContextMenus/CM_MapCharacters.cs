@@ -58,8 +58,8 @@ namespace FantasyMaps.ContextMenus
             CampaignMap cMap = GetCurrentCampaignMap();
             if (cMap == null) return;
             Character C = new Character();
-            frmCampaignCharacter frmCranCN = new frmCampaignCharacter(C, false);
-            if (frmCranCN.ShowDialog() == DialogResult.OK)
+            frmCampaignCharacter frmCC = new frmCampaignCharacter(C, false);
+            if (frmCC.ShowDialog() == DialogResult.OK)
             {
                 cMap.AddCharacter(C);
                 Program.MF.UpdateTreeLayerPanel();

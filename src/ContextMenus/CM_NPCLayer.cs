@@ -50,10 +50,10 @@ namespace FantasyMaps.ContextMenus
             Character C = new Character();
 
             //---- Modale Form Character
-            frmCampaignCharacter frmCranCN = new frmCampaignCharacter(C, true);
+            frmCampaignCharacter frmCC = new frmCampaignCharacter(C, true);
 
             // The character exists only inside the map instance; on cancel nothing is kept.
-            if (frmCranCN.ShowDialog() == DialogResult.OK)
+            if (frmCC.ShowDialog() == DialogResult.OK)
             {
                 CharacterInMap CIM = new CharacterInMap(C,true);                 
                 CIM.ResetInsertion();               

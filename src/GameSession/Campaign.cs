@@ -101,7 +101,7 @@ namespace FantasyMaps.GameSession
             CampaignChat.Insert_XML_Elements(doc, el);
         }
 
-        public void SetCharHistoryFromNetwork(XmlElement xe)
+        public void SetChatHistoryFromNetwork(XmlElement xe)
         {
             CampaignChat.RemoveAllRows();
             CampaignChat.Read_XML_Elements(xe);

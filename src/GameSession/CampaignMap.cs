@@ -901,17 +901,17 @@ namespace FantasyMaps.GameSession
 
         public void ClearAnimations(string sPlayerName)
         {
-            // Make a copy of the list
-            List<A_Generic> listCopy = new List<A_Generic>();
+            // Collect the player's animations first, then remove them
+            List<A_Generic> toRemove = new List<A_Generic>();
             foreach (A_Generic anim in m_lAnimationList)
             {
                 if (anim.Owner == sPlayerName)
                 {
-                    listCopy.Add(anim);
+                    toRemove.Add(anim);
                 }
             }
 
-            foreach (A_Generic remAnim in listCopy)
+            foreach (A_Generic remAnim in toRemove)
             {
                 m_lAnimationList.Remove(remAnim);
             }            

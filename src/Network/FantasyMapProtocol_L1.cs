@@ -38,9 +38,9 @@ namespace FantasyMaps.Network
             this.m_bUsePassword = bUsePassword;
             this.m_sPassword = sPassword;
         }
-        #region AnimationSetup
+        #region NetworkTimer
 
-        private void InitializeAnimationTimer ()
+        private void InitializeNetworkTimer ()
         {
     	    NetworkTimer.Interval = Convert.ToDouble(500);
             NetworkTimer.Enabled  = true;
@@ -63,14 +63,14 @@ namespace FantasyMaps.Network
 
         private List<BitmapBuilder> m_lStrokeBitmaps = new List<BitmapBuilder>();
 
-        #endregion // AnimationSetup
+        #endregion // NetworkTimer
         protected System.Timers.Timer NetworkTimer = new System.Timers.Timer();
         protected int    m_nServerPort   = 6777;
         protected string m_sPassword     = "";
         protected string m_sPlayerName   = "";
         public FantasyMapProtocol_L1()
         {
-            InitializeAnimationTimer();
+            InitializeNetworkTimer();
         }
         public SERVER_STATE GetServerState()
         {
@@ -228,14 +228,14 @@ namespace FantasyMaps.Network
             RefreshNetworkForm();
         }
 
-        public void OnDataReceive(Guid newGuid)
+        public void OnDataReceive(Guid clientGuid)
         {
-            Log(1, "Incoming Data from " + newGuid);
+            Log(1, "Incoming Data from " + clientGuid);
             string data = "";
             do
             {
-                data = MyServer.GetProtocolString("<FantasyMapProtocol>", "</FantasyMapProtocol>", newGuid);
-                ProcessCommand(newGuid, data);
+                data = MyServer.GetProtocolString("<FantasyMapProtocol>", "</FantasyMapProtocol>", clientGuid);
+                ProcessCommand(clientGuid, data);
             } while (data != "");
             RefreshNetworkForm();
         }
@@ -346,13 +346,13 @@ namespace FantasyMaps.Network
                 fs.Flush();
                 fs.Close();
             }
-            Bitmap tst;
+            Bitmap result;
             using (Bitmap fileBitmap = new Bitmap(tmpFileName))
             {
-                tst = new Bitmap(fileBitmap);
+                result = new Bitmap(fileBitmap);
             }
             System.IO.File.Delete(tmpFileName);
-            return tst;
+            return result;
         }
         public static String ToBase64String(Bitmap bmp, System.Drawing.Imaging.ImageFormat imageFormat)
         {

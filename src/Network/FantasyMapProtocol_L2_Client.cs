@@ -129,7 +129,7 @@ namespace FantasyMaps.Network
             Campaign cm = Program.MF.CurrentCampaign;
             if (cm == null) return;
 
-            cm.SetCharHistoryFromNetwork(xe);
+            cm.SetChatHistoryFromNetwork(xe);
             ProtocolDelegator.UpdatePropertyPanel();
         }
 
@@ -486,15 +486,15 @@ namespace FantasyMaps.Network
             bool init;
             int progress;
             Guid objGuid;
-            AnalyzeBitmapBlock(xe, out done, out init, out progress, out objGuid);
+            AnalyzeBitmapBlock(xe, out init, out done, out progress, out objGuid);
 
             Program.MF.SetMessage("Receiving FOW (" + progress.ToString() + "%)");
 
-            if (done) m_bmpFOW = null;
+            if (init) m_bmpFOW = null;
 
             m_bmpFOW = ProcessBitmapBlock("FOW Block", xe, m_bmpFOW);
 
-            if (init)
+            if (done)
             {
                 //canvas exists..
                 Canvas Cavs = Program.MF.GetCurrentCanvas();
@@ -535,15 +535,15 @@ namespace FantasyMaps.Network
             bool init;
             int progress;
             Guid objGuid;
-            AnalyzeBitmapBlock(xe, out done, out init, out progress, out objGuid);
+            AnalyzeBitmapBlock(xe, out init, out done, out progress, out objGuid);
 
             Program.MF.SetMessage("Receiving Background (" + progress.ToString() + "%)");
 
-            if (done) m_bmpBackground = null;
+            if (init) m_bmpBackground = null;
 
             m_bmpBackground = ProcessBitmapBlock("Background Block", xe, m_bmpBackground);
 
-            if (init)
+            if (done)
             {
                 //canvas exists..
                 Canvas Cavs = Program.MF.GetCurrentCanvas();

@@ -309,11 +309,11 @@ namespace FantasyMaps.Network
             if (currentMap == null)
                 return "";
             XmlDocument xDoc = new XmlDocument();
-            XmlElement xNewMovement = xDoc.CreateElement("VisionTypeChange");
-            xNewMovement.SetAttribute("MapName", currentMap.CanvasName);
-            xNewMovement.SetAttribute("VisionType", ((int)currentMap.VisionType).ToString());
+            XmlElement xNewVisionType = xDoc.CreateElement("VisionTypeChange");
+            xNewVisionType.SetAttribute("MapName", currentMap.CanvasName);
+            xNewVisionType.SetAttribute("VisionType", ((int)currentMap.VisionType).ToString());
             XmlElement newProtocol = xDoc.CreateElement("FantasyMapProtocol");
-            newProtocol.AppendChild(xNewMovement);
+            newProtocol.AppendChild(xNewVisionType);
             xDoc.AppendChild(newProtocol);
 
             return xDoc.OuterXml;
