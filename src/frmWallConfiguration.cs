@@ -67,8 +67,8 @@ namespace FantasyMaps
 
             oWall.CompleteSetBorderData(m_oWallConfig.m_cBorderColor, m_oWallConfig.m_cBorderColor,
                 m_oWallConfig.m_iBorderWidth,
-                m_oWallConfig.m_iBorderPresent ? DrawingObject.LINE_STYLE.Solid : DrawingObject.LINE_STYLE.None,
-                0, m_oWallConfig.m_iBorderRounded);
+                m_oWallConfig.m_bBorderPresent ? DrawingObject.LINE_STYLE.Solid : DrawingObject.LINE_STYLE.None,
+                0, m_oWallConfig.m_bBorderRounded);
 
             return oWall;
         }
@@ -78,8 +78,8 @@ namespace FantasyMaps
             pnlTexture.SetBitmap(m_oWallConfig.m_oWallTexture);
             txtWallWidth.Text = "" + m_oWallConfig.m_iWallWidth;
             txtBorderWidth.Text = "" + m_oWallConfig.m_iBorderWidth;
-            chkBorderPresent.Checked = m_oWallConfig.m_iBorderPresent;
-            chkBorderRounded.Checked = m_oWallConfig.m_iBorderRounded;
+            chkBorderPresent.Checked = m_oWallConfig.m_bBorderPresent;
+            chkBorderRounded.Checked = m_oWallConfig.m_bBorderRounded;
             pnlBorderColor.SetColor(m_oWallConfig.m_cBorderColor);
         }
 
@@ -88,8 +88,8 @@ namespace FantasyMaps
             m_oWallConfig.m_oWallTexture = pnlTexture.GetBitmap();
             m_oWallConfig.m_iWallWidth = txtWallWidth.GetValue();
             m_oWallConfig.m_iBorderWidth = txtBorderWidth.GetValue();
-            m_oWallConfig.m_iBorderPresent = chkBorderPresent.Checked;
-            m_oWallConfig.m_iBorderRounded = chkBorderRounded.Checked;
+            m_oWallConfig.m_bBorderPresent = chkBorderPresent.Checked;
+            m_oWallConfig.m_bBorderRounded = chkBorderRounded.Checked;
             m_oWallConfig.m_cBorderColor = pnlBorderColor.GetColor();
         }
     }

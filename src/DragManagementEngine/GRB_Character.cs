@@ -70,9 +70,9 @@ namespace FantasyMaps.DragManagementEngine
                     m_iLastDragX = MapX;
                     m_iLastDragY = MapY;
                     break;
-                case GrabMode.TOP:
-                case GrabMode.RIGHT:
-                case GrabMode.BOTTOM:
+                case GrabMode.UL_CORNER:
+                case GrabMode.UR_CORNER:
+                case GrabMode.LR_CORNER:
                 case GrabMode.LL_CORNER:
                 case GrabMode.ROTATE:
                     return base.Drag(currentCanvas, MapX, MapY);

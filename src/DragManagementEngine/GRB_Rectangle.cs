@@ -128,11 +128,11 @@ namespace FantasyMaps.DragManagementEngine
             Point center = DrawTrasformation.GetCenterPoint(siwR);
 
             if (DrawTrasformation.HitTestSelectionSquare(sP, new Point(siwR.X, siwR.Y)))
-                m_bGrabMode = GrabMode.TOP;
+                m_bGrabMode = GrabMode.UL_CORNER;
             else if (DrawTrasformation.HitTestSelectionSquare(sP, new Point(siwR.X + siwR.Width, siwR.Y)))
-                m_bGrabMode = GrabMode.RIGHT;
+                m_bGrabMode = GrabMode.UR_CORNER;
             else if (DrawTrasformation.HitTestSelectionSquare(sP, new Point(siwR.X + siwR.Width, siwR.Y + siwR.Height)))
-                m_bGrabMode = GrabMode.BOTTOM;
+                m_bGrabMode = GrabMode.LR_CORNER;
             else if (DrawTrasformation.HitTestSelectionSquare(sP, new Point(siwR.X, siwR.Y + siwR.Height)))
                 m_bGrabMode = GrabMode.LL_CORNER;
             else if (DrawTrasformation.HitTestSelectionCircle(sP.X, sP.Y, center.X, center.Y) && m_bEnableRot)
@@ -176,10 +176,10 @@ namespace FantasyMaps.DragManagementEngine
                         m_DO.SetXY1(or2.X, or2.Y);
                         break;
                     }
-                // TOP is the upper-left handle. Moving it shifts X1/Y1 and shrinks the size by the
+                // The upper-left handle. Moving it shifts X1/Y1 and shrinks the size by the
                 // same amount so the opposite corner stays fixed; for example, X1 going from 10 to
                 // 20 with width 50 gives width 40.
-                case GrabMode.TOP:
+                case GrabMode.UL_CORNER:
                     {
                         //Primo punto a sinistra o top in alto tutti e due i punti vanno mossi
                         p = new Point(or.X + dx, or.Y + dy);
@@ -209,9 +209,9 @@ namespace FantasyMaps.DragManagementEngine
                         break;
                     }
 
-                // RIGHT is the upper-right handle: it changes the width on the right and the top
+                // The upper-right handle changes the width on the right and the top
                 // edge, keeping the bottom fixed.
-                case GrabMode.RIGHT:
+                case GrabMode.UR_CORNER:
                     {
                         //Secondo punto a destra o top in basso tutti e due i punti vanno mossi
                         p = new Point(or.X + dx + m_DO.Width, or.Y + dy);
@@ -235,8 +235,8 @@ namespace FantasyMaps.DragManagementEngine
                         break;
                     }
 
-                // BOTTOM is the lower-right handle, so X1/Y1 stay fixed and only the size changes.
-                case GrabMode.BOTTOM:
+                // The lower-right handle: X1/Y1 stay fixed and only the size changes.
+                case GrabMode.LR_CORNER:
                     {
                         //Terzo punto a destra o top in basso tutti e due i punti vanno mossi
                         p = new Point(or.X + dx + m_DO.Width, or.Y + dy + m_DO.Height);

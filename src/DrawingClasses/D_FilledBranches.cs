@@ -81,14 +81,14 @@ namespace FantasyMaps.DrawingClasses
             int top = rect.Y;
 
             // Rounded line starts are passed to both the start and the end flag of the draw calls.
-            bool flatLinesv = (LineStartStyle == LINE_STARTEND_STYLE.Rounded);
+            bool roundedLines = (LineStartStyle == LINE_STARTEND_STYLE.Rounded);
 
             // Draw border
             Brush brushBorderv = new SolidBrush(GetBorderColorStart());
 
             if ((m_iBorderThickness != 0) && (m_eBorderLineStyle != LINE_STYLE.None) && (m_pFirstPoint != null))
             {
-                m_pFirstPoint.DrawExterior_R(GraphObj, brushBorderv, left, top, m_iFillSize, m_iBorderThickness, flatLinesv, flatLinesv);
+                m_pFirstPoint.DrawExterior_R(GraphObj, brushBorderv, left, top, m_iFillSize, m_iBorderThickness, roundedLines, roundedLines);
             }
 
             Brush brushInteriorv = MapClasses.DRW_FillConfig.GetBrush(this, m_oRenderBitmap.Size);
@@ -100,7 +100,7 @@ namespace FantasyMaps.DrawingClasses
                 return;
             }
 
-            if (m_pFirstPoint != null) m_pFirstPoint.DrawInterior_R(GraphObj, brushInteriorv, left, top, m_iFillSize, flatLinesv, flatLinesv);
+            if (m_pFirstPoint != null) m_pFirstPoint.DrawInterior_R(GraphObj, brushInteriorv, left, top, m_iFillSize, roundedLines, roundedLines);
 
             GraphObj.Dispose();
         }

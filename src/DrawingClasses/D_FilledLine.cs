@@ -123,13 +123,13 @@ namespace FantasyMaps.DrawingClasses
             // lunga quanto la sua width e m_iBorderThickness e' la distanza tra fill e line
             // che quindi aumenterà la sua dimensione backgorund bitmap; pari a m_iBorderThickness.
             //   
-            float lineWidth = (int)(System.Math.Sqrt(m_iWidth * m_iWidth + m_iHeight * m_iHeight));
+            float lineLength = (int)(System.Math.Sqrt(m_iWidth * m_iWidth + m_iHeight * m_iHeight));
             // Padding on each side is half the fill plus the border; for example fill 5, border 2
             // and length 50 give a width of 50+4.5+4.5=59 and a height of 9.
             float min_extrawidth = m_iFillSize / 2.0f + m_iBorderThickness;
             float max_extrawidth = min_extrawidth;
 
-            float width = lineWidth + min_extrawidth + max_extrawidth;
+            float width = lineLength + min_extrawidth + max_extrawidth;
             float height = m_iFillSize + 2 * m_iBorderThickness;
 
             Point start = new Point((int)min_extrawidth, (int)(height / 2.0f));

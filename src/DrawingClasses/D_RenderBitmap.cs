@@ -32,11 +32,11 @@ namespace FantasyMaps.DrawingClasses
         /// </summary>
         public override bool CarveObject(DrawingObject dro)
         {
-            Bitmap BW = dro.GetFinalRenderBitmap();
-            if (BW == null)
+            Bitmap render = dro.GetFinalRenderBitmap();
+            if (render == null)
                 return false;
-            Bitmap BW_2 = F_GenericFilter.Convert_BW(BW, false);
-            CarveBitmap(BW_2, dro.GetCenter(), dro.Angle);
+            Bitmap mask = F_GenericFilter.Convert_BW(render, false);
+            CarveBitmap(mask, dro.GetCenter(), dro.Angle);
             return true;
         }
 
@@ -46,11 +46,11 @@ namespace FantasyMaps.DrawingClasses
         /// </summary>
         public override bool MergeObject(DrawingObject dro)
         {
-            Bitmap BW = dro.GetFinalRenderBitmap();
-            if (BW == null)
+            Bitmap render = dro.GetFinalRenderBitmap();
+            if (render == null)
                 return false;
-            Bitmap BW_2 = F_GenericFilter.Convert_BW(BW, false);
-            EmbedBitmap(BW_2, dro.GetCenter(), dro.Angle, false);
+            Bitmap mask = F_GenericFilter.Convert_BW(render, false);
+            EmbedBitmap(mask, dro.GetCenter(), dro.Angle, false);
             return true;
         }
 

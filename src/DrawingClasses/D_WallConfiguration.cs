@@ -15,8 +15,8 @@ namespace FantasyMaps.DrawingClasses
         public int m_iWallWidth = 10;
         public int m_iBorderWidth = 1;
 
-        public bool m_iBorderPresent = true;
-        public bool m_iBorderRounded = true;
+        public bool m_bBorderPresent = true;
+        public bool m_bBorderRounded = true;
 
         public Color m_cBorderColor = Color.Red;
 

@@ -92,10 +92,10 @@ namespace FantasyMaps.Filters
 						}
 						l++;
 					}
-					int actual_alphasum = a_matrix.InsertRowAndGetAverage(row);
+					int actual_alphaavg = a_matrix.InsertRowAndGetAverage(row);
 					// Rows before 0 only prime the window.
 					if (j>=0)
-						   blur_alphamap[j*srcBitmap.Width+i] = actual_alphasum;
+						   blur_alphamap[j*srcBitmap.Width+i] = actual_alphaavg;
 				}
 			}
 			

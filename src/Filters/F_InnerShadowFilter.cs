@@ -66,9 +66,9 @@ namespace FantasyMaps.Filters
 			double offsetsteps_h = Math.Abs(m_iProperties[2] * sena);
 			for (x = 0; x<dstBitmap.Width; x++) {
 				for (y = 0; y<dstBitmap.Height; y++) {
-					byte red = srcPixelArray[y*srcBitmapData.Stride+x*4];
+					byte blue = srcPixelArray[y*srcBitmapData.Stride+x*4];
 					byte green = srcPixelArray[y*srcBitmapData.Stride+x*4+1];
-					byte blue = srcPixelArray[y*srcBitmapData.Stride+x*4+2];
+					byte red = srcPixelArray[y*srcBitmapData.Stride+x*4+2];
 					byte alpha  = srcPixelArray[y*srcBitmapData.Stride+x*4+3];
 					
 					// The edge to shade is chosen by the sign of the direction; it is measured
@@ -88,15 +88,15 @@ namespace FantasyMaps.Filters
 						
 						// La posizione di avvenuta dell'offset è il ciò che influirà sull'ombreggiamento
 						int darklevel = m_iProperties[0]+(int)((m_iProperties[1]-m_iProperties[0]) * perc /100.0);
-						red = (byte)(red *(100-darklevel) / 100.0);
+						blue = (byte)(blue *(100-darklevel) / 100.0);
 						green = (byte)(green *(100-darklevel) / 100.0);
-						blue = (byte)(blue*(100-darklevel) / 100.0);
+						red = (byte)(red*(100-darklevel) / 100.0);
 					}
 					
 					
-					dstPixelArray[y*dstBitmapData.Stride+x*4] = red;
+					dstPixelArray[y*dstBitmapData.Stride+x*4] = blue;
 					dstPixelArray[y*dstBitmapData.Stride+x*4+1] = green;
-					dstPixelArray[y*dstBitmapData.Stride+x*4+2] = blue;
+					dstPixelArray[y*dstBitmapData.Stride+x*4+2] = red;
 					// Alpha is copied unchanged; only the color is darkened.
 					dstPixelArray[y*dstBitmapData.Stride+x*4+3] = alpha;
 					

@@ -56,22 +56,21 @@ namespace FantasyMaps.Filters
             {
                 for (int y = 0; y < srcBitmap.Height; y++)
                 {
-                    byte R = 0, G = 0, B = 0;
-                    R = pixels[y * bmpData.Stride + x * 4 + 0];
+                    byte B = 0, G = 0, R = 0;
+                    B = pixels[y * bmpData.Stride + x * 4 + 0];
                     G = pixels[y * bmpData.Stride + x * 4 + 1];
-                    B = pixels[y * bmpData.Stride + x * 4 + 2];
+                    R = pixels[y * bmpData.Stride + x * 4 + 2];
 
-                    // All three bytes get the same factor, so the result does not depend on which
-                    // channel each offset holds; byte 3 (alpha) is never touched. Factor is 1 +
-                    // level/100: at -50, 200 becomes 100; at 100, 200 becomes 400 and is clamped
-                    // to 255; at -100 every channel becomes 0.
-                    B = (byte)Math.Min(255, Math.Max(0, B * (1.0f + (m_iProperties[0] / 100.0f))));
+                    // All three colour bytes get the same factor; byte 3 (alpha) is never touched.
+                    // Factor is 1 + level/100: at -50, 200 becomes 100; at 100, 200 becomes 400
+                    // and is clamped to 255; at -100 every channel becomes 0.
                     R = (byte)Math.Min(255, Math.Max(0, R * (1.0f + (m_iProperties[0] / 100.0f))));
+                    B = (byte)Math.Min(255, Math.Max(0, B * (1.0f + (m_iProperties[0] / 100.0f))));
                     G = (byte)Math.Min(255, Math.Max(0, G * (1.0f + (m_iProperties[0] / 100.0f))));
 
-                    pixels[y * bmpData.Stride + x * 4 + 0] = R;
+                    pixels[y * bmpData.Stride + x * 4 + 0] = B;
                     pixels[y * bmpData.Stride + x * 4 + 1] = G;
-                    pixels[y * bmpData.Stride + x * 4 + 2] = B;
+                    pixels[y * bmpData.Stride + x * 4 + 2] = R;
                 }
             }
 

@@ -352,17 +352,17 @@ namespace FantasyMaps.Lights
             if (Distance > R)
                 return originalColor;
 
-            double mang = DrawTrasformation.P2P_Angle(GetFirstPoint(), GetSecondPoint());
-            double Mang = DrawTrasformation.P2P_Angle(GetFirstPoint(), GetThirdPoint());
+            double startAngle = DrawTrasformation.P2P_Angle(GetFirstPoint(), GetSecondPoint());
+            double endAngle = DrawTrasformation.P2P_Angle(GetFirstPoint(), GetThirdPoint());
             // Both the end angle and the tested angle are lifted by 2π when they fall below the
             // start angle, so that cones crossing the zero angle still compare as one continuous
             // range.
-            if (Mang < mang) Mang += (Math.PI * 2);
+            if (endAngle < startAngle) endAngle += (Math.PI * 2);
 
             double ang = DrawTrasformation.P2P_Angle(GetFirstPoint(), new Point(MapX, MapY));
-            if (ang < mang) ang += Math.PI * 2;
+            if (ang < startAngle) ang += Math.PI * 2;
 
-            if (Distance <= R && ang >= mang && ang <= Mang)
+            if (Distance <= R && ang >= startAngle && ang <= endAngle)
             {
                 int Intensity = this.m_iIntensity;
                 if (Distance > Fade)

@@ -35,38 +35,32 @@ namespace FantasyMaps.Lights
         // Work in the normalized rectangle, as HitTest does, so a light dragged to a negative
         // width or height still covers its area.
         Rectangle pr = GetPositiveRectangle();
-        int m_iMapX = pr.X, m_iMapY = pr.Y, m_iWidth = pr.Width, m_iHeight = pr.Height;
-        Point  center=new Point(m_iMapX,m_iMapY); 
-        int r= (int)GetRadius();
-        // Fade width used only when no per-axis fade applies; the branches below recompute fade
-        // from the shorter side.
-        int rf=(int)(r*m_iFade/100.0f);
-        int d=DrawTrasformation.P2P_Distance(new Point (MapX, MapY), center);
+        int left = pr.X, top = pr.Y, width = pr.Width, height = pr.Height;
 
-        int x = MapX-m_iMapX;
-        int y = MapY-m_iMapY;
+        int x = MapX-left;
+        int y = MapY-top;
 
         // Points outside the rectangle, edges included as inside, keep their original color
         // unchanged.
-        if ((MapX<m_iMapX) || (MapX>m_iMapX+m_iWidth)) return originalColor;
-        if ((MapY<m_iMapY) || (MapY>m_iMapY+m_iHeight)) return originalColor;
+        if ((MapX<left) || (MapX>left+width)) return originalColor;
+        if ((MapY<top) || (MapY>top+height)) return originalColor;
 
          int fade;
          float min_distance,min1,min2;
          // min1 and min2 are distances to the nearest vertical and horizontal edges; min_distance
          // is the nearest edge overall.
-         min1=System .Math.Min (x,m_iWidth-x);
-         min2 =System.Math.Min(y, m_iHeight - y);
+         min1=System .Math.Min (x,width-x);
+         min2 =System.Math.Min(y, height - y);
          min_distance = System.Math.Min(min1, min2);
 
                 float Intensity = m_iIntensity;
 
          // The fade band is a percentage of half the shorter side, so both axes share one band
          // width. Example: width 200, fade 50 gives a band of 50 pixels.
-         if (m_iWidth < m_iHeight)
+         if (width < height)
          {
         //vertical
-        fade= (int)(m_iWidth / 2.0 * m_iFade / 100.0);
+        fade= (int)(width / 2.0 * m_iFade / 100.0);
 
         // Points farther than the band from every edge keep full m_iIntensity.
         if (min_distance <= fade)
@@ -79,27 +73,27 @@ namespace FantasyMaps.Lights
         Intensity =((fade- DrawTrasformation.P2P_Distance(new Point(x, y),new Point(fade,fade))) * m_iIntensity/ fade);
         } 
         //bottom left corner 
-        else if ((x<fade) && (y>m_iHeight-fade))
+        else if ((x<fade) && (y>height-fade))
         {
-        Intensity =((fade- DrawTrasformation.P2P_Distance(new Point(x, y),new Point(fade,m_iHeight-fade))) * m_iIntensity/ fade);
+        Intensity =((fade- DrawTrasformation.P2P_Distance(new Point(x, y),new Point(fade,height-fade))) * m_iIntensity/ fade);
         }
         //bottom right corner
-        else if ((x>m_iWidth  -fade) && (y>m_iHeight-fade))
+        else if ((x>width  -fade) && (y>height-fade))
         {
-        Intensity =((fade- DrawTrasformation.P2P_Distance(new Point(x, y),new Point(m_iWidth  -fade, m_iHeight-fade))) * m_iIntensity/ fade);
+        Intensity =((fade- DrawTrasformation.P2P_Distance(new Point(x, y),new Point(width  -fade, height-fade))) * m_iIntensity/ fade);
         }
             //top right corner
-         else if ((x>m_iWidth  -fade) && (y<fade))
+         else if ((x>width  -fade) && (y<fade))
         {
-        Intensity =((fade- DrawTrasformation.P2P_Distance(new Point(x, y),new Point(m_iWidth  -fade, fade))) * m_iIntensity/ fade);
+        Intensity =((fade- DrawTrasformation.P2P_Distance(new Point(x, y),new Point(width  -fade, fade))) * m_iIntensity/ fade);
         } 
-         else if ((x<fade)||(x>m_iWidth  -fade))
+         else if ((x<fade)||(x>width  -fade))
         {
         // Inside the band along a side, intensity scales linearly with edge distance. Example:
         // min1 25, fade 50, intensity 80 gives 40.
         Intensity =(( min1) * m_iIntensity/ fade);
         }
-         else if ((y<fade)||(y>m_iHeight-fade))
+         else if ((y<fade)||(y>height-fade))
         {
             //center
         Intensity =((  min2) * m_iIntensity/ fade);
@@ -112,7 +106,7 @@ namespace FantasyMaps.Lights
          else
          {
             //horizontal
-        fade= (int)(m_iHeight / 2.0 * m_iFade / 100.0);
+        fade= (int)(height / 2.0 * m_iFade / 100.0);
 
         // Same falloff as the vertical case with the band taken from half the height; branch order
         // differs but the conditions are disjoint corners.
@@ -124,26 +118,26 @@ namespace FantasyMaps.Lights
         Intensity =((fade- DrawTrasformation.P2P_Distance(new Point(x, y),new Point(fade,fade))) * m_iIntensity/ fade);
         } 
         //top right corner
-         else if ((x>m_iWidth  -fade) && (y<fade))
+         else if ((x>width  -fade) && (y<fade))
         {
-        Intensity =((fade- DrawTrasformation.P2P_Distance(new Point(x, y),new Point(m_iWidth  -fade, fade))) * m_iIntensity/ fade);
+        Intensity =((fade- DrawTrasformation.P2P_Distance(new Point(x, y),new Point(width  -fade, fade))) * m_iIntensity/ fade);
         } 
         //bottom left corner 
-         else if ((x<fade) && (y>m_iHeight-fade))
+         else if ((x<fade) && (y>height-fade))
         {
-        Intensity =((fade- DrawTrasformation.P2P_Distance(new Point(x, y),new Point(fade,m_iHeight-fade))) * m_iIntensity/ fade);
+        Intensity =((fade- DrawTrasformation.P2P_Distance(new Point(x, y),new Point(fade,height-fade))) * m_iIntensity/ fade);
         } 
 
         //bottom right corner
-        else if ((x>m_iWidth  -fade) && (y>m_iHeight-fade))
+        else if ((x>width  -fade) && (y>height-fade))
         {
-        Intensity =((fade- DrawTrasformation.P2P_Distance(new Point(x, y),new Point(m_iWidth  -fade, m_iHeight-fade))) * m_iIntensity/ fade);
+        Intensity =((fade- DrawTrasformation.P2P_Distance(new Point(x, y),new Point(width  -fade, height-fade))) * m_iIntensity/ fade);
         } 
-        else if ((y<fade)||(y>m_iHeight-fade))
+        else if ((y<fade)||(y>height-fade))
         {
         Intensity =(( min2) * m_iIntensity/ fade);
         }
-        else if ((x<fade)||(x>m_iWidth  -fade))
+        else if ((x<fade)||(x>width  -fade))
         {
 
         Intensity =(( min1) * m_iIntensity/ fade);
@@ -165,12 +159,12 @@ namespace FantasyMaps.Lights
             base.Draw(DT, graphicsObj, bDrawEmbeddedObject);
 
             //filling
-            Brush m_oBrush=new System.Drawing.Drawing2D.HatchBrush(System.Drawing.Drawing2D.HatchStyle.LightDownwardDiagonal, m_cLightColor, Color.Transparent); 
+            Brush hatch=new System.Drawing.Drawing2D.HatchBrush(System.Drawing.Drawing2D.HatchStyle.LightDownwardDiagonal, m_cLightColor, Color.Transparent); 
              // The outline uses the raw position and size, unlike HitTest, which normalizes to a
              // positive rectangle.
              Rectangle l = new Rectangle(m_iMapX, m_iMapY, m_iWidth , m_iHeight);
              // The hatch fill leaves the map visible under the light area.
-             graphicsObj.FillRectangle(m_oBrush, DT.MtS_R(l)); ;
+             graphicsObj.FillRectangle(hatch, DT.MtS_R(l)); ;
              graphicsObj.DrawRectangle(new Pen(m_cLightColor), DT.MtS_R(l));
         }   
     }

@@ -17,14 +17,14 @@ namespace FantasyMaps.MapClasses
             if (o == null) return ;
             if (renderImg == null) return ;
 
-            DrawingObject.FILL_STYLE m_eFillStyle = o.FillStyle;
-            if (m_eFillStyle == DrawingObject.FILL_STYLE.None) return ;
+            DrawingObject.FILL_STYLE fillStyle = o.FillStyle;
+            if (fillStyle == DrawingObject.FILL_STYLE.None) return ;
 
             // The brush is built for the target rectangle's size, so textures and gradients fit
             // the shape rather than the bitmap.
-            Size m_oSize = rect.Size ;
+            Size size = rect.Size ;
              Graphics grobj= Graphics.FromImage(renderImg);
-             Brush oBrush= GetBrush(o, m_oSize) ;
+             Brush oBrush= GetBrush(o, size) ;
              // The path gradient is built at origin 0,0, so it is shifted to the ellipse position
              // or its center would sit at the bitmap corner.
              if (oBrush is PathGradientBrush ) ((PathGradientBrush)oBrush ).TranslateTransform (rect.X ,rect.Y); 
@@ -43,13 +43,13 @@ namespace FantasyMaps.MapClasses
         public static void FillRectangle(D_Generic o, Rectangle rect,  Bitmap renderImg)
         {
             if (o == null) return ;
-             DrawingObject.FILL_STYLE m_eFillStyle = o.FillStyle;
-            if (m_eFillStyle == DrawingObject.FILL_STYLE.None) return;
+             DrawingObject.FILL_STYLE fillStyle = o.FillStyle;
+            if (fillStyle == DrawingObject.FILL_STYLE.None) return;
 
-             Size m_oSize = rect.Size;
+             Size size = rect.Size;
              // Unlike FillEllipse, renderImg is not null-checked here.
              Graphics grobj= Graphics.FromImage(renderImg);
-             Brush oBrush = GetBrush(o, m_oSize);
+             Brush oBrush = GetBrush(o, size);
              if (oBrush is LinearGradientBrush) ((LinearGradientBrush)oBrush).TranslateTransform(rect.X, rect.Y);
              if (oBrush is TextureBrush) ((TextureBrush)oBrush).TranslateTransform(rect.X, rect.Y);
 
@@ -65,8 +65,8 @@ namespace FantasyMaps.MapClasses
         public static Bitmap GetBrushBitmap(D_Generic o, Size bitmapSize)
         {
             if (o == null) return null;
-            DrawingObject.FILL_STYLE m_eFillStyle = o.FillStyle;
-            if (m_eFillStyle == DrawingObject.FILL_STYLE.None) return null;
+            DrawingObject.FILL_STYLE fillStyle = o.FillStyle;
+            if (fillStyle == DrawingObject.FILL_STYLE.None) return null;
 
             // Filling a bitmap of the same size with the same brush reproduces what the fill
             // methods draw.
@@ -83,16 +83,16 @@ namespace FantasyMaps.MapClasses
         public static Brush GetBrush(D_Generic o,Size bitmapSize)
         {
             if (o == null) return null;
-            DrawingObject.FILL_STYLE m_eFillStyle = o.FillStyle;
-            if (m_eFillStyle == DrawingObject.FILL_STYLE.None) return null ;
+            DrawingObject.FILL_STYLE fillStyle = o.FillStyle;
+            if (fillStyle == DrawingObject.FILL_STYLE.None) return null ;
 
-            if (m_eFillStyle == DrawingObject.FILL_STYLE.Solid)
+            if (fillStyle == DrawingObject.FILL_STYLE.Solid)
             {
                 return  new SolidBrush(o.GetBackColorStart());
             }
 
 
-            if (m_eFillStyle == DrawingObject.FILL_STYLE.Texture)
+            if (fillStyle == DrawingObject.FILL_STYLE.Texture)
             {
                 // The texture is pre-zoomed and tiled to bitmapSize; a null result means no fill.
                 Bitmap texM = F_GenericFilter.CreateTextureZoomAndReplica(o.GetTexture(),
@@ -106,7 +106,7 @@ namespace FantasyMaps.MapClasses
                 return texBrush;
             }
 
-           if (m_eFillStyle == DrawingObject.FILL_STYLE.Shaded)
+           if (fillStyle == DrawingObject.FILL_STYLE.Shaded)
             {
            // Ellipses get a radial gradient: start color at the center, end color at the rim.
            if (o is D_Ellipse)
@@ -142,12 +142,12 @@ namespace FantasyMaps.MapClasses
 
             }
 
-        if (m_eFillStyle == DrawingObject.FILL_STYLE.Hatched)
+        if (fillStyle == DrawingObject.FILL_STYLE.Hatched)
             {
               return new HatchBrush(o.FillHatchStyle, o.GetBackColorStart(), o.GetBackColorEnd()); 
             }
 
-        if (m_eFillStyle == DrawingObject.FILL_STYLE.RectGrid || m_eFillStyle == DrawingObject.FILL_STYLE.ExGrid)
+        if (fillStyle == DrawingObject.FILL_STYLE.RectGrid || fillStyle == DrawingObject.FILL_STYLE.ExGrid)
             {
                 // Grid fills draw the grid once at full size into a bitmap and use it as a
                 // texture; FillSize is passed as the cell size.
@@ -155,7 +155,7 @@ namespace FantasyMaps.MapClasses
                 if (pBitmap == null) return null;
 
                 Graphics pGr = Graphics.FromImage(pBitmap);
-                if (m_eFillStyle == DrawingObject.FILL_STYLE.RectGrid)
+                if (fillStyle == DrawingObject.FILL_STYLE.RectGrid)
                     D_Grid.DrawSquareGrid(pGr, bitmapSize.Width, bitmapSize.Height, o.GetBackColorStart(), o.FillSize, 1);
                 else D_Grid.DrawHexGrid(pGr, bitmapSize.Width, bitmapSize.Height, o.GetBackColorStart(), o.FillSize, 1);
 

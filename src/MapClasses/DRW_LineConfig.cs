@@ -13,26 +13,26 @@ namespace FantasyMaps.MapClasses
     /// </summary>
     public static Pen GetPen(D_Generic o, Size bitmapSize)
         {
-           DrawingObject.LINE_STYLE m_eLineStyle=o.LineStyle;
-         if (m_eLineStyle == DrawingObject.LINE_STYLE.None) return null ; 
+           DrawingObject.LINE_STYLE lineStyle=o.LineStyle;
+         if (lineStyle == DrawingObject.LINE_STYLE.None) return null ; 
             
-        if (m_eLineStyle == DrawingObject.LINE_STYLE.Solid)
+        if (lineStyle == DrawingObject.LINE_STYLE.Solid)
             {
                 return new Pen(o.GetBorderColorStart(), o.BorderThickness);
             }
-          if (m_eLineStyle == DrawingObject.LINE_STYLE.Dotted)
+          if (lineStyle == DrawingObject.LINE_STYLE.Dotted)
             {
               Pen p = new Pen(o.GetBorderColorStart(), o.BorderThickness);
               p.DashStyle=System.Drawing.Drawing2D.DashStyle.Dot ; 
                 return p ; 
             }
-        if (m_eLineStyle == DrawingObject.LINE_STYLE.Dashed)
+        if (lineStyle == DrawingObject.LINE_STYLE.Dashed)
             {
               Pen p = new Pen(o.GetBorderColorStart(), o.BorderThickness);
               p.DashStyle=System.Drawing.Drawing2D.DashStyle.Dash ; 
                 return p ; 
             }
-          if (m_eLineStyle == DrawingObject.LINE_STYLE.DashDotted)
+          if (lineStyle == DrawingObject.LINE_STYLE.DashDotted)
             {
               Pen p = new Pen(o.GetBorderColorStart(), o.BorderThickness);
               p.DashStyle=System.Drawing.Drawing2D.DashStyle.DashDot; 

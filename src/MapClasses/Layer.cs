@@ -476,26 +476,24 @@ public D_Grid getGridObject()
 			for (int y = 0; y < bmpdataMap.Height; y++)
 			{
 				// compare the Random Map pixel with the light inumne layer pixel
-				byte bMA = Map[y*bmpdataMap.Stride + x*4 + 0];
-				byte bMR = Map[y*bmpdataMap.Stride + x*4 + 1];
-				byte bMG = Map[y*bmpdataMap.Stride + x*4 + 2];
-				byte bMB = Map[y*bmpdataMap.Stride + x*4 + 3];
+				byte mapB = Map[y*bmpdataMap.Stride + x*4 + 0];
+				byte mapG = Map[y*bmpdataMap.Stride + x*4 + 1];
+				byte mapR = Map[y*bmpdataMap.Stride + x*4 + 2];
+				byte mapA = Map[y*bmpdataMap.Stride + x*4 + 3];
 				
 				// Pixels are read from the light-immune image using the map's Stride and the map's
 				// width, so the two bitmaps are expected to have the same size; a smaller immune
 				// image would index past the end of Lightimg.
-				byte bLA = Lightimg[y*bmpdataMap.Stride + x*4 + 0];
-				byte bLR = Lightimg[y*bmpdataMap.Stride + x*4 + 1];
-				byte bLG = Lightimg[y*bmpdataMap.Stride + x*4 + 2];
-				byte bLB = Lightimg[y*bmpdataMap.Stride + x*4 + 3];
+				byte immuneB = Lightimg[y*bmpdataMap.Stride + x*4 + 0];
+				byte immuneG = Lightimg[y*bmpdataMap.Stride + x*4 + 1];
+				byte immuneR = Lightimg[y*bmpdataMap.Stride + x*4 + 2];
+				byte immuneA = Lightimg[y*bmpdataMap.Stride + x*4 + 3];
 
-				// With this byte layout, bLB is the immune image's alpha and the others are its
-				// colour bytes. A pixel is lit when the immune image is fully transparent there or
-				// has any non-black colour; only opaque black pixels keep their original map
-				// value.
-				if (bLB == 0 || bLR + bLG+ bLA != 0)
+				// A pixel is lit when the immune image is fully transparent there or has any
+				// non-black colour; only opaque black pixels keep their original map value.
+				if (immuneA == 0 || immuneG + immuneR+ immuneB != 0)
 				{
-				Color Out	= Color.FromArgb(bMB,bMG,bMR,bMA);
+				Color Out	= Color.FromArgb(mapA,mapR,mapG,mapB);
 
 				// Every light is applied in list order, each taking the colour produced by the
 				// previous one, so the order of LightList changes the result.
@@ -523,26 +521,26 @@ public D_Grid getGridObject()
 	// select / hit test
 	public bool UnselectAll(DrawingObject pObjException=null)
 	{
-		bool m_ret = false;
-		foreach (DrawingObject p in DrawingObjectList) { m_ret |= p.Unselect(true,pObjException); }
-		return m_ret;
+		bool changed = false;
+		foreach (DrawingObject p in DrawingObjectList) { changed |= p.Unselect(true,pObjException); }
+		return changed;
 	}
 	public bool SelectObject(DrawingObject p, bool AddSelection = false)
 	{
 		if (p == null) { return false; }
-		bool m_ret = false;
-		if (!AddSelection) { m_ret |= UnselectAll(p); }
-		m_ret |= p.SetSelected();
-		return m_ret;
+		bool changed = false;
+		if (!AddSelection) { changed |= UnselectAll(p); }
+		changed |= p.SetSelected();
+		return changed;
 	}
 
 	public bool SelectObjectInObject(DrawingObject p)
 	{
 		if (p == null) { return false; }
-		bool m_ret = false;
-		m_ret |= UnselectAll(p);
-		m_ret |= p.SetSelected();
-		return m_ret;
+		bool changed = false;
+		changed |= UnselectAll(p);
+		changed |= p.SetSelected();
+		return changed;
 	}
 	public bool SelectObject(int nObject, bool AddSelection = false)
 	{

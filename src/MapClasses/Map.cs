@@ -1615,7 +1615,7 @@ namespace FantasyMaps.MapClasses
 
             DrawingObject o = GetSelectedDrawingObject();
             // A new bitmap is created unless the selected object supports the current paint mode.
-            bool b2CreateNewObj = (o != null);
+            bool bHaveObject = (o != null);
             bool isNewObject = false;
 
             // check if it supports brush
@@ -1623,18 +1623,18 @@ namespace FantasyMaps.MapClasses
             if (o != null)
                 b2SupportGuiMode = o.SupportGuiMode(eGuiMode);
 
-            if (!b2SupportGuiMode) b2CreateNewObj = false;
+            if (!b2SupportGuiMode) bHaveObject = false;
 
             // if can not paint with selected -> create new
-            if (!b2CreateNewObj)
+            if (!bHaveObject)
             {
                 o = CreateNewBitmapObject(RenderPainting);
                 isNewObject = true;
-                b2CreateNewObj = (o != null);
+                bHaveObject = (o != null);
             }
 
             // exit if
-            if (!b2CreateNewObj) return false;
+            if (!bHaveObject) return false;
 
             // paint it!
             o.SetSelected();
@@ -1700,17 +1700,17 @@ namespace FantasyMaps.MapClasses
             CreateUndoActionForObject();
             foreach (object O in objs)
             {
-                bool resize = false;
+                bool bDrag = false;
                 // A forced move drags every selected object. Otherwise only the objects under the
                 // cursor are dragged.
                 if (bForceMove)
-                    resize = ((DrawingObject)O).IsSelected();
+                    bDrag = ((DrawingObject)O).IsSelected();
                 else
-                    resize = ((DrawingObject)O).HitTest(DT, MapX, MapY);
+                    bDrag = ((DrawingObject)O).HitTest(DT, MapX, MapY);
 
                 Layer l = GetLayerFromObject((DrawingObject)O);
 
-                if (resize && l != null)
+                if (bDrag && l != null)
                 {
                     m_oDraggedObjectList.Add(O);
 
@@ -1726,7 +1726,7 @@ namespace FantasyMaps.MapClasses
                         AddOldObject((DrawingObject)O);
                     }
                 }
-                b |= resize;
+                b |= bDrag;
             }
             return b;
         }
