@@ -274,26 +274,24 @@ namespace FantasyMaps
                 DeltaPt.Y = Mapy - m_pLastPanMapPoint.Y;
                 int newx = m_oCurrentCanvas.DT.GetDrawCenterX() - DeltaPt.X;
                 int newy = m_oCurrentCanvas.DT.GetDrawCenterY() - DeltaPt.Y;
-                // The names are swapped here: Miny and Maxy bound the X center using the width,
-                // and Minx and Maxx bound the Y center using the height. The margin on the far
-                // side is single, not double as in the zoom methods.
-                int Miny = m_oCurrentCanvas.DT.StM_Distance(GetUsefulWidth() / 2) - PanelCanvas.MAP_MARGIN;
-                int Maxy = m_oCurrentCanvas.GetWidth() - m_oCurrentCanvas.DT.StM_Distance(GetUsefulWidth() / 2) + PanelCanvas.MAP_MARGIN;
+                // The margin on the far side is single, not double as in the zoom methods.
+                int Minx = m_oCurrentCanvas.DT.StM_Distance(GetUsefulWidth() / 2) - PanelCanvas.MAP_MARGIN;
+                int Maxx = m_oCurrentCanvas.GetWidth() - m_oCurrentCanvas.DT.StM_Distance(GetUsefulWidth() / 2) + PanelCanvas.MAP_MARGIN;
                 // If the view is larger than the map, the bounds cross. Pulling them toward the
                 // map middle makes the clamp below settle on that middle.
-                if (Miny > m_oCurrentCanvas.GetWidth() / 2) Miny = m_oCurrentCanvas.GetWidth() / 2;
-                if (Maxy < m_oCurrentCanvas.GetWidth() / 2) Maxy = m_oCurrentCanvas.GetWidth() / 2;
+                if (Minx > m_oCurrentCanvas.GetWidth() / 2) Minx = m_oCurrentCanvas.GetWidth() / 2;
+                if (Maxx < m_oCurrentCanvas.GetWidth() / 2) Maxx = m_oCurrentCanvas.GetWidth() / 2;
 
-                int Minx = m_oCurrentCanvas.DT.StM_Distance(GetUsefulHeight() / 2) - PanelCanvas.MAP_MARGIN;
-                int Maxx = m_oCurrentCanvas.GetHeight() - m_oCurrentCanvas.DT.StM_Distance(GetUsefulHeight() / 2) + PanelCanvas.MAP_MARGIN;
-                if (Minx > m_oCurrentCanvas.GetHeight() / 2) Minx = m_oCurrentCanvas.GetHeight() / 2;
-                if (Maxx < m_oCurrentCanvas.GetHeight() / 2) Maxx = m_oCurrentCanvas.GetHeight() / 2;
+                int Miny = m_oCurrentCanvas.DT.StM_Distance(GetUsefulHeight() / 2) - PanelCanvas.MAP_MARGIN;
+                int Maxy = m_oCurrentCanvas.GetHeight() - m_oCurrentCanvas.DT.StM_Distance(GetUsefulHeight() / 2) + PanelCanvas.MAP_MARGIN;
+                if (Miny > m_oCurrentCanvas.GetHeight() / 2) Miny = m_oCurrentCanvas.GetHeight() / 2;
+                if (Maxy < m_oCurrentCanvas.GetHeight() / 2) Maxy = m_oCurrentCanvas.GetHeight() / 2;
 
-                if (newx < Miny) newx = Miny;
-                if (newx > Maxy) newx = Maxy;
+                if (newx < Minx) newx = Minx;
+                if (newx > Maxx) newx = Maxx;
 
-                if (newy < Minx) newy = Minx;
-                if (newy > Maxx) newy = Maxx;
+                if (newy < Miny) newy = Miny;
+                if (newy > Maxy) newy = Maxy;
 
                 m_oCurrentCanvas.DT.SetDrawCenter(newx, newy);
                 // The grabbed point stays the reference: under the new centre it lies under the

@@ -282,9 +282,9 @@ namespace FantasyMaps
 
         #endregion
 
-        public void GetWallConfiguration(D_Wall wall)
+        public void ApplyWallConfiguration(D_Wall wall)
         {
-            ObjectsPanel.GetWallConfiguration(wall);
+            ObjectsPanel.ApplyWallConfiguration(wall);
         }
 
         /// <summary>
@@ -548,7 +548,7 @@ namespace FantasyMaps
             {
                 if (oNewObject is D_Wall)
                 {
-                    GetWallConfiguration(oNewObject as D_Wall);
+                    ApplyWallConfiguration(oNewObject as D_Wall);
                 }
 
                 if ((m_eGuidMode == GuiMode.IMAGE) || (m_eGuidMode == GuiMode.IMAGE_GRID))

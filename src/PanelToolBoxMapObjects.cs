@@ -54,7 +54,7 @@ namespace FantasyMaps
             : base(parentPanel)
         {
             // The wall dialog is built once and kept, so the wall template chosen in it lasts
-            // across calls to GetWallConfiguration.
+            // across calls to ApplyWallConfiguration.
             frmWallConfig = new frmWallConfiguration();
 
             CreateControls();
@@ -289,7 +289,7 @@ namespace FantasyMaps
         /// <summary>
         /// Copies the drawing properties from the kept dialog's template onto the given wall.
         /// </summary>
-        public void GetWallConfiguration(D_Wall wall)
+        public void ApplyWallConfiguration(D_Wall wall)
         {
             wall.CopyDrawingProperties(frmWallConfig.GetWallTemplate());
         }

@@ -49,12 +49,12 @@ namespace FantasyMaps
 
             btnIncreaseLight = new Button();
             btnIncreaseLight.Text = "+";
-            btnIncreaseLight.Click += m_bIncreaseLight_Click;
+            btnIncreaseLight.Click += btnIncreaseLight_Click;
             this.Controls.Add(btnIncreaseLight);
 
             btnDecreaseLight = new Button();
             btnDecreaseLight.Text = "-";
-            btnDecreaseLight.Click += m_bDecreaseLight_Click;
+            btnDecreaseLight.Click += btnDecreaseLight_Click;
             this.Controls.Add(btnDecreaseLight);
 
             txtMapDarkness = new NumericTextBox();
@@ -100,12 +100,12 @@ namespace FantasyMaps
         /// The +/- buttons step the value by 5 through Text. The TextChanged handler then applies
         /// it, for example 40 becomes 45.
         /// </summary>
-        void m_bIncreaseLight_Click(object sender, EventArgs e)
+        void btnIncreaseLight_Click(object sender, EventArgs e)
         {
             txtMapDarkness.Text="" + (txtMapDarkness.GetValue() + 5);
         }
 
-        void m_bDecreaseLight_Click(object sender, EventArgs e)
+        void btnDecreaseLight_Click(object sender, EventArgs e)
         {
             txtMapDarkness.Text = "" + (txtMapDarkness.GetValue() - 5);
         }

@@ -31,7 +31,7 @@ namespace FantasyMaps
 
         CheckBox btnPin;
         bool m_bPinned = true;
-        int m_bOldWidth;
+        int m_iOldWidth;
 
         private Action m_aCallBackAction = null;
 
@@ -133,7 +133,7 @@ namespace FantasyMaps
             {
                 if( Size.Width>0 )
                 {
-                    m_bOldWidth = Size.Width;
+                    m_iOldWidth = Size.Width;
                     Width = 0;
                     Invalidate();
 
@@ -150,7 +150,7 @@ namespace FantasyMaps
                 // the current width.
                 if( Size.Width==0 )
                 {
-                    Width = m_bOldWidth;
+                    Width = m_iOldWidth;
                     Invalidate();
 
                     if (m_aCallBackAction != null) m_aCallBackAction();

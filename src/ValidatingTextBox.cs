@@ -19,7 +19,7 @@ namespace FantasyMaps
         public bool Debug = false;
         private string _validText;
         private int _selectionStart;
-        private int _selectionEnd;
+        private int _selectionLength;
         private bool _dontProcessMessages;
 
         protected virtual bool OnTextValidating(string NewText)
@@ -83,9 +83,7 @@ namespace FantasyMaps
                 {
                     _validText = this.Text;
                     _selectionStart = this.SelectionStart;
-                    // This field holds the selection length even though its name says end; it is
-                    // put back as SelectionLength.
-                    _selectionEnd = this.SelectionLength;
+                    _selectionLength = this.SelectionLength;
                 });
             }
             // Delete is checked on key down because it produces no WM_CHAR message.
@@ -104,7 +102,7 @@ namespace FantasyMaps
                     {
                         this.Text = _validText;
                         this.SelectionStart = _selectionStart;
-                        this.SelectionLength = _selectionEnd;
+                        this.SelectionLength = _selectionLength;
                     });
                 }
             }

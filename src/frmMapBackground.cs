@@ -66,17 +66,15 @@ namespace FantasyMaps
             grpBackground.Controls.Add(cmbTextureRender);
 
             // Setting Checked runs the CheckedChanged handlers, which store Canvas.BackgroundStyle
-            // values. The literals 0, 1 and 2 here must match Transparent, Color and Texture, and
-            // a style outside 0 to 2 checks no button.
-            radTransparent.Checked = (m_iBackgroundStyle == 0);
-            radSolid.Checked = (m_iBackgroundStyle == 1);
-            radTexture.Checked = (m_iBackgroundStyle == 2);
+            // values; a style outside them checks no button.
+            radTransparent.Checked = (m_iBackgroundStyle == (int)MapClasses.Canvas.BackgroundStyle.Transparent);
+            radSolid.Checked = (m_iBackgroundStyle == (int)MapClasses.Canvas.BackgroundStyle.Color);
+            radTexture.Checked = (m_iBackgroundStyle == (int)MapClasses.Canvas.BackgroundStyle.Texture);
 
             // border
-            radSolidBorder.Checked = (m_iBorderStyle == 1);
-            // The literals 1 and 0 must match eMapBorderStyle Solid and None; any other value
-            // checks neither button.
-            radNone.Checked = (m_iBorderStyle == 0);
+            radSolidBorder.Checked = (m_iBorderStyle == (int)MapClasses.Canvas.BorderStyle.Color);
+            // Any other value checks neither button.
+            radNone.Checked = (m_iBorderStyle == (int)MapClasses.Canvas.BorderStyle.None);
 
             // front end
             pnlBackColorChoose.SetColor(m_cBackColor);

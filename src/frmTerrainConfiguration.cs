@@ -520,7 +520,7 @@ namespace FantasyMaps
 		//========================================================================================	
 		protected int FromPixelToTerrainHeigth(int pixelHeight)
 		{
-			int Width	= pnlLevels.Height;
+			int panelHeight	= pnlLevels.Height;
 			int MaxHeight	= Terrain.MaxHeight;
 			int MinHeight	= Terrain.MinHeight;
 			int Diff	= MaxHeight - MinHeight;
@@ -528,8 +528,8 @@ namespace FantasyMaps
 			// Maps rows linearly from MaxHeight at row 0 down toward MinHeight at the bottom. With
 			// Max 1000, Min -1000 and a 455-pixel panel, row 100 gives 100 * 2000 / 455 = 439.56,
 			// truncated to 439, so height 561. The division is in double, so equal Min and Max
-			// just returns MaxHeight. The local named Width holds the panel height.
-			int PixelToReduce = (int)(pixelHeight * (Diff / (1.0 * Width)));
+			// just returns MaxHeight.
+			int PixelToReduce = (int)(pixelHeight * (Diff / (1.0 * panelHeight)));
 
 			return (MaxHeight - PixelToReduce);
 		}
