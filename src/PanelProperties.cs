@@ -147,12 +147,12 @@ namespace FantasyMaps
             }
 
             btnCopyAttributes = new Button();
-            btnCopyAttributes.Image = new Bitmap(MainForm.GetImage(1), new Size(25, 25));
+            btnCopyAttributes.Image = new Bitmap(MainForm.GetImage(MainForm.ExeIcons.ICON_COPYF), new Size(25, 25));
             btnCopyAttributes.FlatStyle = FlatStyle.Flat;
             btnCopyAttributes.Click += btnCopyAttributes_Click;
 
             btnPasteAttributes = new Button();
-            btnPasteAttributes.Image = new Bitmap(MainForm.GetImage(2), new Size(25, 25));
+            btnPasteAttributes.Image = new Bitmap(MainForm.GetImage(MainForm.ExeIcons.ICON_PASTEF), new Size(25, 25));
             btnPasteAttributes.FlatStyle = FlatStyle.Flat;
             btnPasteAttributes.Click += btnPasteAttributes_Click;
 

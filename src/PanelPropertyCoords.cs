@@ -94,7 +94,7 @@ namespace FantasyMaps {
             btnRotate = new Button();
             btnRotate.Text = "Noise";
             btnRotate.FlatStyle = FlatStyle.Standard;
-            btnRotate.Image = new Bitmap(MainForm.GetImage(57), new Size(20, 20));
+            btnRotate.Image = new Bitmap(MainForm.GetImage(MainForm.ExeIcons.ICON_FLIP), new Size(20, 20));
             btnRotate.MouseDown += new MouseEventHandler(btnRotate_MouseDown);
 
             chkLightImmune = new CheckBox();

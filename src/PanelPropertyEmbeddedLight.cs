@@ -49,19 +49,19 @@ namespace FantasyMaps
             btnAddCircleLight.Appearance = Appearance.Button;
             btnAddCircleLight.BackColor = Color.White;
             btnAddCircleLight.Size = new Size(50, 50);
-            btnAddCircleLight.Image = new Bitmap(MainForm.GetImage(41), new Size(35, 35));
+            btnAddCircleLight.Image = new Bitmap(MainForm.GetImage(MainForm.ExeIcons.ICON_CIRCLE), new Size(35, 35));
             btnAddCircleLight.Click += new System.EventHandler(btnAddCircleLight_Click);
 
             btnAddConeLight = new CheckBox();
             btnAddConeLight.Appearance = Appearance.Button;
             btnAddConeLight.BackColor = Color.White;
             btnAddConeLight.Size = new Size(50, 50);
-            btnAddConeLight.Image = new Bitmap(MainForm.GetImage(26), new Size(35, 35));
+            btnAddConeLight.Image = new Bitmap(MainForm.GetImage(MainForm.ExeIcons.ICON_PIE), new Size(35, 35));
             btnAddConeLight.Click += new System.EventHandler(btnAddConeLight_Click);
             
             btnAddRectangleLight = new CheckBox();
             btnAddRectangleLight.Appearance = Appearance.Button;
-            btnAddRectangleLight.Image = new Bitmap(MainForm.GetImage(17), new Size(35, 35));
+            btnAddRectangleLight.Image = new Bitmap(MainForm.GetImage(MainForm.ExeIcons.ICON_RECTANGLE), new Size(35, 35));
             btnAddRectangleLight.BackColor = Color.White;
             btnAddRectangleLight.Size = new Size(50, 50);
             btnAddRectangleLight.Click += new System.EventHandler(btnAddRectangleLight_Click);

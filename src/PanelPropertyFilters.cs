@@ -91,19 +91,19 @@ namespace FantasyMaps
                     // opens. A right click does not change the selection by itself.
                     lstFilterList.ContextMenuStrip = FilterPopupMenu;
                 btnAddFilter = new Button();
-                    btnAddFilter.Image = new Bitmap( MainForm.GetImage(46),new Size(20,20));
+                    btnAddFilter.Image = new Bitmap( MainForm.GetImage(MainForm.ExeIcons.ICON_ADD),new Size(20,20));
                     btnAddFilter.FlatStyle = FlatStyle.Flat;
                     btnAddFilter.Click += new EventHandler(btnAddFilter_Click);
                 btnRemoveFilter = new Button();
-                    btnRemoveFilter.Image = new Bitmap(MainForm.GetImage(37), new Size(20, 20));
+                    btnRemoveFilter.Image = new Bitmap(MainForm.GetImage(MainForm.ExeIcons.ICON_TRASH), new Size(20, 20));
                     btnRemoveFilter.FlatStyle = FlatStyle.Flat;
                     btnRemoveFilter.Click += new EventHandler(btnRemoveFilter_Click);
                 btnMoveUpFilter = new Button();
-                    btnMoveUpFilter.Image = new Bitmap(MainForm.GetImage(32), new Size(20, 20));
+                    btnMoveUpFilter.Image = new Bitmap(MainForm.GetImage(MainForm.ExeIcons.ICON_ARROW_UP), new Size(20, 20));
                     btnMoveUpFilter.FlatStyle = FlatStyle.Flat;
                     btnMoveUpFilter.Click += new EventHandler(btnMoveUpFilter_Click);
                 btnMoveDownFilter = new Button();
-                    btnMoveDownFilter.Image = new Bitmap(MainForm.GetImage(33), new Size(20, 20));
+                    btnMoveDownFilter.Image = new Bitmap(MainForm.GetImage(MainForm.ExeIcons.ICON_ARROW_DOWN), new Size(20, 20));
                     btnMoveDownFilter.FlatStyle = FlatStyle.Flat;
                     btnMoveDownFilter.Click += new EventHandler(btnMoveDownFilter_Click);
                 FilterParameters = new SmartDataGrid();
@@ -111,7 +111,7 @@ namespace FantasyMaps
                     // Positioning.
                     FilterParameters.SetColumsWidth(180, 70);
                     FilterParameters.OnChange += new SmartDataGrid.EventHandler(OnParameterChange);
-                    FilterParameters.SetSystemBitmaps(MainForm.GetImage(49), MainForm.GetImage(48), MainForm.GetImage(47));
+                    FilterParameters.SetSystemBitmaps(MainForm.GetImage(MainForm.ExeIcons.ICON_CHECK_ON_ICON), MainForm.GetImage(MainForm.ExeIcons.ICON_CHECK_OFF_ICON), MainForm.GetImage(MainForm.ExeIcons.ICON_IMAGE_ICON));
 
 
 

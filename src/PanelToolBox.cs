@@ -263,18 +263,18 @@ namespace FantasyMaps
             int x = 40;
 
             btnSelectButton = new MyToolButton(x);
-            btnSelectButton.AddState(MainForm.GetImage(9), (int)PanelToolBox.GuiMode.SELECT);
-            btnSelectButton.AddState(MainForm.GetImage(45), (int)PanelToolBox.GuiMode.SELECT_RECT);
+            btnSelectButton.AddState(MainForm.GetImage(MainForm.ExeIcons.ICON_SELECTMODE), (int)PanelToolBox.GuiMode.SELECT);
+            btnSelectButton.AddState(MainForm.GetImage(MainForm.ExeIcons.ICON_SELECTRECTMODE), (int)PanelToolBox.GuiMode.SELECT_RECT);
             btnSelectButton.StateChanged += new MyToolButton.EventHandler(ButtonStateChanged);
             btnSelectButton.Location = new Point(0, 0);
             p.Controls.Add(btnSelectButton);
             btnHandButton = new MyToolButton(x);
-            btnHandButton.AddState(MainForm.GetImage(10), (int)PanelToolBox.GuiMode.HAND);
+            btnHandButton.AddState(MainForm.GetImage(MainForm.ExeIcons.ICON_PANMODE), (int)PanelToolBox.GuiMode.HAND);
             btnHandButton.StateChanged += new MyToolButton.EventHandler(ButtonStateChanged);
             btnHandButton.Location = new Point(1 * x, 0);
             p.Controls.Add(btnHandButton);
             btnZoomPlusButton = new MyToolButton(x);
-            btnZoomPlusButton.AddState(MainForm.GetImage(8), (int)PanelToolBox.GuiMode.ZOOM);
+            btnZoomPlusButton.AddState(MainForm.GetImage(MainForm.ExeIcons.ICON_ZOOMMODE), (int)PanelToolBox.GuiMode.ZOOM);
             btnZoomPlusButton.StateChanged += new MyToolButton.EventHandler(ButtonStateChanged);
             btnZoomPlusButton.Location = new Point(2 * x, 0);
             p.Controls.Add(btnZoomPlusButton);

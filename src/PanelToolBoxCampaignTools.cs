@@ -102,23 +102,23 @@ namespace FantasyMaps
 
             btnRectButton = new MyToolButton();
             btnRectButton.Appearance = Appearance.Button;
-            btnRectButton.AddState(MainForm.GetImage(17), (int)FantasyMaps.PanelToolBox.GuiMode.FOG_ERASE_RECT);
+            btnRectButton.AddState(MainForm.GetImage(MainForm.ExeIcons.ICON_RECTANGLE), (int)FantasyMaps.PanelToolBox.GuiMode.FOG_ERASE_RECT);
             btnRectButton.StateChanged += new MyToolButton.EventHandler(ButtonStateChanged);
 
 
             btnPolyButton = new MyToolButton();
-            btnPolyButton.AddState(MainForm.GetImage(18), (int)FantasyMaps.PanelToolBox.GuiMode.FOG_ERASE_POLY);
+            btnPolyButton.AddState(MainForm.GetImage(MainForm.ExeIcons.ICON_POLY), (int)FantasyMaps.PanelToolBox.GuiMode.FOG_ERASE_POLY);
             btnPolyButton.StateChanged += new MyToolButton.EventHandler(ButtonStateChanged);
 
             btnFogPaintEraseButton = new MyToolButton();
             // This button cycles between two states, fog paint and fog erase; DrawingPaintingMode
             // tells which one is selected.
-            btnFogPaintEraseButton.AddState(MainForm.GetImage(42), (int)FantasyMaps.PanelToolBox.GuiMode.FOG_PAINT);
-            btnFogPaintEraseButton.AddState(MainForm.GetImage(28), (int)FantasyMaps.PanelToolBox.GuiMode.FOG_ERASE);
+            btnFogPaintEraseButton.AddState(MainForm.GetImage(MainForm.ExeIcons.ICON_PAINTRENDERMODE), (int)FantasyMaps.PanelToolBox.GuiMode.FOG_PAINT);
+            btnFogPaintEraseButton.AddState(MainForm.GetImage(MainForm.ExeIcons.ICON_ERASEMODE), (int)FantasyMaps.PanelToolBox.GuiMode.FOG_ERASE);
             btnFogPaintEraseButton.StateChanged += new MyToolButton.EventHandler(ButtonStateChanged);
 
             pctBrushsize = new PictureBox();
-            pctBrushsize.Image = MainForm.GetImage(6);
+            pctBrushsize.Image = MainForm.GetImage(MainForm.ExeIcons.ICON_BRUSHSIZE);
             pctBrushsize.BackColor = Color.Transparent;
             pctBrushsize.Size = new Size(15, 15);
 
@@ -128,7 +128,7 @@ namespace FantasyMaps
 
             btnBrushShape = new CheckBox();
             btnBrushShape.Appearance = Appearance.Button;
-            btnBrushShape.Image = new Bitmap(MainForm.GetImage(43), new Size(15, 15));
+            btnBrushShape.Image = new Bitmap(MainForm.GetImage(MainForm.ExeIcons.ICON_BRUSHCIRCLE), new Size(15, 15));
             btnBrushShape.BackColor = Color.White;
             btnBrushShape.Click += new EventHandler(OnChangeBrushShapeButton);
             btnBrushShape.Size = new System.Drawing.Size(20, 20);
@@ -137,11 +137,11 @@ namespace FantasyMaps
         protected void CreatePaintControls()
         {
             btnPolyButtonPaint = new MyToolButton();
-            btnPolyButtonPaint.AddState(MainForm.GetImage(27), (int)FantasyMaps.PanelToolBox.GuiMode.PAINT);
+            btnPolyButtonPaint.AddState(MainForm.GetImage(MainForm.ExeIcons.ICON_PAINTMODE), (int)FantasyMaps.PanelToolBox.GuiMode.PAINT);
             btnPolyButtonPaint.StateChanged += new MyToolButton.EventHandler(ButtonStateChanged);
 
             pctBrushsizePaint = new PictureBox();
-            pctBrushsizePaint.Image = MainForm.GetImage(6);
+            pctBrushsizePaint.Image = MainForm.GetImage(MainForm.ExeIcons.ICON_BRUSHSIZE);
             pctBrushsizePaint.BackColor = Color.Transparent;
             pctBrushsizePaint.Size = new Size(15, 15);
 
@@ -284,11 +284,11 @@ namespace FantasyMaps
         {
             if (btnBrushShape.Checked)
             {
-                btnBrushShape.Image = new Bitmap(MainForm.GetImage(44), new Size(15, 15));
+                btnBrushShape.Image = new Bitmap(MainForm.GetImage(MainForm.ExeIcons.ICON_BRUSHSQUARE), new Size(15, 15));
             }
             else
             {
-                btnBrushShape.Image = new Bitmap(MainForm.GetImage(43), new Size(15, 15));
+                btnBrushShape.Image = new Bitmap(MainForm.GetImage(MainForm.ExeIcons.ICON_BRUSHCIRCLE), new Size(15, 15));
             }
             btnBrushShape.Invalidate();
         }

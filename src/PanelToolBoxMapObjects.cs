@@ -95,61 +95,61 @@ namespace FantasyMaps
             // Each AddState adds one mode to a button, and ButtonStateChanged is passed the mode
             // of the chosen state. A GuiMode added here must also be matched in NotifyGuiMode, or
             // the button will not show as checked in that mode.
-            btnLineButton.AddState(MainForm.GetImage(16), (int)PanelToolBox.GuiMode.LINE);
-            btnLineButton.AddState(MainForm.GetImage(38), (int)PanelToolBox.GuiMode.LINE_FILLED);
+            btnLineButton.AddState(MainForm.GetImage(MainForm.ExeIcons.ICON_LINE), (int)PanelToolBox.GuiMode.LINE);
+            btnLineButton.AddState(MainForm.GetImage(MainForm.ExeIcons.ICON_LINE_FILLED), (int)PanelToolBox.GuiMode.LINE_FILLED);
             btnLineButton.StateChanged += new MyToolButton.EventHandler(ButtonStateChanged);
             this.Controls.Add(btnLineButton);
 
             btnBrancheButton = new MyToolButton();
-            btnBrancheButton.AddState(MainForm.GetImage(52), (int)PanelToolBox.GuiMode.BRANCHES);
-            btnBrancheButton.AddState(MainForm.GetImage(59), (int)PanelToolBox.GuiMode.BRANCHES_FILLED);
+            btnBrancheButton.AddState(MainForm.GetImage(MainForm.ExeIcons.ICON_BRANCHES), (int)PanelToolBox.GuiMode.BRANCHES);
+            btnBrancheButton.AddState(MainForm.GetImage(MainForm.ExeIcons.ICON_BRANCHES_FILLED), (int)PanelToolBox.GuiMode.BRANCHES_FILLED);
             btnBrancheButton.StateChanged += new MyToolButton.EventHandler(ButtonStateChanged);
             this.Controls.Add(btnBrancheButton);
 
             btnRectButton = new MyToolButton();
             btnRectButton.Appearance = Appearance.Button;
-            btnRectButton.AddState(MainForm.GetImage(17), (int)PanelToolBox.GuiMode.RECT);
+            btnRectButton.AddState(MainForm.GetImage(MainForm.ExeIcons.ICON_RECTANGLE), (int)PanelToolBox.GuiMode.RECT);
             btnRectButton.StateChanged += new MyToolButton.EventHandler(ButtonStateChanged);
             this.Controls.Add(btnRectButton);
 
             btnPolyButton = new MyToolButton();
-            btnPolyButton.AddState(MainForm.GetImage(18), (int)PanelToolBox.GuiMode.POLY);
-            btnPolyButton.AddState(MainForm.GetImage(60), (int)PanelToolBox.GuiMode.POLY_FILLED);
+            btnPolyButton.AddState(MainForm.GetImage(MainForm.ExeIcons.ICON_POLY), (int)PanelToolBox.GuiMode.POLY);
+            btnPolyButton.AddState(MainForm.GetImage(MainForm.ExeIcons.ICON_POLY_FILLED), (int)PanelToolBox.GuiMode.POLY_FILLED);
             btnPolyButton.StateChanged += new MyToolButton.EventHandler(ButtonStateChanged);
             this.Controls.Add(btnPolyButton);
 
             btnPolyModifyButton = new MyToolButton();
-            btnPolyModifyButton.AddState(MainForm.GetImage(19), (int)PanelToolBox.GuiMode.POLY_ADD);
-            btnPolyModifyButton.AddState(MainForm.GetImage(20), (int)PanelToolBox.GuiMode.POLY_DEL);
-            btnPolyModifyButton.AddState(MainForm.GetImage(21), (int)PanelToolBox.GuiMode.POLY_CONT);
+            btnPolyModifyButton.AddState(MainForm.GetImage(MainForm.ExeIcons.ICON_POLY_ADD), (int)PanelToolBox.GuiMode.POLY_ADD);
+            btnPolyModifyButton.AddState(MainForm.GetImage(MainForm.ExeIcons.ICON_POLY_DEL), (int)PanelToolBox.GuiMode.POLY_DEL);
+            btnPolyModifyButton.AddState(MainForm.GetImage(MainForm.ExeIcons.ICON_POLY_CONT), (int)PanelToolBox.GuiMode.POLY_CONT);
             btnPolyModifyButton.StateChanged += new MyToolButton.EventHandler(ButtonStateChanged);
             this.Controls.Add(btnPolyModifyButton);
 
             btnImageButton = new MyToolButton();
-            btnImageButton.AddState(MainForm.GetImage(22), (int)PanelToolBox.GuiMode.IMAGE);
-            btnImageButton.AddState(MainForm.GetImage(23), (int)PanelToolBox.GuiMode.IMAGE_GRID);
+            btnImageButton.AddState(MainForm.GetImage(MainForm.ExeIcons.ICON_IMAGE), (int)PanelToolBox.GuiMode.IMAGE);
+            btnImageButton.AddState(MainForm.GetImage(MainForm.ExeIcons.ICON_IMAGE_GRID), (int)PanelToolBox.GuiMode.IMAGE_GRID);
             btnImageButton.StateChanged += new MyToolButton.EventHandler(ButtonStateChanged);
             this.Controls.Add(btnImageButton);
 
             btnTextButton = new MyToolButton();
-            btnTextButton.AddState(MainForm.GetImage(24), (int)PanelToolBox.GuiMode.TEXT);
+            btnTextButton.AddState(MainForm.GetImage(MainForm.ExeIcons.ICON_TEXT), (int)PanelToolBox.GuiMode.TEXT);
             btnTextButton.StateChanged += new MyToolButton.EventHandler(ButtonStateChanged);
             this.Controls.Add(btnTextButton);
 
             btnEllipseButton = new MyToolButton();
-            btnEllipseButton.AddState(MainForm.GetImage(25), (int)PanelToolBox.GuiMode.ELLIPSE);
-            btnEllipseButton.AddState(MainForm.GetImage(26), (int)PanelToolBox.GuiMode.PIE);
+            btnEllipseButton.AddState(MainForm.GetImage(MainForm.ExeIcons.ICON_ELLIPSE), (int)PanelToolBox.GuiMode.ELLIPSE);
+            btnEllipseButton.AddState(MainForm.GetImage(MainForm.ExeIcons.ICON_PIE), (int)PanelToolBox.GuiMode.PIE);
             btnEllipseButton.StateChanged += new MyToolButton.EventHandler(ButtonStateChanged);
             this.Controls.Add(btnEllipseButton);
 
             btnGridButton = new MyToolButton();
-            btnGridButton.AddState(MainForm.GetImage(58), (int)PanelToolBox.GuiMode.GRID);
+            btnGridButton.AddState(MainForm.GetImage(MainForm.ExeIcons.ICON_GRID), (int)PanelToolBox.GuiMode.GRID);
             btnGridButton.StateChanged += new MyToolButton.EventHandler(ButtonStateChanged);
             this.Controls.Add(btnGridButton);
 
             // Opens the wall dialog; its icon is lit while the wall tool is chosen.
             btnWallConfig = new Button();
-            btnWallConfig.Image = MainForm.GetImage(30);
+            btnWallConfig.Image = MainForm.GetImage(MainForm.ExeIcons.ICON_CONFIG_OFF);
             btnWallConfig.Size = new Size(45, 45);
             btnWallConfig.Click += (s, e) => frmWallConfig.ShowDialog();
             this.Controls.Add(btnWallConfig);
@@ -159,18 +159,18 @@ namespace FantasyMaps
 
             btnPaintButton = new MyToolButton();
             // PAINT_RENDER is added before PAINT, so it is this button's first state.
-            btnPaintButton.AddState(MainForm.GetImage(42), (int)PanelToolBox.GuiMode.PAINT_RENDER);
-            btnPaintButton.AddState(MainForm.GetImage(27), (int)PanelToolBox.GuiMode.PAINT);
+            btnPaintButton.AddState(MainForm.GetImage(MainForm.ExeIcons.ICON_PAINTRENDERMODE), (int)PanelToolBox.GuiMode.PAINT_RENDER);
+            btnPaintButton.AddState(MainForm.GetImage(MainForm.ExeIcons.ICON_PAINTMODE), (int)PanelToolBox.GuiMode.PAINT);
             btnPaintButton.StateChanged += new MyToolButton.EventHandler(ButtonStateChanged);
             this.Controls.Add(btnPaintButton);
 
             btnEraseButton = new MyToolButton();
-            btnEraseButton.AddState(MainForm.GetImage(28), (int)PanelToolBox.GuiMode.ERASE);
+            btnEraseButton.AddState(MainForm.GetImage(MainForm.ExeIcons.ICON_ERASEMODE), (int)PanelToolBox.GuiMode.ERASE);
             btnEraseButton.StateChanged += new MyToolButton.EventHandler(ButtonStateChanged);
             this.Controls.Add(btnEraseButton);
 
             pctBrushfade = new PictureBox();
-            pctBrushfade.Image = MainForm.GetImage(7);
+            pctBrushfade.Image = MainForm.GetImage(MainForm.ExeIcons.ICON_BRUSHFADE);
             pctBrushfade.BackColor = Color.Transparent;
             Controls.Add(pctBrushfade);
 
@@ -181,7 +181,7 @@ namespace FantasyMaps
             Controls.Add(txtBrushFade);
 
             pctBrushsize = new PictureBox();
-            pctBrushsize.Image = MainForm.GetImage(6);
+            pctBrushsize.Image = MainForm.GetImage(MainForm.ExeIcons.ICON_BRUSHSIZE);
             pctBrushsize.BackColor = Color.Transparent;
             Controls.Add(pctBrushsize);
 
@@ -197,7 +197,7 @@ namespace FantasyMaps
             btnBrushShape.Appearance = Appearance.Button;
             // The brush shape button keeps a 15x15 icon. OnChangeBrushShapeButton swaps it between
             // images 43 and 44 using the same size.
-            btnBrushShape.Image = new Bitmap(MainForm.GetImage(43), new Size(15, 15));
+            btnBrushShape.Image = new Bitmap(MainForm.GetImage(MainForm.ExeIcons.ICON_BRUSHCIRCLE), new Size(15, 15));
             btnBrushShape.BackColor = Color.White;
             btnBrushShape.Click += OnChangeBrushShapeButton;
             Controls.Add(btnBrushShape);
@@ -208,9 +208,9 @@ namespace FantasyMaps
             btnInsertLight = new MyToolButton();
             // Image 17 is also the rectangle tool's icon, and image 26 is also used by the ellipse
             // button for PIE.
-            btnInsertLight.AddState(MainForm.GetImage(17), (int)PanelToolBox.GuiMode.RECT_LIGHT);
-            btnInsertLight.AddState(MainForm.GetImage(41), (int)PanelToolBox.GuiMode.CIRCLE_LIGHT);
-            btnInsertLight.AddState(MainForm.GetImage(26), (int)PanelToolBox.GuiMode.CONE_LIGHT);
+            btnInsertLight.AddState(MainForm.GetImage(MainForm.ExeIcons.ICON_RECTANGLE), (int)PanelToolBox.GuiMode.RECT_LIGHT);
+            btnInsertLight.AddState(MainForm.GetImage(MainForm.ExeIcons.ICON_CIRCLE), (int)PanelToolBox.GuiMode.CIRCLE_LIGHT);
+            btnInsertLight.AddState(MainForm.GetImage(MainForm.ExeIcons.ICON_PIE), (int)PanelToolBox.GuiMode.CONE_LIGHT);
             btnInsertLight.StateChanged += new MyToolButton.EventHandler(ButtonStateChanged);
             this.Controls.Add(btnInsertLight);
 
@@ -338,11 +338,11 @@ namespace FantasyMaps
         {
             if (btnBrushShape.Checked == true)
             {
-                btnBrushShape.Image = new Bitmap(MainForm.GetImage(44), new Size(15, 15));
+                btnBrushShape.Image = new Bitmap(MainForm.GetImage(MainForm.ExeIcons.ICON_BRUSHSQUARE), new Size(15, 15));
             }
             else
             {
-                btnBrushShape.Image = new Bitmap(MainForm.GetImage(43), new Size(15, 15));
+                btnBrushShape.Image = new Bitmap(MainForm.GetImage(MainForm.ExeIcons.ICON_BRUSHCIRCLE), new Size(15, 15));
             }
             btnBrushShape.Invalidate();
         }

@@ -88,7 +88,7 @@ namespace FantasyMaps
             btnAlterVoronoiPoint.Appearance = Appearance.Button;
             // The three tool toggles share image 39, scaled to 100x28 to fill the 105-pixel-wide
             // buttons.
-            btnAlterVoronoiPoint.Image = new Bitmap(MainForm.GetImage(39), new Size(100, 28));
+            btnAlterVoronoiPoint.Image = new Bitmap(MainForm.GetImage(MainForm.ExeIcons.ICON_DOUBLEMOUSEBUTTON), new Size(100, 28));
             btnAlterVoronoiPoint.TextAlign = ContentAlignment.MiddleCenter;
             btnAlterVoronoiPoint.BackColor = Color.White;
             // These toggles report their mode on MouseUp rather than through MyToolButton states.
@@ -99,7 +99,7 @@ namespace FantasyMaps
             btnSetWaterTerrainVoronoiPoint = new CheckBox();
             btnSetWaterTerrainVoronoiPoint.Text = "Terrain/Water";
             btnSetWaterTerrainVoronoiPoint.Appearance = Appearance.Button;
-            btnSetWaterTerrainVoronoiPoint.Image = new Bitmap(MainForm.GetImage(39), new Size(100, 28));
+            btnSetWaterTerrainVoronoiPoint.Image = new Bitmap(MainForm.GetImage(MainForm.ExeIcons.ICON_DOUBLEMOUSEBUTTON), new Size(100, 28));
             btnSetWaterTerrainVoronoiPoint.TextAlign = ContentAlignment.MiddleCenter;
             btnSetWaterTerrainVoronoiPoint.BackColor = Color.White;
             btnSetWaterTerrainVoronoiPoint.MouseUp += btnSetWaterTerrainVoronoiPoint_MouseUp;
@@ -108,14 +108,14 @@ namespace FantasyMaps
             btnSharpenBlurVoronoiPoint = new CheckBox();
             btnSharpenBlurVoronoiPoint.Text = "Sharpen/Blur";
             btnSharpenBlurVoronoiPoint.Appearance = Appearance.Button;
-            btnSharpenBlurVoronoiPoint.Image = new Bitmap(MainForm.GetImage(39), new Size(100, 28));
+            btnSharpenBlurVoronoiPoint.Image = new Bitmap(MainForm.GetImage(MainForm.ExeIcons.ICON_DOUBLEMOUSEBUTTON), new Size(100, 28));
             btnSharpenBlurVoronoiPoint.TextAlign = ContentAlignment.MiddleCenter;
             btnSharpenBlurVoronoiPoint.BackColor = Color.White;
             btnSharpenBlurVoronoiPoint.MouseUp += btnSharpenBlurVoronoiPoint_MouseUp;
             Controls.Add(btnSharpenBlurVoronoiPoint);
 
             pctVoronoiBrushSize = new PictureBox();
-            pctVoronoiBrushSize.Image = MainForm.GetImage(6);
+            pctVoronoiBrushSize.Image = MainForm.GetImage(MainForm.ExeIcons.ICON_BRUSHSIZE);
             pctVoronoiBrushSize.BackColor = Color.Transparent;
             Controls.Add(pctVoronoiBrushSize);
             txtVoronoiBrushSize = new NumericTextBox();
@@ -125,7 +125,7 @@ namespace FantasyMaps
             Controls.Add(txtVoronoiBrushSize);
 
             pctVoronoiBrushHeight = new PictureBox();
-            pctVoronoiBrushHeight.Image = MainForm.GetImage(40);
+            pctVoronoiBrushHeight.Image = MainForm.GetImage(MainForm.ExeIcons.ICON_BRUSHINTENSITY);
             pctVoronoiBrushHeight.BackColor = Color.Transparent;
             Controls.Add(pctVoronoiBrushHeight);
             txtVoronoiBrushHeight = new NumericTextBox();

@@ -32,19 +32,19 @@ namespace FantasyMaps
         private void CreateControls()
         {
             btnTerrainLine = new MyToolButton();
-            btnTerrainLine.AddState(MainForm.GetImage(16), PanelToolBox.GuiMode.LINE);
+            btnTerrainLine.AddState(MainForm.GetImage(MainForm.ExeIcons.ICON_LINE), PanelToolBox.GuiMode.LINE);
             // One button cycles through two modes; the order of AddState calls sets the order of
             // its states.
-            btnTerrainLine.AddState(MainForm.GetImage(52), PanelToolBox.GuiMode.BRANCHES);
+            btnTerrainLine.AddState(MainForm.GetImage(MainForm.ExeIcons.ICON_BRANCHES), PanelToolBox.GuiMode.BRANCHES);
             btnTerrainLine.StateChanged += new MyToolButton.EventHandler(ButtonStateChanged);
             Controls.Add(btnTerrainLine);
 
 
             btnTerrainPoly = new MyToolButton();
-            btnTerrainPoly.AddState(MainForm.GetImage(18), PanelToolBox.GuiMode.POLY);
-            btnTerrainPoly.AddState(MainForm.GetImage(19), PanelToolBox.GuiMode.POLY_ADD);
-            btnTerrainPoly.AddState(MainForm.GetImage(20), PanelToolBox.GuiMode.POLY_DEL);
-            btnTerrainPoly.AddState(MainForm.GetImage(21), PanelToolBox.GuiMode.POLY_CONT);
+            btnTerrainPoly.AddState(MainForm.GetImage(MainForm.ExeIcons.ICON_POLY), PanelToolBox.GuiMode.POLY);
+            btnTerrainPoly.AddState(MainForm.GetImage(MainForm.ExeIcons.ICON_POLY_ADD), PanelToolBox.GuiMode.POLY_ADD);
+            btnTerrainPoly.AddState(MainForm.GetImage(MainForm.ExeIcons.ICON_POLY_DEL), PanelToolBox.GuiMode.POLY_DEL);
+            btnTerrainPoly.AddState(MainForm.GetImage(MainForm.ExeIcons.ICON_POLY_CONT), PanelToolBox.GuiMode.POLY_CONT);
             btnTerrainPoly.StateChanged += new MyToolButton.EventHandler(ButtonStateChanged);
             Controls.Add(btnTerrainPoly);
 

@@ -14,11 +14,11 @@ namespace FantasyMaps
 
             // create image list
             ImageList imageList = new ImageList();
-            imageList.Images.Add("locked", MainForm.GetImage((int)MainForm.ExeIcons.ICON_LOCKED));
-            imageList.Images.Add("edit", MainForm.GetImage((int)MainForm.ExeIcons.ICON_EDIT));
-            imageList.Images.Add("paint", MainForm.GetImage((int)MainForm.ExeIcons.ICON_PAINT));
-            imageList.Images.Add("ruler", MainForm.GetImage((int)MainForm.ExeIcons.ICON_RULER));
-            imageList.Images.Add("light", MainForm.GetImage((int)MainForm.ExeIcons.ICON_LIGHT));
+            imageList.Images.Add("locked", MainForm.GetImage(MainForm.ExeIcons.ICON_LOCKED));
+            imageList.Images.Add("edit", MainForm.GetImage(MainForm.ExeIcons.ICON_EDIT));
+            imageList.Images.Add("paint", MainForm.GetImage(MainForm.ExeIcons.ICON_PAINT));
+            imageList.Images.Add("ruler", MainForm.GetImage(MainForm.ExeIcons.ICON_RULER));
+            imageList.Images.Add("light", MainForm.GetImage(MainForm.ExeIcons.ICON_LIGHT));
 
             TreeLayerView.ImageList = imageList;
 

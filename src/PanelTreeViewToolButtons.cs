@@ -29,19 +29,19 @@ namespace FantasyMaps
 
             TreeLayerAddBtn = new Button();
             // Icons are scaled to 20x20 to fit the fixed 20-pixel button height.
-            TreeLayerAddBtn.Image = new Bitmap(MainForm.GetImage(36), new Size(20, 20));
+            TreeLayerAddBtn.Image = new Bitmap(MainForm.GetImage(MainForm.ExeIcons.ICON_NEW), new Size(20, 20));
             TreeLayerAddBtn.Click += OnAddLayer;
 
             TreeLayerRmvBtn = new Button();
-            TreeLayerRmvBtn.Image = new Bitmap(MainForm.GetImage(37), new Size(20, 20));
+            TreeLayerRmvBtn.Image = new Bitmap(MainForm.GetImage(MainForm.ExeIcons.ICON_TRASH), new Size(20, 20));
             TreeLayerRmvBtn.Click += OnRemoveObject;
 
             TreeLayerUpBtn = new Button();
-            TreeLayerUpBtn.Image = new Bitmap(MainForm.GetImage(32), new Size(20, 20));
+            TreeLayerUpBtn.Image = new Bitmap(MainForm.GetImage(MainForm.ExeIcons.ICON_ARROW_UP), new Size(20, 20));
             TreeLayerUpBtn.Click += OnMoveUp;
 
             TreeLayerDwBtn = new Button();
-            TreeLayerDwBtn.Image = new Bitmap(MainForm.GetImage(33), new Size(20, 20));
+            TreeLayerDwBtn.Image = new Bitmap(MainForm.GetImage(MainForm.ExeIcons.ICON_ARROW_DOWN), new Size(20, 20));
             TreeLayerDwBtn.Click += OnMoveDown;
 
             Controls.Add(TreeLayerAddBtn);

@@ -23,7 +23,7 @@ namespace FantasyMaps
         {
             // The background texture is built at the panel's size, so panel1_Paint can draw it at
             // the origin without scaling. It is rebuilt on each SetCanvas call.
-            m_bmpBackground = F_GenericFilter.CreateTexture(MainForm.GetImage(3), panel1.Size);
+            m_bmpBackground = F_GenericFilter.CreateTexture(MainForm.GetImage(MainForm.ExeIcons.ICON_TRANSPARENT), panel1.Size);
             m_pCurrentCanvas = c;
             // SetCanvas must be called before either checkbox changes, because UpdateFinalBitmap
             // uses the canvas without a null check.

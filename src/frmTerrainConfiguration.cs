@@ -217,7 +217,7 @@ namespace FantasyMaps
 			//-------------------------------------------------------------------------------
 			// Setup UP Button
 			//-------------------------------------------------------------------------------
-			btnUp.Image = new System.Drawing.Bitmap(MainForm.GetImage(32), new Size(15, 15));
+			btnUp.Image = new System.Drawing.Bitmap(MainForm.GetImage(MainForm.ExeIcons.ICON_ARROW_UP), new Size(15, 15));
 			btnUp.Size = new System.Drawing.Size(20, 20);
 			// Both buttons sit 5 pixels right of the strip. The down button is bottom-aligned with
 			// it: strip height minus the 20-pixel button height.
@@ -227,7 +227,7 @@ namespace FantasyMaps
 			//-------------------------------------------------------------------------------
 			// Setup DOWN Button
 			//-------------------------------------------------------------------------------
-			btnDown.Image = new System.Drawing.Bitmap(MainForm.GetImage(33), new Size(15, 15));
+			btnDown.Image = new System.Drawing.Bitmap(MainForm.GetImage(MainForm.ExeIcons.ICON_ARROW_DOWN), new Size(15, 15));
 			btnDown.Size = new System.Drawing.Size(20, 20);
 			btnDown.Location = new System.Drawing.Point(pnlLevels.Location.X + pnlLevels.Width + 5,
 								  pnlLevels.Location.Y + pnlLevels.Height - 20);
@@ -617,7 +617,7 @@ namespace FantasyMaps
 
 		private void frmTerrainConfiguration_Load(object sender, EventArgs e)
 		{
-			m_bmpBackground = FantasyMaps.Filters.F_GenericFilter.CreateTexture( MainForm.GetImage(3), pnlLevels.Size);
+			m_bmpBackground = FantasyMaps.Filters.F_GenericFilter.CreateTexture( MainForm.GetImage(MainForm.ExeIcons.ICON_TRANSPARENT), pnlLevels.Size);
 			UpdateTexturePreviewBitmap();
 			UpdateLevelDataToGUI();
 		}

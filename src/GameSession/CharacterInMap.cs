@@ -684,27 +684,27 @@ namespace FantasyMaps.GameSession
             //draw toggle invisibile
             if (ChrInvisible == true)
             {
-                graphicsObj.DrawImage(MainForm.GetImage(55), rSquarePosition);
+                graphicsObj.DrawImage(MainForm.GetImage(MainForm.ExeIcons.ICON_INVISIBLE_ICON), rSquarePosition);
                 rSquarePosition.X += iTokenSide;
             }
 
             //draw toggle dead 
             if (ChrDead == true)
             {
-                graphicsObj.DrawImage(MainForm.GetImage(53), rSquarePosition);
+                graphicsObj.DrawImage(MainForm.GetImage(MainForm.ExeIcons.ICON_DEAD_ICON), rSquarePosition);
                 rSquarePosition.X += iTokenSide;
             }
             //draw sleeping 
             if (ChrSleeping == true)
             {
-                graphicsObj.DrawImage(MainForm.GetImage(54), rSquarePosition);
+                graphicsObj.DrawImage(MainForm.GetImage(MainForm.ExeIcons.ICON_SLEEPING_ICON), rSquarePosition);
                 rSquarePosition.X += iTokenSide;
             }
 
             //draw toggle bloccato.. 
             if (ChrBlocked == true)
             {
-                graphicsObj.DrawImage(MainForm.GetImage(56), rSquarePosition);
+                graphicsObj.DrawImage(MainForm.GetImage(MainForm.ExeIcons.ICON_BLOCKED_ICON), rSquarePosition);
                 rSquarePosition.X += iTokenSide;
             }
 
