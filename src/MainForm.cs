@@ -1449,9 +1449,9 @@ namespace FantasyMaps
       frmTerrainSize dlg = new frmTerrainSize();
       if (dlg.ShowDialog() == DialogResult.OK)
       {
-        Canvas newTerrain = new Terrain(dlg.GetTerrainSize());
-        (((Terrain)newTerrain)).MinHeight = dlg.GetMinHeight();
-        (((Terrain)newTerrain)).MaxHeight = dlg.GetMaxHeight();
+        Terrain newTerrain = new Terrain(dlg.GetTerrainSize());
+        newTerrain.MinHeight = dlg.GetMinHeight();
+        newTerrain.MaxHeight = dlg.GetMaxHeight();
         AddCanvas(newTerrain);
         SetCurrentCanvas(LoadedCanvas.Count - 1);
       }

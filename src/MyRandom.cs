@@ -90,7 +90,7 @@ namespace FantasyMaps
         {
             // Casting to byte keeps only the low 8 bits, so any int, negative included, maps to an
             // index 0..255 and the table wraps every 256 units.
-            return RandomTable[(int)((byte)i)];
+            return RandomTable[(byte)i];
         }
 
         private static float grad(int hash, float x)

@@ -666,7 +666,7 @@ namespace FantasyMaps
             // Setting Value from code does not raise Scroll, so the zoom is applied directly here.
             // The percentage label keeps its old text until the next scroll.
             ZoomBar.Value = 100;
-            Program.MF.SetZoom((int)(ZoomBar.Value));
+            Program.MF.SetZoom(ZoomBar.Value);
         }
         public void SetZoomValue(int zoom)
         {
@@ -680,7 +680,7 @@ namespace FantasyMaps
         {
             if (!m_bExternalUpdate)
             {
-                Program.MF.SetZoom((int)(ZoomBar.Value));
+                Program.MF.SetZoom(ZoomBar.Value);
             }
             ZoomeLevel.Text = ZoomBar.Value.ToString() + " %";
             Positioning();

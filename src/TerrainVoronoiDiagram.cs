@@ -333,7 +333,7 @@ namespace FantasyMaps
                 // The noise is scaled by (Size - dist) / Size, a linear falloff from 1 at the
                 // centre to 0 at the rim. With Size 50, dist 20 and noise 10, the height rises by
                 // 6.
-                vp.OriginalHeight = vp.OriginalHeight + (int)((double)((double)(value * MaxDist) / (Size)));
+                vp.OriginalHeight = vp.OriginalHeight + (int)(value * MaxDist / Size);
             }
         }
 
@@ -514,8 +514,7 @@ namespace FantasyMaps
             }
             if (t == null)
                 return int.MinValue;
-            int height = t.GetHeight(tp); ;
-            return height;
+            return t.GetHeight(tp);
         }
 
         public void UpdateBitmap()

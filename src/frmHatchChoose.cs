@@ -28,7 +28,7 @@ namespace FantasyMaps
             {
                 int iRow, iColumn;
 
-                iRow = ((int)i / 6);
+                iRow = i / 6;
                 iColumn = (i % 6);
                 HatchedButton btn = new HatchedButton((HatchStyle)i);
                 // Each cell is 70 by 30 pixels from a 30-pixel margin, so style 13 is row 2,

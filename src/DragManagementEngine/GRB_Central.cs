@@ -79,8 +79,6 @@ namespace FantasyMaps.DragManagementEngine
         {
             if (!m_bGrapEnable)
                 return false;
-            int LastDragX = m_iLastDragX;
-            int LastDragY = m_iLastDragY;
 
             bool bDirty = false;
 

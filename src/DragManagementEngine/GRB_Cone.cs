@@ -104,8 +104,6 @@ namespace FantasyMaps.DragManagementEngine
 
         public override bool Drag(Canvas currentCanvas, int MapX, int MapY)
         {
-            int LastDragX = m_iLastDragX;
-            int LastDragY = m_iLastDragY;
 
             bool bDirty = false;
 

@@ -330,8 +330,6 @@ namespace FantasyMaps.DragManagementEngine
                 pointLocation = GetSnapPoint(pointLocation, m_iGrabNode);
             }
 
-            int DeltaDragX = pointLocation.X - m_iLastDragX;
-            int DeltaDragY = pointLocation.Y - m_iLastDragY;
 
             bool bDirty = false;
 

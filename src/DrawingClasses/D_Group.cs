@@ -220,7 +220,7 @@ namespace FantasyMaps.DrawingClasses
 			Point p = DrawTrasformation.GetCenterPoint(rect);
 			
 			// An empty group gives a zero size, which Bitmap rejects with an ArgumentException.
-			m_oRenderBitmap = new Bitmap((int)Math.Abs(rect.Width), (int)Math.Abs(rect.Height));
+			m_oRenderBitmap = new Bitmap(Math.Abs(rect.Width), Math.Abs(rect.Height));
 			
 			Graphics gr = Graphics.FromImage(m_oRenderBitmap);
 			

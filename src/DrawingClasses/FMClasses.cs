@@ -29,8 +29,7 @@ namespace FantasyMaps.DrawingClasses
             MapClasses.Canvas c = Program.MF.GetCurrentCanvas();
             if (c == null) return originalCoord;
 
-            Point _snapped_point = c.SnaptoGrid(originalCoord);
-            return _snapped_point;
+            return c.SnaptoGrid(originalCoord);
         }
 
         public INS_Generic(DrawingObject o = null)

@@ -1090,7 +1090,7 @@ namespace FantasyMaps.GameSession
         public override void ExportTo(Bitmap bmp, bool bExportDMLayers = true, bool bExportLights = false, bool bExportTempobject = false)
         {
             // 1. Create a Graphics object from the image
-            Graphics graphicsObj = Graphics.FromImage((Image)bmp);
+            Graphics graphicsObj = Graphics.FromImage(bmp);
 
             // Create a trasformation
             DrawTrasformation dt = new DrawTrasformation();

@@ -883,20 +883,17 @@ namespace FantasyMaps.MapClasses
 
         public virtual Layer GetSelectedLayer()
         {
-            Layer result = null;
-            return result;
+            return null;
         }
 
         public virtual int GetNumLayers()
         {
-            int result = 0;
-            return result;
+            return 0;
         }
 
         public virtual Layer AddLayer()
         {
-            Layer result = null;
-            return result;
+            return null;
         }
 
         public virtual void DeleteLayer(int pos)
@@ -911,8 +908,7 @@ namespace FantasyMaps.MapClasses
 
         public virtual bool SetLayerInvisible(Layer l, bool bInvisible)
         {
-            bool result = false;
-            return result;
+            return false;
         }
 
         public virtual bool ChangeLayerPosition(Layer l, int pos)
@@ -922,14 +918,12 @@ namespace FantasyMaps.MapClasses
 
         public virtual bool MoveUpLayer(int pos)
         {
-            bool result = false;
-            return result;
+            return false;
         }
 
         public virtual bool MoveDownLayer(int pos)
         {
-            bool result = false;
-            return result;
+            return false;
         }
 
         public virtual int GetLayerPos(Layer l)

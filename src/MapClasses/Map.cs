@@ -587,9 +587,7 @@ namespace FantasyMaps.MapClasses
 
         public override bool OnAddPoint(DrawingObject o, Point MapPoint, bool IsControlDown) 
         {
-            bool change;
-            change = o.OnAddPoint(MapPoint.X,  MapPoint.Y, IsControlDown);
-            return change;
+            return o.OnAddPoint(MapPoint.X,  MapPoint.Y, IsControlDown);
         }
 
         /// <summary>

@@ -42,7 +42,7 @@ namespace FantasyMaps.Network
 
         private void InitializeNetworkTimer ()
         {
-    	    NetworkTimer.Interval = Convert.ToDouble(500);
+    	    NetworkTimer.Interval = 500;
             NetworkTimer.Enabled  = true;
             NetworkTimer.Elapsed +=
              new System.Timers.ElapsedEventHandler(NetworkTimer_Elapsed);
@@ -380,7 +380,7 @@ namespace FantasyMaps.Network
                 y = 0;
                 while (y < bmpToSend.Height)
                 {
-                    Bitmap TempBitmap = new Bitmap(100, 100);
+                    Bitmap TempBitmap = new Bitmap(STAMP_SIZE, STAMP_SIZE);
                     Graphics g = Graphics.FromImage(TempBitmap);
                     Rectangle rRect = new Rectangle(x, y, STAMP_SIZE, STAMP_SIZE);
                     g.DrawImage(bmpToSend, 0, 0, rRect, GraphicsUnit.Pixel);

@@ -102,7 +102,7 @@ namespace FantasyMaps.Tests
         /// </summary>
         CampaignMap NewCampaignWithMap()
         {
-            Answer(f => ((Button)ProgramStart.Field<Button>(f, "btnClose")).PerformClick());
+            Answer(f => ProgramStart.Field<Button>(f, "btnClose").PerformClick());
             ProgramStart.Click("createNewCampaignToolStripMenuItem");
             return ProgramStart.Run(() =>
             {
