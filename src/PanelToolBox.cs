@@ -263,18 +263,18 @@ namespace FantasyMaps
             int x = 40;
 
             btnSelectButton = new MyToolButton(x);
-            btnSelectButton.AddState(MainForm.GetImage(9), (int)PanelToolBox.GuiMode.SELECT);
-            btnSelectButton.AddState(MainForm.GetImage(45), (int)PanelToolBox.GuiMode.SELECT_RECT);
+            btnSelectButton.AddState(MainForm.GetImage(MainForm.ExeIcons.ICON_SELECTMODE), (int)PanelToolBox.GuiMode.SELECT);
+            btnSelectButton.AddState(MainForm.GetImage(MainForm.ExeIcons.ICON_SELECTRECTMODE), (int)PanelToolBox.GuiMode.SELECT_RECT);
             btnSelectButton.StateChanged += new MyToolButton.EventHandler(ButtonStateChanged);
             btnSelectButton.Location = new Point(0, 0);
             p.Controls.Add(btnSelectButton);
             btnHandButton = new MyToolButton(x);
-            btnHandButton.AddState(MainForm.GetImage(10), (int)PanelToolBox.GuiMode.HAND);
+            btnHandButton.AddState(MainForm.GetImage(MainForm.ExeIcons.ICON_PANMODE), (int)PanelToolBox.GuiMode.HAND);
             btnHandButton.StateChanged += new MyToolButton.EventHandler(ButtonStateChanged);
             btnHandButton.Location = new Point(1 * x, 0);
             p.Controls.Add(btnHandButton);
             btnZoomPlusButton = new MyToolButton(x);
-            btnZoomPlusButton.AddState(MainForm.GetImage(8), (int)PanelToolBox.GuiMode.ZOOM);
+            btnZoomPlusButton.AddState(MainForm.GetImage(MainForm.ExeIcons.ICON_ZOOMMODE), (int)PanelToolBox.GuiMode.ZOOM);
             btnZoomPlusButton.StateChanged += new MyToolButton.EventHandler(ButtonStateChanged);
             btnZoomPlusButton.Location = new Point(2 * x, 0);
             p.Controls.Add(btnZoomPlusButton);
@@ -282,9 +282,9 @@ namespace FantasyMaps
 
         #endregion
 
-        public void GetWallConfiguration(D_Wall wall)
+        public void ApplyWallConfiguration(D_Wall wall)
         {
-            ObjectsPanel.GetWallConfiguration(wall);
+            ObjectsPanel.ApplyWallConfiguration(wall);
         }
 
         /// <summary>
@@ -548,7 +548,7 @@ namespace FantasyMaps
             {
                 if (oNewObject is D_Wall)
                 {
-                    GetWallConfiguration(oNewObject as D_Wall);
+                    ApplyWallConfiguration(oNewObject as D_Wall);
                 }
 
                 if ((m_eGuidMode == GuiMode.IMAGE) || (m_eGuidMode == GuiMode.IMAGE_GRID))
@@ -666,7 +666,7 @@ namespace FantasyMaps
             // Setting Value from code does not raise Scroll, so the zoom is applied directly here.
             // The percentage label keeps its old text until the next scroll.
             ZoomBar.Value = 100;
-            Program.MF.SetZoom((int)(ZoomBar.Value));
+            Program.MF.SetZoom(ZoomBar.Value);
         }
         public void SetZoomValue(int zoom)
         {
@@ -680,7 +680,7 @@ namespace FantasyMaps
         {
             if (!m_bExternalUpdate)
             {
-                Program.MF.SetZoom((int)(ZoomBar.Value));
+                Program.MF.SetZoom(ZoomBar.Value);
             }
             ZoomeLevel.Text = ZoomBar.Value.ToString() + " %";
             Positioning();

@@ -112,6 +112,7 @@ namespace FantasyMaps
 
         public bool UnselectAll()
         {
+            m_lSelectedPointList.Clear();
             if (m_lTriangleList.Count == 0)
                 return false;
             bool result = false;
@@ -145,6 +146,7 @@ namespace FantasyMaps
         {
             m_lVoronoiPoints.Clear();
             m_lTriangleList.Clear();
+            m_lSelectedPointList.Clear();
         }
 
         private VoronoiTriangle GetContainingTriangle(VoronoiPoint p)
@@ -180,7 +182,7 @@ namespace FantasyMaps
         public void MeltInObject(DrawingObject o)
         {
             MyRandom r = new MyRandom();
-            List<VoronoiPoint> emodified = new List<VoronoiPoint>();
+            List<VoronoiPoint> modifiedPoints = new List<VoronoiPoint>();
             foreach (DictionaryEntry de in m_lVoronoiPoints)
             {
                 VoronoiPoint vp = (VoronoiPoint)de.Value;
@@ -194,13 +196,13 @@ namespace FantasyMaps
                     int h_0 = vp.OriginalHeight;
                     int h_1 = merger.GetFinalHeight(h_0);
                     vp.ApplyObjectEffect(h_1);
-                    emodified.Add(vp);
+                    modifiedPoints.Add(vp);
                 }
             }
             // The base heights are rewritten only after every point has been evaluated. Height is
             // then read back as the new OriginalHeight, so the object's effect becomes part of the
             // base.
-            foreach (VoronoiPoint v in emodified)
+            foreach (VoronoiPoint v in modifiedPoints)
             {
                 v.OriginalHeight = v.Height;
                 v.ApplyObjectEffect(v.OriginalHeight);
@@ -211,6 +213,7 @@ namespace FantasyMaps
         {
             m_lVoronoiPoints.Clear();
             m_lTriangleList.Clear();
+            m_lSelectedPointList.Clear();
             // With w_qty + 2 columns spaced width / (w_qty + 1) apart, the unjittered points reach
             // both edges. For example, width 400 and w_qty 3 give a spacing of 100 and x = 0, 100,
             // 200, 300, 400.
@@ -330,7 +333,7 @@ namespace FantasyMaps
                 // The noise is scaled by (Size - dist) / Size, a linear falloff from 1 at the
                 // centre to 0 at the rim. With Size 50, dist 20 and noise 10, the height rises by
                 // 6.
-                vp.OriginalHeight = vp.OriginalHeight + (int)((double)((double)(value * MaxDist) / (Size)));
+                vp.OriginalHeight = vp.OriginalHeight + (int)(value * MaxDist / Size);
             }
         }
 
@@ -511,8 +514,7 @@ namespace FantasyMaps
             }
             if (t == null)
                 return int.MinValue;
-            int height = t.GetHeight(tp); ;
-            return height;
+            return t.GetHeight(tp);
         }
 
         public void UpdateBitmap()
@@ -649,18 +651,26 @@ namespace FantasyMaps
 
         public void CorrelateTrianglePoints()
         {
-            Thread PaintingThread = new Thread(CorrelateTrianglePoints_TH);
-            PaintingThread.Start();
+            Thread correlationThread = new Thread(CorrelateTrianglePoints_TH);
+            correlationThread.Start();
         }
 
         public void CorrelateTrianglePoints_TH()
         {
             int j = 0;
-            foreach (VoronoiTriangle vt in m_lTriangleList)
+            try
             {
-                Program.Log("Correlating Triangles : (" + ((j * 100) / m_lTriangleList.Count) + "%)");
-                vt.Correlate(this);
-                j++;
+                foreach (VoronoiTriangle vt in m_lTriangleList)
+                {
+                    Program.Log("Correlating Triangles : (" + ((j * 100) / m_lTriangleList.Count) + "%)");
+                    vt.Correlate(this);
+                    j++;
+                }
+            }
+            catch (Exception)
+            {
+                // The triangle list was replaced or cleared meanwhile; there is nothing left to correlate.
+                return;
             }
             Program.Log("Correlate Complete.");
         }

@@ -217,7 +217,7 @@ namespace FantasyMaps
 			//-------------------------------------------------------------------------------
 			// Setup UP Button
 			//-------------------------------------------------------------------------------
-			btnUp.Image = new System.Drawing.Bitmap(MainForm.GetImage(32), new Size(15, 15));
+			btnUp.Image = new System.Drawing.Bitmap(MainForm.GetImage(MainForm.ExeIcons.ICON_ARROW_UP), new Size(15, 15));
 			btnUp.Size = new System.Drawing.Size(20, 20);
 			// Both buttons sit 5 pixels right of the strip. The down button is bottom-aligned with
 			// it: strip height minus the 20-pixel button height.
@@ -227,7 +227,7 @@ namespace FantasyMaps
 			//-------------------------------------------------------------------------------
 			// Setup DOWN Button
 			//-------------------------------------------------------------------------------
-			btnDown.Image = new System.Drawing.Bitmap(MainForm.GetImage(33), new Size(15, 15));
+			btnDown.Image = new System.Drawing.Bitmap(MainForm.GetImage(MainForm.ExeIcons.ICON_ARROW_DOWN), new Size(15, 15));
 			btnDown.Size = new System.Drawing.Size(20, 20);
 			btnDown.Location = new System.Drawing.Point(pnlLevels.Location.X + pnlLevels.Width + 5,
 								  pnlLevels.Location.Y + pnlLevels.Height - 20);
@@ -284,7 +284,7 @@ namespace FantasyMaps
 		//========================================================================================	
 		private void OnChangeCliffBitmap()
 		{
-			this.SaveLevelData();
+			this.SaveTerrainData();
 		}
 
 		//========================================================================================	
@@ -520,7 +520,7 @@ namespace FantasyMaps
 		//========================================================================================	
 		protected int FromPixelToTerrainHeigth(int pixelHeight)
 		{
-			int Width	= pnlLevels.Height;
+			int panelHeight	= pnlLevels.Height;
 			int MaxHeight	= Terrain.MaxHeight;
 			int MinHeight	= Terrain.MinHeight;
 			int Diff	= MaxHeight - MinHeight;
@@ -528,8 +528,8 @@ namespace FantasyMaps
 			// Maps rows linearly from MaxHeight at row 0 down toward MinHeight at the bottom. With
 			// Max 1000, Min -1000 and a 455-pixel panel, row 100 gives 100 * 2000 / 455 = 439.56,
 			// truncated to 439, so height 561. The division is in double, so equal Min and Max
-			// just returns MaxHeight. The local named Width holds the panel height.
-			int PixelToReduce = (int)(pixelHeight * (Diff / (1.0 * Width)));
+			// just returns MaxHeight.
+			int PixelToReduce = (int)(pixelHeight * (Diff / (1.0 * panelHeight)));
 
 			return (MaxHeight - PixelToReduce);
 		}
@@ -543,9 +543,11 @@ namespace FantasyMaps
 			int Diff	= MaxHeight - MinHeight;
 
 			// Integer arithmetic: multiplying before dividing keeps precision, but the product
-			// must fit in an int, and a Diff of zero throws DivideByZeroException. With Max 1000,
+			// must fit in an int; a Diff of zero gives the panel's bottom row. With Max 1000,
 			// Min -1000 and a 455-pixel panel, height 0 gives 455 - 1000 * 455 / 2000 = 455 - 227
 			// = 228.
+			if ( Diff == 0 )
+				return pnlLevels.Height;
 			return (pnlLevels.Height - height * pnlLevels.Height / Diff);
 		}
 
@@ -615,7 +617,7 @@ namespace FantasyMaps
 
 		private void frmTerrainConfiguration_Load(object sender, EventArgs e)
 		{
-			m_bmpBackground = FantasyMaps.Filters.F_GenericFilter.CreateTexture( MainForm.GetImage(3), pnlLevels.Size);
+			m_bmpBackground = FantasyMaps.Filters.F_GenericFilter.CreateTexture( MainForm.GetImage(MainForm.ExeIcons.ICON_TRANSPARENT), pnlLevels.Size);
 			UpdateTexturePreviewBitmap();
 			UpdateLevelDataToGUI();
 		}

@@ -461,7 +461,7 @@ namespace FantasyMaps.GameSession
             string sPlayer = ImpersonatedPlayer;
 
             // Sanity check
-            if (sPlayer == "") return;
+            if (sPlayer == "" || playerFilter == null) return;
 
             // Sight is rebuilt from scratch on each call, so moved, dead or sleeping characters
             // never leave stale visible areas.
@@ -752,7 +752,7 @@ namespace FantasyMaps.GameSession
             m_bmpFogOfWar.Reset();
 
             // Send the update only for the actual map
-            if (Program.IsServer)
+            if (Program.IsServer && m_bActive)
                 Program.FMP_Server.SendResetFOW();
         }
 
@@ -901,17 +901,17 @@ namespace FantasyMaps.GameSession
 
         public void ClearAnimations(string sPlayerName)
         {
-            // Make a copy of the list
-            List<A_Generic> listCopy = new List<A_Generic>();
+            // Collect the player's animations first, then remove them
+            List<A_Generic> toRemove = new List<A_Generic>();
             foreach (A_Generic anim in m_lAnimationList)
             {
                 if (anim.Owner == sPlayerName)
                 {
-                    listCopy.Add(anim);
+                    toRemove.Add(anim);
                 }
             }
 
-            foreach (A_Generic remAnim in listCopy)
+            foreach (A_Generic remAnim in toRemove)
             {
                 m_lAnimationList.Remove(remAnim);
             }            
@@ -1090,7 +1090,7 @@ namespace FantasyMaps.GameSession
         public override void ExportTo(Bitmap bmp, bool bExportDMLayers = true, bool bExportLights = false, bool bExportTempobject = false)
         {
             // 1. Create a Graphics object from the image
-            Graphics graphicsObj = Graphics.FromImage((Image)bmp);
+            Graphics graphicsObj = Graphics.FromImage(bmp);
 
             // Create a trasformation
             DrawTrasformation dt = new DrawTrasformation();
