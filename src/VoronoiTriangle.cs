@@ -25,6 +25,8 @@ namespace FantasyMaps
         protected int m_iIdP3;
         // Rendering of the bounding box, pixels outside the face left transparent.
         protected Bitmap m_oRenderedBitmap;
+        // Counts the resets of the rendering, so one made while the corners changed is not kept.
+        protected int m_iRenderVersion;
 
         public VoronoiTriangle(TerrainVoronoiDiagram parent)
         {
@@ -104,12 +106,14 @@ namespace FantasyMaps
                 N = new Vector3(0, 0, 1);
 
             m_oRenderedBitmap = null;
+            m_iRenderVersion++;
             m_pParent?.UpdateBitmap(); // stand-alone triangles (no diagram) have no painter
         }
 
         public void ResetRenderedBitmap()
         {
             m_oRenderedBitmap = null;
+            m_iRenderVersion++;
         }
 
         /// <summary>
@@ -187,6 +191,7 @@ namespace FantasyMaps
         /// </summary>
         public void Draw(Graphics g, TerrainRenderer renderer)
         {
+            int version = m_iRenderVersion;
             Bitmap bmp = m_oRenderedBitmap;
             // the corners may change on the UI thread while this runs on the painter's
             int x0 = m_iMapX, y0 = m_iMapY, w = m_iWidth, h = m_iHeight;
@@ -220,7 +225,8 @@ namespace FantasyMaps
                         bmp.SetPixel(x, y, c);
                     }
                 }
-                m_oRenderedBitmap = bmp;
+                if (version == m_iRenderVersion)
+                    m_oRenderedBitmap = bmp;
             }
             g.DrawImage(bmp, x0, y0, bmp.Width, bmp.Height);
         }
