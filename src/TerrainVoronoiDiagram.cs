@@ -211,9 +211,7 @@ namespace FantasyMaps
 
         public void GenerateRandomVoronoiPoints(int w_qty, int h_qty, int max_var_w_perc, int max_var_h_perc, MyRandom r)
         {
-            m_lVoronoiPoints.Clear();
-            m_lTriangleList.Clear();
-            m_lSelectedPointList.Clear();
+            Clear();
             // With w_qty + 2 columns spaced width / (w_qty + 1) apart, the unjittered points reach
             // both edges. For example, width 400 and w_qty 3 give a spacing of 100 and x = 0, 100,
             // 200, 300, 400.

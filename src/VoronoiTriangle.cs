@@ -105,8 +105,7 @@ namespace FantasyMaps
             else
                 N = new Vector3(0, 0, 1);
 
-            m_oRenderedBitmap = null;
-            m_iRenderVersion++;
+            ResetRenderedBitmap();
             m_pParent?.UpdateBitmap(); // stand-alone triangles (no diagram) have no painter
         }
 
