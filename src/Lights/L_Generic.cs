@@ -200,9 +200,9 @@ namespace FantasyMaps.Lights
         public override void SaveXML_body(Sequencer seq, string Filename, XmlWriter writer)
         {
             base.SaveXML_body(seq, Filename, writer);
-            writer.WriteElementString("Angle1", this.m_fAngle1.ToString());
-            writer.WriteElementString("Angle2", this.m_fAngle2.ToString());
-            writer.WriteElementString("Radius", this.m_fRadius.ToString());
+            writer.WriteElementString("Angle1", XmlConvert.ToString(this.m_fAngle1));
+            writer.WriteElementString("Angle2", XmlConvert.ToString(this.m_fAngle2));
+            writer.WriteElementString("Radius", XmlConvert.ToString(this.m_fRadius));
         }
 
         public override void ReadXML_Body(Sequencer seq, string Filename, XmlReader reader)
@@ -223,7 +223,7 @@ namespace FantasyMaps.Lights
                 if (reader.Name == "Angle1")
                 {
                     tmp = reader.ReadElementContentAsString();
-                    Double.TryParse(tmp, out this.m_fAngle1);
+                    Double.TryParse(tmp, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out this.m_fAngle1);
                 }
             }
             catch { }
@@ -233,7 +233,7 @@ namespace FantasyMaps.Lights
                 if (reader.Name == "Angle2")
                 {
                     tmp = reader.ReadElementContentAsString();
-                    Double.TryParse(tmp, out this.m_fAngle2);
+                    Double.TryParse(tmp, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out this.m_fAngle2);
                 }
             }
             catch { }
@@ -243,7 +243,7 @@ namespace FantasyMaps.Lights
                 if (reader.Name == "Radius")
                 {
                     tmp = reader.ReadElementContentAsString();
-                    Double.TryParse(tmp, out this.m_fRadius);
+                    Double.TryParse(tmp, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out this.m_fRadius);
                 }
             }
             catch { }
@@ -255,6 +255,11 @@ namespace FantasyMaps.Lights
             // The last point dragged sets the radius, so moving the second point also resizes the
             // cone.
             this.m_fAngle1 = DrawTrasformation.P2P_AngleDeg(p.Y - Fp.Y, p.X - Fp.X);
+            // Angle2 stays within one turn after the new Angle1, as SetThirdPoint keeps it.
+            if (this.m_fAngle2 < this.m_fAngle1)
+                this.m_fAngle2 += 360;
+            if (this.m_fAngle2 >= this.m_fAngle1 + 360)
+                this.m_fAngle2 -= 360;
             this.m_fRadius = DrawTrasformation.P2P_Distance(p, Fp);
             OnChangeXY2();
         }
@@ -324,9 +329,10 @@ namespace FantasyMaps.Lights
             if (DrawTrasformation.P2P_Distance(this.GetCenterPoint(), P) <= this.GetRadius())
             {
                 double ang = DrawTrasformation.P2P_AngleDeg(MapY - this.m_iMapY, MapX - this.m_iMapX);
-                double C = DrawTrasformation.P2P_AngleDeg(this.m_iHeight, this.m_iWidth);
+                // Lifted by 360 like Angle2, so a cone crossing 180 degrees is one range.
+                if (ang < this.m_fAngle1) ang += 360;
 
-                if (ang >= C && ang <= C + this.m_iRotAngle)
+                if (ang <= this.m_fAngle2)
                     return true;
             }
 

@@ -113,6 +113,20 @@ namespace FantasyMaps.Tests
                 Assert.Equal(12.5f, back.GetFont().Size);
                 Assert.Equal(FontStyle.Bold | FontStyle.Italic, back.GetFont().Style);
 
+                // a cone light saved where the decimal separator is a comma keeps its angles
+                L_Pie cone = new L_Pie();
+                cone.SetFirstPoint(new Point(0, 0));
+                cone.SetSecondPoint(new Point(100, 37));
+                cone.SetThirdPoint(new Point(0, 100));
+                string coneFile = Path.Combine(dir, "x", "cone.mob");
+                System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+                try { cone.ObjectSaveXML(coneFile); }
+                finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
+                L_Pie coneBack = Assert.IsType<L_Pie>(DrawingObject.ObjectLoadXMl(coneFile));
+                Assert.Equal(cone.GetAngle1(), coneBack.GetAngle1());
+                Assert.Equal(cone.GetAngle2(), coneBack.GetAngle2());
+
                 string bad = Path.Combine(dir, "bad.mob");
                 File.WriteAllText(bad, "<DrawingObject><Class>FantasyMaps.MapClasses.Layer</Class></DrawingObject>");
                 Assert.Null(DrawingObject.ObjectLoadXMl(bad));

@@ -332,6 +332,15 @@ namespace FantasyMaps.Tests
                     Click(m, 200, 400);
                 L_Generic light = (L_Generic)L(m).GetDrawingObject(0);
                 Assert.True(Lit(m, 300, 300) > dark + 20);
+                if (light is L_Pie)
+                {
+                    // a click inside the cone hits it, one beside it misses; the second point
+                    // dragged past the third turns the cone the long way round, as it lights
+                    Assert.True(light.HitTest(m.DT, 300, 340));
+                    Assert.False(light.HitTest(m.DT, 340, 300));
+                    light.SetSecondPoint(new Point(100, 373));
+                    Assert.True(light.HitTest(m.DT, 300, 200));
+                }
                 m.SetObjectInvisible(L(m), light, true);
                 Assert.Equal(dark, Lit(m, 300, 300));
             });
