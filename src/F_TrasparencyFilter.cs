@@ -54,9 +54,9 @@ namespace FantasyMaps
                         // addressed by stride, not width*4.
                         byte A = rgbValues[y * srcData.Stride + x * 4 + 3];
 
-                        // The setting is the share of alpha kept: 50% turns alpha 200 into 100,
-                        // and 0% makes the pixel fully transparent.
-                        rgbValues[y * srcData.Stride + x * 4 + 3] = (byte)((float)A*(float)m_iProperties[0]/100f);
+                        // The setting is the share of alpha taken away: 50% turns alpha 200 into
+                        // 100, and 100% makes the pixel fully transparent.
+                        rgbValues[y * srcData.Stride + x * 4 + 3] = (byte)((float)A*(float)(100 - m_iProperties[0])/100f);
                     }
                 }
 

@@ -176,9 +176,8 @@ namespace FantasyMaps.MapClasses
         }
 
         /// <summary>
-        /// The pending action is left set after it has been recorded. A later AddOldObject or
-        /// AddNewObject call before a new Create call would therefore change an entry that is
-        /// already in the history.
+        /// As with a creation, the pending action is cleared once recorded, so a later
+        /// FinalizeUndoActionForObject cannot add the same entry again.
         /// </summary>
         public void CreateUndoActionForObjectDeletion(Layer l, DrawingObject obj) 
         {
@@ -188,6 +187,7 @@ namespace FantasyMaps.MapClasses
             m_oUndoAction.PostAction(null);
 
             AddUndoAction(m_oUndoAction);
+            m_oUndoAction = null;
         }
 
         /// <summary>
@@ -1184,8 +1184,8 @@ namespace FantasyMaps.MapClasses
             bool b = l.UnselectAll();
 
             // Changed is set to true only when the lock state really differs. When it matches, an
-            // unsaved change is cleared.
-            Changed = (l.Locked == locked)? false : true;
+            // unsaved change stays marked.
+            if (l.Locked != locked) Changed = true;
             l.Locked = locked;
 
             return b;
@@ -1777,13 +1777,16 @@ namespace FantasyMaps.MapClasses
             // draw light-immune bitmap
             Bitmap LightImmuneImage = new Bitmap(GetWidth(), GetHeight());
             Graphics imageGraphics = System.Drawing.Graphics.FromImage(LightImmuneImage);
-            imageGraphics.FillRectangle(new SolidBrush(Color.Transparent), 0, 0, LightImmuneImage.Width, LightImmuneImage.Height);
+            using (Brush transparentBrush = new SolidBrush(Color.Transparent))
+                imageGraphics.FillRectangle(transparentBrush, 0, 0, LightImmuneImage.Width, LightImmuneImage.Height);
+            imageGraphics.Dispose();
 
             // draw objects onto image when necessary
             if (ObjectRenderedImage == null || !MapBackgroundPresent())
             {
                 // The offscreen image is rendered at 100% zoom, centred on the map, so one map
                 // unit equals one pixel.
+                ResetObjectRenderedImage();
                 ObjectRenderedImage = new System.Drawing.Bitmap(GetWidth(), GetHeight());
                 Graphics imageGraphicsE = System.Drawing.Graphics.FromImage(ObjectRenderedImage);
                 DrawTrasformation DTE = new DrawTrasformation();
@@ -1792,6 +1795,7 @@ namespace FantasyMaps.MapClasses
                 DTE.SetDrawCenter(center);
                 DTE.SetZoom(100);
                 this.DrawObjects(DTE, imageGraphicsE, false, m_bDrawGridToFile, bDrawCursor, bDrawDMInfo, false);   
+                imageGraphicsE.Dispose();
             }
 
             // draw light immune
@@ -1804,6 +1808,7 @@ namespace FantasyMaps.MapClasses
             // cleared, or the light of every redraw piles up where the objects leave it transparent
             FinalGraphics.Clear(Color.Transparent);
             FinalGraphics.DrawImageUnscaled(ObjectRenderedImage, new Point(0, 0));
+            FinalGraphics.Dispose();
 
             // add map based light
             L_Rectangular mapLight = new L_Rectangular();
@@ -1832,6 +1837,7 @@ namespace FantasyMaps.MapClasses
 
             // go!
             Layer.Activate(FinalRenderedImage, LightImmuneImage, lights);
+            LightImmuneImage.Dispose();
 
             // The final image is drawn about the screen position of the map centre, at the view
             // zoom. The transform is reset so that later drawing on this surface is not offset.

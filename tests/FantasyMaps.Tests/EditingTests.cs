@@ -493,15 +493,16 @@ namespace FantasyMaps.Tests
                     Answer<SimpleNumericInputForm>(d =>
                     {
                         min = d.Minimum; max = d.Maximum;
-                        F<NumericUpDown>(d, "numValue").Value = 20;
+                        F<NumericUpDown>(d, "numValue").Value = 80;
                         F<Button>(d, "btnOk").PerformClick();
                     });
                     SmartDataGrid grid = F<SmartDataGrid>(p, "FilterParameters");
                     Call(grid, "SmartDataGrid_CellDoubleClick", grid, new DataGridViewCellEventArgs(1, 0));
                     Assert.Equal(0, min);
                     Assert.Equal(100, max);
-                    Assert.Equal(20, a.GetFilterAt(0).GetPropertyValue(0));
-                    Assert.True(CentreAlpha(a) < before);
+                    Assert.Equal(80, a.GetFilterAt(0).GetPropertyValue(0));
+                    // 80 % transparency keeps a fifth of the alpha
+                    Assert.Equal(51, CentreAlpha(a));
 
                     m.UndoAction();
                     Assert.Equal(before, CentreAlpha(a));
@@ -649,6 +650,10 @@ namespace FantasyMaps.Tests
                 ProgramStart.Run(() =>
                 {
                     Assert.Null(m.GetLayerFromObject(c));
+                    // a drag stop with nothing dragged records the deletion no second time
+                    int recorded = m.GetUndoList().Count;
+                    m.StopDrag();
+                    Assert.Equal(recorded, m.GetUndoList().Count);
                     m.UndoAction();
                     Assert.NotNull(m.GetLayerFromObject(c));
                 });

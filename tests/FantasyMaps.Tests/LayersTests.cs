@@ -161,6 +161,11 @@ namespace FantasyMaps.Tests
                 Assert.False(l.Locked);
                 Assert.Same(r, l.HitTest(m.DT, 100, 120));
                 Assert.Single(Tree().Nodes[0].Nodes);
+
+                // unlocking an unlocked layer leaves an unsaved change marked
+                m.Changed = true;
+                m.LayerLock(l, false);
+                Assert.True(m.Changed);
             });
             Close(m);
         }
