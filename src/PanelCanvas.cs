@@ -117,18 +117,18 @@ namespace FantasyMaps
             return Value;
         }
         /// <summary>
-        /// Zooms in and recenters on the clicked screen point. The zoom is raised first, so the
-        /// click and the visible extent are converted with the new scale.
+        /// Zooms in and recenters on the clicked screen point. The click is converted at the old
+        /// scale, then the zoom is raised, so the visible extent is converted with the new one.
         /// </summary>
         public void ZoomMore(int panel_x, int panel_y)
         {
             if (m_oCurrentCanvas == null) return;
             if (m_oCurrentCanvas.DT == null) return;
 
-            m_oCurrentCanvas.DT.IncreaseZoom();
-
             int NewCenterX = m_oCurrentCanvas.DT.StM_X(panel_x);
             int NewCenterY = m_oCurrentCanvas.DT.StM_Y(panel_y);
+
+            m_oCurrentCanvas.DT.IncreaseZoom();
 
             int Minx;
             int Maxx;
@@ -170,8 +170,8 @@ namespace FantasyMaps
         }
 
         /// <summary>
-        /// Unlike ZoomMore, the center is computed and clamped at the current scale and only then
-        /// is the zoom lowered.
+        /// As in ZoomMore, the click is converted at the current scale, and the center is clamped
+        /// with the view size at the lowered zoom.
         /// </summary>
         public void ZoomLess(int panel_x, int panel_y)
         {
@@ -180,6 +180,8 @@ namespace FantasyMaps
 
             int NewCenterX = m_oCurrentCanvas.DT.StM_X(panel_x);
             int NewCenterY = m_oCurrentCanvas.DT.StM_Y(panel_y);
+
+            m_oCurrentCanvas.DT.DecreaseZoom();
 
             int Minx;
             int Maxx;
@@ -210,9 +212,6 @@ namespace FantasyMaps
                 Maxy = m_oCurrentCanvas.GetHeight() - m_oCurrentCanvas.DT.StM_Distance(GetUsefulHeight() / 2) + 2 * PanelCanvas.MAP_MARGIN;
             }
             m_oCurrentCanvas.DT.SetDrawCenter(GetLimitedValue(NewCenterX, Maxx, Minx), GetLimitedValue(NewCenterY, Maxy, Miny));
-            // Lowering the zoom after SetDrawCenter keeps the clamping based on the view size
-            // before zooming out.
-            m_oCurrentCanvas.DT.DecreaseZoom();
 
             UpdateScrollBars();
             RedrawMap();

@@ -536,9 +536,9 @@ namespace FantasyMaps
         }
 
         /// <summary>
-        /// The parameter MinHeight hides the property of the same name. The new level gets the same
-        /// texture instance as the old one, so replacing either texture through the setter disposes
-        /// the bitmap both of them use.
+        /// The parameter MinHeight hides the property of the same name. The new level gets a copy
+        /// of the old one's texture, so replacing either texture through the setter leaves the
+        /// other's alone.
         /// </summary>
         public void Split(int pos, int MinHeight)
         {
@@ -558,7 +558,7 @@ namespace FantasyMaps
                     LeveelHeigth = (this.LevelList[pos - 1].UpperLevel + this.LevelList[pos].UpperLevel) / 2;
                 }
                 TerrainLevelConfiguration NewLevel = new TerrainLevelConfiguration(LeveelHeigth, System.Drawing.Color.AliceBlue);
-                NewLevel.Texture = this.LevelList[pos].Texture;
+                NewLevel.Texture = (Bitmap)this.LevelList[pos].Texture?.Clone();
                 NewLevel.TexturePercentage = this.LevelList[pos].TexturePercentage;
                 NewLevel.UpperColor = this.LevelList[pos].UpperColor;
                 this.LevelList.Insert(pos, NewLevel);
@@ -791,8 +791,8 @@ namespace FantasyMaps
             if (colorPercentage < 100)
             {
                 // The fallback gradient gets whatever share the levels leave, up to 100. Its
-                // percentage uses the raw Height without subtracting MinHeight.
-                Color l_c = F_GenericFilter.MergeColors(this.UpperColor, this.LowerColor, (int)(Height * 100.0 / (this.MaxHeight - this.MinHeight)));
+                // percentage runs from MinHeight to MaxHeight.
+                Color l_c = F_GenericFilter.MergeColors(this.UpperColor, this.LowerColor, (int)((Height - this.MinHeight) * 100.0 / (this.MaxHeight - this.MinHeight)));
                 oPercentAdder.AddColor(l_c, 100 - colorPercentage);
             }
 
@@ -807,7 +807,7 @@ namespace FantasyMaps
                     this.CliffBitmap.GetPixel(
                     Math.Abs(x % this.CliffBitmap.Width),
                     Math.Abs(y % this.CliffBitmap.Height)),
-                    l_result, (int)((m_iCliffTexturePercent * Math.Min(cliffratio, this.CliffThreshold)) / (float)this.CliffThreshold));
+                    l_result, (int)((m_iCliffTexturePercent * Math.Min(cliffratio, Math.Max(1, this.CliffThreshold))) / (float)Math.Max(1, this.CliffThreshold)));
             }
             return l_result;
         }

@@ -22,13 +22,16 @@ namespace FantasyMaps
 
         public static void ZoomPlus()
         {
-            // The step is computed from the zoom before the change, so ZoomLess from 0.1 steps by
-            // 0.1 and lands on 0.
+            // The step is computed from the zoom before the change.
             Zoom += FindZoomDelta();
         }
         public static void ZoomLess()
         {
-            Zoom -= FindZoomDelta();
+            // At a power of ten (up to rounding) the step is the next lower one, so 0.1 goes to
+            // 0.09, never to 0.
+            double delta = FindZoomDelta();
+            if (Zoom - delta < delta / 2) delta /= 10;
+            Zoom -= delta;
         }
         protected static double FindZoomDelta()
         {

@@ -440,6 +440,31 @@ namespace FantasyMaps.Tests
         }
 
         [Fact]
+        public void ZoomInCentresOnTheClickAndZoomOutCentresAMapThatFits()
+        {
+            Map m = NewMapTab();
+            ProgramStart.Run(() =>
+            {
+                PanelCanvas panel = ProgramStart.Field<PanelCanvas>(ProgramStart.MainForm, "MainPanel");
+                m.DT.SetZoom(400);
+                m.DT.SetDrawCenter(300, 300);
+                Point click = m.DT.MtS_P(new Point(320, 310));
+                panel.ZoomMore(click.X, click.Y);
+                Assert.Equal(450, m.DT.GetZoom());
+                Assert.Equal(new Point(320, 310), new Point(m.DT.GetDrawCenterX(), m.DT.GetDrawCenterY()));
+
+                // zooming out about a corner: once the whole map fits, it is centred
+                while (m.DT.GetZoom() > 10)
+                {
+                    panel.ZoomLess(0, 0);
+                    if (m.GetWidth() < m.DT.StM_Distance(panel.GetUsefulWidth()))
+                        Assert.Equal(m.GetWidth() / 2, m.DT.GetDrawCenterX());
+                }
+            });
+            CloseCurrentMap();
+        }
+
+        [Fact]
         public void StatusBarShowsMapCoordinatesOnlyForMovesOverTheCanvas()
         {
             Map m = NewMapTab();

@@ -302,6 +302,21 @@ namespace FantasyMaps.Tests
                 Assert.Equal(1, loaded.GetNumOfLevels());
                 foreach (int h in new[] { -1000, -300, 0, 500, 990 })
                     Assert.Equal(tr.GetColor(-1, -1, h, 0).ToArgb(), loaded.GetColor(-1, -1, h, 0).ToArgb());
+
+                // with no levels the fallback runs black to white from MinHeight to MaxHeight; a
+                // cliff bitmap at the default threshold 0 covers every slope at its percentage
+                TerrainRenderer bare = new TerrainRenderer(t);
+                Assert.Equal(127, bare.GetColor(-1, -1, 0, 0).R);
+                bare.CliffBitmap = new Bitmap(4, 4);
+                using (Graphics g = Graphics.FromImage(bare.CliffBitmap)) g.Clear(Color.Red);
+                bare.CliffTexturePercent = 100;
+                Assert.Equal(Color.Red.ToArgb(), bare.GetColor(1, 1, 500, 50).ToArgb());
+
+                // a split level keeps its texture when the other one gets a new texture
+                level.Texture = new Bitmap(2, 2);
+                tr.Split(0, tr.MinHeight);
+                tr.GetLevel(1).Texture = new Bitmap(2, 2);
+                Assert.Equal(0, tr.GetLevel(0).Texture.GetPixel(1, 1).A);
             }
             finally
             {
@@ -441,6 +456,11 @@ namespace FantasyMaps.Tests
                 Assert.Equal(x + 1, TreDRenderer.XAngle);
                 Assert.Equal(z - 1, TreDRenderer.ZAngle);
                 Assert.True((double)zoom.GetValue(null) > zm);
+
+                // from 0.5, four steps out reach 0.1 and the fifth 0.09, never 0
+                zoom.SetValue(null, 0.5);
+                ProgramStart.Run(() => { for (int i = 0; i < 5; i++) t.MoveSelectedObjects(Keys.PageUp, Keys.None); });
+                Assert.Equal(0.09, (double)zoom.GetValue(null), 9);
 
                 // with every angle 0 the rotation leaves the height axis alone
                 TreDRenderer.XAngle = 0; TreDRenderer.YAngle = 0; TreDRenderer.ZAngle = 0;
