@@ -136,10 +136,17 @@ namespace FantasyMaps
     public void RemoveCanvas(Canvas removeCanvas)
     {
       // Removing a tab does not move the index to follow the remaining tabs. The index is only
-      // clamped when it falls off the end, or reset when the list empties.
+      // clamped when it falls off the end, or reset when the list empties. When the index now
+      // holds another canvas, the panels are pointed at it.
+      Canvas currentCanvas = GetCurrentCanvas();
       LoadedCanvas.Remove(removeCanvas);
       if (m_nCurrentCanvas >= LoadedCanvas.Count)
         SetCurrentCanvas(LoadedCanvas.Count - 1);
+      else if (GetCurrentCanvas() != currentCanvas)
+      {
+        OnChangeActiveMap();
+        UpdateCanvasReferenceToPanels();
+      }
       if (LoadedCanvas.Count == 0)
         SetCurrentCanvas(-1);
       RedrawMap();

@@ -165,9 +165,10 @@ namespace FantasyMaps.GameSession
             {
                 return;
             }
-            // As in DeleteAllMaps, the canvas shown for it is removed too; Changed is not set.
+            // As in DeleteAllMaps, the canvas shown for it is removed too.
             Program.MF.RemoveCanvas(m_lMapsList[pos]);
             m_lMapsList.RemoveAt(pos);
+            Changed = true;
         }
 
         public void DeleteAllMaps()

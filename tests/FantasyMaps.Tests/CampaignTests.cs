@@ -406,7 +406,16 @@ namespace FantasyMaps.Tests
             ProgramStart.Run(() => Assert.Equal(0, mf.CurrentCampaign.GetNumCharacters()));
 
             // Edit Campaign: a PC made there is deleted with the PC "Delete" button; the map
-            // "Delete" button removes the map and its tab.
+            // "Delete" button removes the shown map, marks the campaign changed, and the plain map
+            // tab after it is shown in its place.
+            Map other = ProgramStart.Run(() =>
+            {
+                Map o = new Map();
+                mf.AddCanvas(o);
+                typeof(MainForm).GetMethod("SetCurrentCanvas", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(mf, new object[] { ProgramStart.Field<List<Canvas>>(mf, "LoadedCanvas").IndexOf(map) });
+                return o;
+            });
             Answer(f =>
             {
                 mf.CurrentCampaign.AddCharacter(new Character());
@@ -416,8 +425,10 @@ namespace FantasyMaps.Tests
                 Assert.Equal(0, mf.CurrentCampaign.GetNumCharacters());
                 Assert.Equal(0, ProgramStart.Field<ListView>(f, "listViewPC").Items.Count);
 
+                mf.CurrentCampaign.Changed = false;
                 ProgramStart.Field<ListView>(f, "listViewMaps").Items[0].Selected = true;
                 ProgramStart.Field<Button>(f, "btnDeleteMap").PerformClick();
+                Assert.True(mf.CurrentCampaign.Changed);
                 ProgramStart.Field<Button>(f, "btnClose").PerformClick();
             });
             ProgramStart.Click("editCampaignToolStripMenuItem1");
@@ -425,7 +436,11 @@ namespace FantasyMaps.Tests
             {
                 Assert.Equal(0, mf.CurrentCampaign.GetNumMaps());
                 Assert.DoesNotContain(map, ProgramStart.Field<List<Canvas>>(mf, "LoadedCanvas"));
+                Assert.Same(other, mf.GetCurrentCanvas());
+                Assert.Same(other, FieldOf(FieldOf(mf, "MainPanel"), "m_oCurrentCanvas"));
+                other.Changed = false;
             });
+            ProgramStart.Click("closeMapToolStripMenuItem");
         }
     }
 }
