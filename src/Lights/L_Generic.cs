@@ -398,8 +398,8 @@ namespace FantasyMaps.Lights
             double angle = ang1 - ang2;
             double R = GetRadius();
             Rectangle rect = new Rectangle(this.m_iMapX - (int)R, this.m_iMapY - (int)R, 2 * (int)R, 2 * (int)R);
-            // FillPie sweeps by Angle2 - Angle1 degrees starting at Angle1. The SetThirdPoint
-            // adjustment keeps this sweep non-negative.
+            // FillPie sweeps by Angle2 - Angle1 degrees starting at Angle1. The SetSecondPoint and
+            // SetThirdPoint adjustments keep this sweep non-negative.
             graphicsObj.FillPie(B, DT.MtS_R(rect), (float)ang1, (float)(-1.0 * angle));
 
         }
