@@ -453,13 +453,15 @@ namespace FantasyMaps.Tests
                 Assert.Equal(450, m.DT.GetZoom());
                 Assert.Equal(new Point(320, 310), new Point(m.DT.GetDrawCenterX(), m.DT.GetDrawCenterY()));
 
-                // zooming out about a corner: once the whole map fits, it is centred
-                while (m.DT.GetZoom() > 10)
+                // zooming out about a corner, 450 % to 10 % in 16 steps: once the whole map fits,
+                // it is centred
+                for (int step = 0; step < 16; step++)
                 {
                     panel.ZoomLess(0, 0);
                     if (m.GetWidth() < m.DT.StM_Distance(panel.GetUsefulWidth()))
                         Assert.Equal(m.GetWidth() / 2, m.DT.GetDrawCenterX());
                 }
+                Assert.Equal(10, m.DT.GetZoom());
             });
             CloseCurrentMap();
         }
